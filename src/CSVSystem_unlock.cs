@@ -1,0 +1,216 @@
+using ST;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Row of system_unlock.csv, one per feature type. Loaded rows live in data_list keyed by type, and
+/// a reload updates existing objects in place so references held elsewhere see the new values.
+/// </summary>
+public class CSVSystem_unlock
+{
+	/// <summary>
+	/// Set on every row built or updated during the current Load; Load clears it afterwards, and
+	/// any entry still false at that point was not in the file and is removed.
+	/// </summary>
+	private bool _isRefresh;
+
+	public int id;
+
+	public int type;
+
+	public int group_id;
+
+	public int unlock_condition_type;
+
+	public int lv_condition;
+
+	public int level_chapter_condition;
+
+	public int level_num_condition;
+
+	public int lock_status;
+
+	public int have_unlock_guide;
+
+	public string unlock_tips;
+
+	public string arg1;
+
+	/// <summary>
+	/// Keyed by CSVHelper.GetKey(type), not by id. Two rows with the same type share one entry and
+	/// the later row wins.
+	/// </summary>
+	public static Dictionary<ulong, CSVSystem_unlock> data_list = new Dictionary<ulong, CSVSystem_unlock>();
+
+	public static string Name()
+	{
+		return "system_unlock.csv";
+	}
+
+	public static string Path()
+	{
+		return CSVHelper.Combine(CSVSystem_unlock.Name());
+	}
+
+	private static CSVSystem_unlock Get(ulong key)
+	{
+		CSVSystem_unlock result = null;
+		if (CSVSystem_unlock.data_list.TryGetValue(key, out result))
+		{
+			return result;
+		}
+		return null;
+	}
+
+	public static CSVSystem_unlock GetSystem_unlock(int type)
+	{
+		ulong key = CSVHelper.GetKey(new object[]
+		{
+			type
+		});
+		return CSVSystem_unlock.Get(key);
+	}
+
+	/// <summary>
+	/// Returns false only when the file bytes are null; parse errors are logged and still return
+	/// true.
+	/// </summary>
+	public static bool Load()
+	{
+		byte[] bytes = CSVHelper.GetBytes(CSVSystem_unlock.Path());
+		if (bytes == null)
+		{
+			Debug.LogError("Load ERROR, data is null");
+			return false;
+		}
+		return CSVSystem_unlock.Load(bytes);
+	}
+
+	/// <summary>
+	/// Skips the header line, then parses each '|' separated row in column order. Rows already
+	/// keyed are overwritten in place, and rows absent from this data are dropped at the end. A bad
+	/// row aborts the rest of the file, but the prune still runs, so entries past that row are
+	/// removed.
+	/// </summary>
+	public static bool Load(byte[] data)
+	{
+		MemoryStream stream = new MemoryStream(data);
+		StreamReader streamReader = null;
+		try
+		{
+			streamReader = new StreamReader(stream, Encoding.UTF8);
+			// Header line; its content is never checked.
+			streamReader.ReadLine();
+			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			{
+				string[] array = text.Trim().Split(new char[]
+				{
+					'|'
+				});
+				int num = 0;
+				CSVSystem_unlock cSVSystem_unlock = new CSVSystem_unlock();
+				cSVSystem_unlock._isRefresh = true;
+				// Columns are read by position with num, so the field order here must match the
+				// file's column order.
+				cSVSystem_unlock.id = Convert.ToInt32(array[num++]);
+				cSVSystem_unlock.type = Convert.ToInt32(array[num++]);
+				cSVSystem_unlock.group_id = Convert.ToInt32(array[num++]);
+				cSVSystem_unlock.unlock_condition_type = Convert.ToInt32(array[num++]);
+				cSVSystem_unlock.lv_condition = Convert.ToInt32(array[num++]);
+				cSVSystem_unlock.level_chapter_condition = Convert.ToInt32(array[num++]);
+				cSVSystem_unlock.level_num_condition = Convert.ToInt32(array[num++]);
+				cSVSystem_unlock.lock_status = Convert.ToInt32(array[num++]);
+				cSVSystem_unlock.have_unlock_guide = Convert.ToInt32(array[num++]);
+				// The cell is passed to GetLanguageValue with the table name rather than stored as
+				// written.
+				cSVSystem_unlock.unlock_tips = CSVHelper.GetLanguageValue("system_unlock", array[num++]);
+				// The file stores line breaks as the two characters backslash and n; they become
+				// real newlines here.
+				cSVSystem_unlock.arg1 = array[num++].Trim().Replace("\\n", "\n");
+				ulong key = CSVHelper.GetKey(new object[]
+				{
+					cSVSystem_unlock.type
+				});
+				// An existing object is updated instead of replaced, so references to it taken
+				// before the reload stay valid.
+				if (!CSVSystem_unlock.data_list.ContainsKey(key))
+				{
+					CSVSystem_unlock.data_list.Add(key, cSVSystem_unlock);
+				}
+				else
+				{
+					CSVSystem_unlock cSVSystem_unlock2 = null;
+					CSVSystem_unlock.data_list.TryGetValue(key, out cSVSystem_unlock2);
+					if (cSVSystem_unlock2 == null)
+					{
+						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
+					}
+					else
+					{
+						// Copies _isRefresh = true as well, which marks the old object as present
+						// in this load.
+						cSVSystem_unlock2.CloneData(cSVSystem_unlock);
+					}
+				}
+			}
+			streamReader.Close();
+			streamReader.Dispose();
+		}
+		catch (Exception ex)
+		{
+			Debug.LogError("CSVSystem_unlock.Load error failed");
+			Debug.LogError(ex.Message);
+			streamReader.Close();
+			streamReader.Dispose();
+		}
+		// Keys are gathered first and removed afterwards, because a Dictionary cannot be changed
+		// while it is being enumerated.
+		List<ulong> list = new List<ulong>();
+		using (Dictionary<ulong, CSVSystem_unlock>.Enumerator enumerator = CSVSystem_unlock.data_list.GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				KeyValuePair<ulong, CSVSystem_unlock> current = enumerator.Current;
+				ulong key2 = current.Key;
+				CSVSystem_unlock value = current.Value;
+				if (value != null && value._isRefresh)
+				{
+					// Reset so the next Load starts with every entry marked as not seen.
+					value._isRefresh = false;
+				}
+				else
+				{
+					list.Add(key2);
+				}
+			}
+		}
+		for (int i = 0; i < list.Count; i++)
+		{
+			ulong key3 = list[i];
+			if (CSVSystem_unlock.data_list.ContainsKey(key3))
+			{
+				CSVSystem_unlock.data_list.Remove(key3);
+			}
+		}
+		return true;
+	}
+
+	private void CloneData(CSVSystem_unlock baseTable)
+	{
+		this._isRefresh = baseTable._isRefresh;
+		this.id = baseTable.id;
+		this.type = baseTable.type;
+		this.group_id = baseTable.group_id;
+		this.unlock_condition_type = baseTable.unlock_condition_type;
+		this.lv_condition = baseTable.lv_condition;
+		this.level_chapter_condition = baseTable.level_chapter_condition;
+		this.level_num_condition = baseTable.level_num_condition;
+		this.lock_status = baseTable.lock_status;
+		this.have_unlock_guide = baseTable.have_unlock_guide;
+		this.unlock_tips = baseTable.unlock_tips;
+		this.arg1 = baseTable.arg1;
+	}
+}

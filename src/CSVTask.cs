@@ -1,0 +1,217 @@
+using ST;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Row of task.csv, keyed by task_id. A reload updates existing objects in place and drops tasks no
+/// longer in the file.
+/// </summary>
+public class CSVTask
+{
+	/// <summary>
+	/// True only for rows seen in the current Load; entries left false are removed when it ends.
+	/// </summary>
+	private bool _isRefresh;
+
+	public int id;
+
+	public int task_id;
+
+	public string name;
+
+	public string describe;
+
+	public int type;
+
+	public string icon;
+
+	public int icon_asset;
+
+	public int pre_id;
+
+	public int sort_index;
+
+	public string reward_item;
+
+	public int task_type;
+
+	public string task_info;
+
+	public string goto_link;
+
+	public string arg1;
+
+	/// <summary>
+	/// Keyed by task_id, not id, so duplicate task_id rows collapse into one entry and the last row
+	/// wins.
+	/// </summary>
+	public static Dictionary<ulong, CSVTask> data_list = new Dictionary<ulong, CSVTask>();
+
+	public static string Name()
+	{
+		return "task.csv";
+	}
+
+	public static string Path()
+	{
+		return CSVHelper.Combine(CSVTask.Name());
+	}
+
+	private static CSVTask Get(ulong key)
+	{
+		CSVTask result = null;
+		if (CSVTask.data_list.TryGetValue(key, out result))
+		{
+			return result;
+		}
+		return null;
+	}
+
+	public static CSVTask GetTask(int task_id)
+	{
+		ulong key = CSVHelper.GetKey(new object[]
+		{
+			task_id
+		});
+		return CSVTask.Get(key);
+	}
+
+	/// <summary>
+	/// Returns false only for missing bytes; a parse failure is logged and still returns true.
+	/// </summary>
+	public static bool Load()
+	{
+		byte[] bytes = CSVHelper.GetBytes(CSVTask.Path());
+		if (bytes == null)
+		{
+			Debug.LogError("Load ERROR, data is null");
+			return false;
+		}
+		return CSVTask.Load(bytes);
+	}
+
+	/// <summary>
+	/// Skips the header, then parses rows by column position. A row with too few cells or a
+	/// non-numeric cell ends parsing, and the prune that follows removes every key not reached.
+	/// </summary>
+	public static bool Load(byte[] data)
+	{
+		MemoryStream stream = new MemoryStream(data);
+		StreamReader streamReader = null;
+		try
+		{
+			streamReader = new StreamReader(stream, Encoding.UTF8);
+			streamReader.ReadLine();
+			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			{
+				string[] array = text.Trim().Split(new char[]
+				{
+					'|'
+				});
+				int num = 0;
+				CSVTask cSVTask = new CSVTask();
+				cSVTask._isRefresh = true;
+				cSVTask.id = Convert.ToInt32(array[num++]);
+				cSVTask.task_id = Convert.ToInt32(array[num++]);
+				// name and describe go through GetLanguageValue under the "task" table rather than
+				// being stored as written.
+				cSVTask.name = CSVHelper.GetLanguageValue("task", array[num++]);
+				cSVTask.describe = CSVHelper.GetLanguageValue("task", array[num++]);
+				cSVTask.type = Convert.ToInt32(array[num++]);
+				// A literal backslash-n in the file becomes a newline.
+				cSVTask.icon = array[num++].Trim().Replace("\\n", "\n");
+				cSVTask.icon_asset = Convert.ToInt32(array[num++]);
+				cSVTask.pre_id = Convert.ToInt32(array[num++]);
+				cSVTask.sort_index = Convert.ToInt32(array[num++]);
+				cSVTask.reward_item = array[num++].Trim().Replace("\\n", "\n");
+				cSVTask.task_type = Convert.ToInt32(array[num++]);
+				cSVTask.task_info = array[num++].Trim().Replace("\\n", "\n");
+				cSVTask.goto_link = array[num++].Trim().Replace("\\n", "\n");
+				cSVTask.arg1 = array[num++].Trim().Replace("\\n", "\n");
+				ulong key = CSVHelper.GetKey(new object[]
+				{
+					cSVTask.task_id
+				});
+				// Updates in place so that references to the old object follow the reload.
+				if (!CSVTask.data_list.ContainsKey(key))
+				{
+					CSVTask.data_list.Add(key, cSVTask);
+				}
+				else
+				{
+					CSVTask cSVTask2 = null;
+					CSVTask.data_list.TryGetValue(key, out cSVTask2);
+					if (cSVTask2 == null)
+					{
+						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
+					}
+					else
+					{
+						cSVTask2.CloneData(cSVTask);
+					}
+				}
+			}
+			streamReader.Close();
+			streamReader.Dispose();
+		}
+		catch (Exception ex)
+		{
+			Debug.LogError("CSVTask.Load error failed");
+			Debug.LogError(ex.Message);
+			streamReader.Close();
+			streamReader.Dispose();
+		}
+		// Removal is deferred to a second pass because the dictionary cannot be modified while it
+		// is enumerated.
+		List<ulong> list = new List<ulong>();
+		using (Dictionary<ulong, CSVTask>.Enumerator enumerator = CSVTask.data_list.GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				KeyValuePair<ulong, CSVTask> current = enumerator.Current;
+				ulong key2 = current.Key;
+				CSVTask value = current.Value;
+				if (value != null && value._isRefresh)
+				{
+					// Cleared so the next reload can tell which rows it saw.
+					value._isRefresh = false;
+				}
+				else
+				{
+					list.Add(key2);
+				}
+			}
+		}
+		for (int i = 0; i < list.Count; i++)
+		{
+			ulong key3 = list[i];
+			if (CSVTask.data_list.ContainsKey(key3))
+			{
+				CSVTask.data_list.Remove(key3);
+			}
+		}
+		return true;
+	}
+
+	private void CloneData(CSVTask baseTable)
+	{
+		this._isRefresh = baseTable._isRefresh;
+		this.id = baseTable.id;
+		this.task_id = baseTable.task_id;
+		this.name = baseTable.name;
+		this.describe = baseTable.describe;
+		this.type = baseTable.type;
+		this.icon = baseTable.icon;
+		this.icon_asset = baseTable.icon_asset;
+		this.pre_id = baseTable.pre_id;
+		this.sort_index = baseTable.sort_index;
+		this.reward_item = baseTable.reward_item;
+		this.task_type = baseTable.task_type;
+		this.task_info = baseTable.task_info;
+		this.goto_link = baseTable.goto_link;
+		this.arg1 = baseTable.arg1;
+	}
+}

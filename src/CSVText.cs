@@ -1,0 +1,162 @@
+using ST;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Row of text.csv: an id and a text looked up through GetLanguageValue. Keyed by id, refreshed in
+/// place on reload.
+/// </summary>
+public class CSVText
+{
+	/// <summary>
+	/// Marks rows present in the current Load; unmarked entries are pruned at the end.
+	/// </summary>
+	private bool _isRefresh;
+
+	public int id;
+
+	public string text;
+
+	public static Dictionary<ulong, CSVText> data_list = new Dictionary<ulong, CSVText>();
+
+	public static string Name()
+	{
+		return "text.csv";
+	}
+
+	public static string Path()
+	{
+		return CSVHelper.Combine(CSVText.Name());
+	}
+
+	private static CSVText Get(ulong key)
+	{
+		CSVText result = null;
+		if (CSVText.data_list.TryGetValue(key, out result))
+		{
+			return result;
+		}
+		return null;
+	}
+
+	public static CSVText GetText(int id)
+	{
+		ulong key = CSVHelper.GetKey(new object[]
+		{
+			id
+		});
+		return CSVText.Get(key);
+	}
+
+	/// <summary>
+	/// False only when no bytes are found; a parse error still returns true.
+	/// </summary>
+	public static bool Load()
+	{
+		byte[] bytes = CSVHelper.GetBytes(CSVText.Path());
+		if (bytes == null)
+		{
+			Debug.LogError("Load ERROR, data is null");
+			return false;
+		}
+		return CSVText.Load(bytes);
+	}
+
+	/// <summary>
+	/// Skips the header and reads id|text rows. A failing row stops parsing, and every entry not
+	/// yet refreshed is then pruned.
+	/// </summary>
+	public static bool Load(byte[] data)
+	{
+		MemoryStream stream = new MemoryStream(data);
+		StreamReader streamReader = null;
+		try
+		{
+			streamReader = new StreamReader(stream, Encoding.UTF8);
+			streamReader.ReadLine();
+			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			{
+				string[] array = text.Trim().Split(new char[]
+				{
+					'|'
+				});
+				int num = 0;
+				CSVText cSVText = new CSVText();
+				cSVText._isRefresh = true;
+				cSVText.id = Convert.ToInt32(array[num++]);
+				// The stored value comes from GetLanguageValue for the "text" table, not the raw
+				// cell.
+				cSVText.text = CSVHelper.GetLanguageValue("text", array[num++]);
+				ulong key = CSVHelper.GetKey(new object[]
+				{
+					cSVText.id
+				});
+				// Existing entries are overwritten in place, so held references see the new text.
+				if (!CSVText.data_list.ContainsKey(key))
+				{
+					CSVText.data_list.Add(key, cSVText);
+				}
+				else
+				{
+					CSVText cSVText2 = null;
+					CSVText.data_list.TryGetValue(key, out cSVText2);
+					if (cSVText2 == null)
+					{
+						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
+					}
+					else
+					{
+						cSVText2.CloneData(cSVText);
+					}
+				}
+			}
+			streamReader.Close();
+			streamReader.Dispose();
+		}
+		catch (Exception ex)
+		{
+			Debug.LogError("CSVText.Load error failed");
+			Debug.LogError(ex.Message);
+			streamReader.Close();
+			streamReader.Dispose();
+		}
+		// Stale keys are collected first, because removing while enumerating would throw.
+		List<ulong> list = new List<ulong>();
+		using (Dictionary<ulong, CSVText>.Enumerator enumerator = CSVText.data_list.GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				KeyValuePair<ulong, CSVText> current = enumerator.Current;
+				ulong key2 = current.Key;
+				CSVText value = current.Value;
+				if (value != null && value._isRefresh)
+				{
+					value._isRefresh = false;
+				}
+				else
+				{
+					list.Add(key2);
+				}
+			}
+		}
+		for (int i = 0; i < list.Count; i++)
+		{
+			ulong key3 = list[i];
+			if (CSVText.data_list.ContainsKey(key3))
+			{
+				CSVText.data_list.Remove(key3);
+			}
+		}
+		return true;
+	}
+
+	private void CloneData(CSVText baseTable)
+	{
+		this._isRefresh = baseTable._isRefresh;
+		this.id = baseTable.id;
+		this.text = baseTable.text;
+	}
+}

@@ -1,0 +1,169 @@
+using ST;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Row of translation_English.csv: id, source table name, Chinese text and translation. Keyed by
+/// id; none of these cells go through GetLanguageValue.
+/// </summary>
+public class CSVTranslation_English
+{
+	/// <summary>
+	/// True for rows seen in this Load; the rest are removed after parsing.
+	/// </summary>
+	private bool _isRefresh;
+
+	public int id;
+
+	public string table;
+
+	public string chinese;
+
+	public string trans;
+
+	public static Dictionary<ulong, CSVTranslation_English> data_list = new Dictionary<ulong, CSVTranslation_English>();
+
+	public static string Name()
+	{
+		return "translation_English.csv";
+	}
+
+	public static string Path()
+	{
+		return CSVHelper.Combine(CSVTranslation_English.Name());
+	}
+
+	private static CSVTranslation_English Get(ulong key)
+	{
+		CSVTranslation_English result = null;
+		if (CSVTranslation_English.data_list.TryGetValue(key, out result))
+		{
+			return result;
+		}
+		return null;
+	}
+
+	public static CSVTranslation_English GetTranslation_English(int id)
+	{
+		ulong key = CSVHelper.GetKey(new object[]
+		{
+			id
+		});
+		return CSVTranslation_English.Get(key);
+	}
+
+	/// <summary>
+	/// Returns false only if the bytes are null.
+	/// </summary>
+	public static bool Load()
+	{
+		byte[] bytes = CSVHelper.GetBytes(CSVTranslation_English.Path());
+		if (bytes == null)
+		{
+			Debug.LogError("Load ERROR, data is null");
+			return false;
+		}
+		return CSVTranslation_English.Load(bytes);
+	}
+
+	/// <summary>
+	/// Skips the header; columns must be id|table|chinese|trans in that order. An exception stops
+	/// parsing, and the prune then drops every row not yet read.
+	/// </summary>
+	public static bool Load(byte[] data)
+	{
+		MemoryStream stream = new MemoryStream(data);
+		StreamReader streamReader = null;
+		try
+		{
+			streamReader = new StreamReader(stream, Encoding.UTF8);
+			streamReader.ReadLine();
+			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			{
+				string[] array = text.Trim().Split(new char[]
+				{
+					'|'
+				});
+				int num = 0;
+				CSVTranslation_English cSVTranslation_English = new CSVTranslation_English();
+				cSVTranslation_English._isRefresh = true;
+				cSVTranslation_English.id = Convert.ToInt32(array[num++]);
+				// Text cells are trimmed, and a literal backslash-n becomes a newline.
+				cSVTranslation_English.table = array[num++].Trim().Replace("\\n", "\n");
+				cSVTranslation_English.chinese = array[num++].Trim().Replace("\\n", "\n");
+				cSVTranslation_English.trans = array[num++].Trim().Replace("\\n", "\n");
+				ulong key = CSVHelper.GetKey(new object[]
+				{
+					cSVTranslation_English.id
+				});
+				// A duplicate id updates the existing object, so the last row with that id wins.
+				if (!CSVTranslation_English.data_list.ContainsKey(key))
+				{
+					CSVTranslation_English.data_list.Add(key, cSVTranslation_English);
+				}
+				else
+				{
+					CSVTranslation_English cSVTranslation_English2 = null;
+					CSVTranslation_English.data_list.TryGetValue(key, out cSVTranslation_English2);
+					if (cSVTranslation_English2 == null)
+					{
+						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
+					}
+					else
+					{
+						cSVTranslation_English2.CloneData(cSVTranslation_English);
+					}
+				}
+			}
+			streamReader.Close();
+			streamReader.Dispose();
+		}
+		catch (Exception ex)
+		{
+			Debug.LogError("CSVTranslation_English.Load error failed");
+			Debug.LogError(ex.Message);
+			streamReader.Close();
+			streamReader.Dispose();
+		}
+		// Two passes: keys are collected during enumeration and removed afterwards.
+		List<ulong> list = new List<ulong>();
+		using (Dictionary<ulong, CSVTranslation_English>.Enumerator enumerator = CSVTranslation_English.data_list.GetEnumerator())
+		{
+			while (enumerator.MoveNext())
+			{
+				KeyValuePair<ulong, CSVTranslation_English> current = enumerator.Current;
+				ulong key2 = current.Key;
+				CSVTranslation_English value = current.Value;
+				if (value != null && value._isRefresh)
+				{
+					value._isRefresh = false;
+				}
+				else
+				{
+					list.Add(key2);
+				}
+			}
+		}
+		for (int i = 0; i < list.Count; i++)
+		{
+			ulong key3 = list[i];
+			if (CSVTranslation_English.data_list.ContainsKey(key3))
+			{
+				CSVTranslation_English.data_list.Remove(key3);
+			}
+		}
+		return true;
+	}
+
+	private void CloneData(CSVTranslation_English baseTable)
+	{
+		this._isRefresh = baseTable._isRefresh;
+		this.id = baseTable.id;
+		this.table = baseTable.table;
+		this.chinese = baseTable.chinese;
+		this.trans = baseTable.trans;
+	}
+}

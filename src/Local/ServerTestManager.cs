@@ -1,0 +1,12 @@
+namespace Local
+{
+    /// <summary>
+    /// Has no members beyond its constructor.
+    /// </summary>
+    public class ServerTestManager : Singleton<ServerTestManager>
+    {
+        public ServerTestManager()
+        {
+        }
+    }
+}

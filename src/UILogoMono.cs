@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// No fields; the splash needs no references.
+/// </summary>
+public class UILogoMono : UIMono {
+}
