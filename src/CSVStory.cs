@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
-using IntArray = ST.ReadOnlyArray<int>;
-using FloatArray = ST.ReadOnlyArray<float>;
-using StringArray = ST.ReadOnlyArray<string>;
 /// <summary>
 /// One row of story.csv, keyed by id alone; group_id and index are just stored fields and play no
 /// part in lookup.

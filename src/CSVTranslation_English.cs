@@ -1,4 +1,3 @@
-using ST;
 using System;
 using System.Collections.Generic;
 using System.IO;

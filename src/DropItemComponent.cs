@@ -233,7 +233,7 @@ public class DropItemComponent : MonoBehaviour
                         _vh.CreateHurtSmokeEffect();
                     }
                 }
-                GameTool.MakeGetDropItemEffect(type, Global.CurBattle.SelfActor.Controller.transform.position);
+                GameTool.MakeGetDropItemEffect(type, Global.CurBattle.SelfActor.Controller.transform.position, true);
                 break;
             case EDropItemType.fire:
                 ((BattleActor)player).TakeBuff(EBuffType.AddProjectiles, buffer_time / 1000, arge1);

@@ -1,10 +1,7 @@
-using DataTable;
-using Main;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ui;
 using UnityEngine.SceneManagement;
 using LorbeVik;
 
@@ -125,7 +122,7 @@ public class EndlessBattle : BaseBattle
                     // life.
                     if (last_buy_life_count == buy_life_count)
                     {
-                        SingletonUI<ui.UIBattle>.Instance.ShowLevel(() =>
+                        SingletonUI<UIBattle>.Instance.ShowLevel(() =>
                         {
                             StartBattleStep(EBattleStep.Start_Actor_Perform);
                         });
@@ -324,7 +321,7 @@ public class EndlessBattle : BaseBattle
     //进入下一阶段.
     public void EnterNextPhaseBattle()
     {
-        SingletonUI<ui.UIBattle>.Instance.ShowLevel(() =>
+        SingletonUI<UIBattle>.Instance.ShowLevel(() =>
         {
             StartBattleStep(EBattleStep.Start_Actor_Perform);
             // Re-initialised after the banner so spawning restarts against the current pass_time
@@ -365,7 +362,6 @@ public class EndlessBattle : BaseBattle
         {
             //缓存
             yield return battle_monster_manager.CacheLevelSpawnObj();
-            yield return Global.StartCoroutine(Scene.CacheUnityObject());
             yield return Global.StartCoroutine(Scene.CacheUnityObject());
             yield return Global.StartCoroutine(Scene.CacheMusic());
             yield return Global.StartCoroutine(scene.CacheHero());

@@ -7,10 +7,10 @@ using LorbeVik;
 /// <summary>
 /// GameObject工具
 /// </summary>
-public class GameTool
+public static class GameTool
 {
 
-	public static void ListAddItem( List<int> _list, int _item )
+	public static void ListAddItem( this List<int> _list, int _item )
 	{
 
 		if(_list.Contains(_item))
@@ -28,7 +28,7 @@ public class GameTool
 	/// <summary>
 	/// Entries of _list2 are added in order, skipping duplicates and non-positive ids.
 	/// </summary>
-	public static void ListAddList( List<int> _list, List<int> _list2 )
+	public static void ListAddList( this List<int> _list, List<int> _list2 )
 	{
 		if(_list2 == null || _list2.Count <= 0)
 		{

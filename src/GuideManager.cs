@@ -69,6 +69,7 @@ public class GuideManager : Singleton<GuideManager>,Local.IPersistentData
         {
             ReadXML();
             guide_list = new List<CSVGuide>();
+            is_needGuide = false;
             int count = keys_list.Count;
 
             if (!string.IsNullOrEmpty(_setStr))

@@ -227,7 +227,7 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
                     {
                         Level last_type_level = GetLastTypeLevel(next_level);
 
-                        if (last_type_level.LevelState != ELevelStateType.Pass)
+                        if (last_type_level == null || last_type_level.LevelState != ELevelStateType.Pass)
                         {
                             return false;
                         }
@@ -516,7 +516,7 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
         {
             Level last_type_level = GetLastTypeLevel(_next_level);
 
-            if (last_type_level.LevelState != ELevelStateType.Pass)
+            if (last_type_level == null || last_type_level.LevelState != ELevelStateType.Pass)
             {
                 return;
             }
@@ -783,6 +783,9 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
         cur_elite_level_id = 1;
         cur_Purgatory_level_id = 1;
         is_pass_plot = false;
+        // The first normal level is open from the start.
+        Level first_level = GetLevel(ELevelType.Normal, 1);
+        if (first_level != null) first_level.SetLevelState(ELevelStateType.UnLock);
     }
 
     public bool IsPassLevel(ELevelType _type, int _level_id)
@@ -869,8 +872,8 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
             return GetLevel(ELevelType.Elite, _level.LevelID);
         case ELevelType.Elite:
             // An Elite level is gated by the Normal level ten IDs later, i.e. one chapter ahead; a
-            // Purgatory level is gated by the Elite level with the same ID. Other types return
-            // null, and callers in CheckNextChapterOpen and SetLevelStatus do not check for it.
+            // Purgatory level is gated by the Elite level with the same ID. Other types, and a
+            // gate level that does not exist, give null, which the callers take as not passed.
             return GetLevel(ELevelType.Normal, _level.LevelID + 10);
         }
 

@@ -1,8 +1,5 @@
-using DataTable;
 using System;
 using UnityEngine;
-using ui;
-using Main;
 using UnityEngine.SceneManagement;
 
 //普通关游戏流程
@@ -67,7 +64,7 @@ public class NormalBattle : BaseBattle
         {
             case EBattleStep.Start_UI_Perform:
                 {
-                    SingletonUI<ui.UIBattle>.Instance.ShowLevel(() =>
+                    SingletonUI<UIBattle>.Instance.ShowLevel(() =>
                         {
                             StartBattleStep(EBattleStep.Start_Actor_Perform);
                         });

@@ -232,6 +232,8 @@ public class ObjectStatePerform : ObjectState
     {
         Begin = 0,
         EndLessBattleNewPhaseStart = 1,
+        NotBigEnter = Begin,
+        Enter = EndLessBattleNewPhaseStart,
     }
 
     private BattleActor ActorBattle { get { return actor as BattleActor; } }
@@ -489,16 +491,15 @@ public class ObjectStatePlayerMove : ObjectStateMove
     {
         if (Global.CurBattle.Scene.MapController.IsPauseMove)
         {
-            // These calls dereference the effect objects, which InitData creates only when
-            // is_hit_fire was set at start.
-            if (reachBottom_effect_obj.activeSelf)
+            // The effect objects exist only when InitData saw is_hit_fire.
+            if (reachBottom_effect_obj != null && reachBottom_effect_obj.activeSelf)
                 reachBottom_effect_obj.SetActive(false);
-            if (reachTop_effect_obj.activeSelf)
+            if (reachTop_effect_obj != null && reachTop_effect_obj.activeSelf)
                 reachTop_effect_obj.SetActive(false);
         }
         else
         {
-            if (Global.CurBattle.Scene.MapController.is_hit_fire)
+            if (Global.CurBattle.Scene.MapController.is_hit_fire && reachBottom_effect_obj != null)
             {
                 float v_bottom = actor.TransformAgent.position.y - ((BattleActorCtrl)actor.Controller).RectLimitArea.yMin;
                 float v_top = ((BattleActorCtrl)actor.Controller).RectLimitArea.yMax - actor.TransformAgent.position.y;

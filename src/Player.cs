@@ -745,6 +745,7 @@ public class Player : IPersistentData
                 if (RemoveItemInPack(ite_temp))
                 {
                     _num -= 1;
+                    i--;
                 }
                 if (_num == 0)
                 {
@@ -1111,9 +1112,9 @@ public class Player : IPersistentData
         int exp = Utility.FixJsonDataToInt(perfomance, "exp", 0);
         int endLess_score_record = Utility.FixJsonDataToInt(perfomance, "endLess_score_record", 0);//最高记录
         endLess_wave_record = Utility.FixJsonDataToInt(perfomance, "endLess_wave_record", 0);
-        endLess_score_total = Utility.FixJsonDataToInt(perfomance, "endLess_score_total", 0);
+        endLess_score_total = Utility.FixJsonDataToLong(perfomance, "endLess_score_total", 0);
         endLess_enter_count = Utility.FixJsonDataToInt(perfomance, "endLess_enter_count", 0);//次数
-        endLess_gold_total = Utility.FixJsonDataToInt(perfomance, "endLess_gold_total", 0);
+        endLess_gold_total = Utility.FixJsonDataToLong(perfomance, "endLess_gold_total", 0);
 
         ESpeciesHero fight_Hero_Species = (ESpeciesHero)Utility.FixJsonDataToInt(perfomance, "fight_Hero_Species", 0);
         bool luckDrop_status = Utility.FixJsonDataToBool(perfomance, "luckDrop_status", false);
@@ -1240,6 +1241,7 @@ public class Player : IPersistentData
         item_dic = new Dictionary<EItemType, List<ItemActor>>();
         for (EItemType item_type = EItemType.Gift; item_type >= EItemType.Weapon; item_type--)
         {
+            item_dic[item_type] = new List<ItemActor>();
             int item_count = Utility.FixJsonDataToInt(perfomance, "item_pack_count" + (int)item_type, 0);
             for (int i = 0; i < item_count; i++)
             {
@@ -1267,7 +1269,7 @@ public class Player : IPersistentData
                 {
                     item.ParseBytes(item_json);
                 }
-                if (item.Count > 0) endlessBattle_item_dic.Add(type, item);
+                if (item != null && item.Count > 0) endlessBattle_item_dic.Add(type, item);
             }
         }
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DataTable;
 
 /// <summary>
 /// Waits for all enemy waves to finish spawning before checking whether only the player remains.
@@ -66,7 +65,7 @@ public class PurgareBattle : BaseBattle
         {
             case EBattleStep.Start_UI_Perform:
                 {
-                    SingletonUI<ui.UIBattle>.Instance.ShowLevel(() =>
+                    SingletonUI<UIBattle>.Instance.ShowLevel(() =>
                     {
                         StartBattleStep(EBattleStep.Start_Actor_Perform);
                     });

@@ -197,6 +197,10 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
     {
     }
 
+    public void CheckMainTask(EMainTaskType _type, int _value) { CheckMainTask(_type, new ArrayList() { _value }); }
+    public void CheckDailyTask(EDailyTaskType _type, int _value) { CheckDailyTask(_type, new ArrayList() { _value }); }
+    public void CheckAchievement(EAchievementType _type, int _value) { CheckAchievement(_type, new ArrayList() { _value }); }
+
     public void CheckTask(ETaskType _task_type, int _group_type, ArrayList _arr_data)
     {
         if (!task_dic.ContainsKey(_task_type))
@@ -958,7 +962,7 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
                         // list.
                         if (_task_list[i].SmallType == (int)_small_type)
                         {
-                            _task_list[i].InitSetValue(TaskData.Enum_TaskState.finish, 0, _condition_list);
+                            _task_list[i].InitSetValue(TaskData.Enum_TaskState.normal, 0, _condition_list);
                         }
                     }
                 }

@@ -398,10 +398,10 @@ public class UIBattle : SingletonUI<UIBattle>
 		
 
 		float _rate = _blood/_max_blood;
-		GameObject _show_obj = mono.image_tutorial_invincible.gameObject;
-		if(_show_obj==null){
+		if(mono.image_tutorial_invincible==null){
 			return;
 		}
+		GameObject _show_obj = mono.image_tutorial_invincible.gameObject;
 		// The low-health hint shows only in protected guide levels, at or below 20% health, e.g.
 		// 20 of 100.
 		if(Singleton<GuideManager>.Instance.IsCurGuideProtectLevel())

@@ -1,7 +1,5 @@
-using Data;
 using UnityEngine;
 using UnityEngine.UI;
-using MobaProtocol.Protocol.RequestInterface;
 
 public class UIBuySweepCard : SingletonUI<UIBuySweepCard>
 {

@@ -1,9 +1,7 @@
-using Data;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
-using MobaProtocol.Protocol.RequestInterface;
 
 public class UIChestReward : SingletonUI<UIChestReward>
 {

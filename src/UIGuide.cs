@@ -176,7 +176,10 @@ public class UIGuide : MonoBehaviour
                 break;
         }
 
-        ui_data.SetValue(array_button, array_Text, array_transform, array_image, array_gameObj);
+        if (ui_data != null)
+        {
+            ui_data.SetValue(array_button, array_Text, array_transform, array_image, array_gameObj);
+        }
     }
 
     /// <summary>
@@ -1151,9 +1154,9 @@ public class UIGuide : MonoBehaviour
                     OnClick_NextStep();
                 });
 
-                // This step advances either on tap or after three scaled seconds, whichever comes
-                // first.
-                StartWaitSecond(3, false, () =>
+                // This step advances either on tap or after three real seconds, whichever comes
+                // first; the battle is still paused here.
+                StartWaitSecond(3, true, () =>
                     {
                         ReclaimPanelDialog(_dialog_obj);
                         _data.panel_02.gameObject.SetActive(false);
@@ -1284,7 +1287,6 @@ public class UIGuide : MonoBehaviour
                                 {
                                     SingletonUI<UIPlane>.Instance.OpenGuide(UIPlane.EGuideOperationType.InstallAndSelect, () =>
                                         {
-                                            ReclaimPanelDialog(_dialog_obj);
                                             _data.panel_02.gameObject.SetActive(false);
                                             OnClick_NextStep();
                                         });
@@ -1385,7 +1387,7 @@ public class UIGuide : MonoBehaviour
                             ReclaimPanelDialog(_dialog_obj);
                             _data.panel_07.gameObject.SetActive(false);
                             OnClick_NextStep();
-                        });
+                        }, -1);
                 }
                 break;
             case 8:
@@ -1993,7 +1995,7 @@ public class UIGuide : MonoBehaviour
                             ReclaimPanelDialog(_dialog_obj);
                             _data.panel_07.gameObject.SetActive(false);
                             OnClick_NextStep();
-                        });
+                        }, -1);
                 }
                 // Step 7 registers the plane select callback at once, but shows its panel after
                 // 0.3 seconds, when the dimmer lets taps through to the plane.
@@ -2299,7 +2301,6 @@ public class UIGuide : MonoBehaviour
                             {
                                 SingletonUI<UIPlane>.Instance.OpenGuide(UIPlane.EGuideOperationType.Install, () =>
                                     {
-                                        ReclaimPanelDialog(_dialog_obj);
                                         _data.panel_06.gameObject.SetActive(false);
                                         // Install completes for slot 1 only.
                                         OnClick_NextStep();
@@ -2978,7 +2979,7 @@ public class UIGuide : MonoBehaviour
                         AddButtonListen(_data.button_dialog_01, () =>
                             {
                                 ReclaimPanelDialog(_dialog_obj);
-                                _data.panel_01.gameObject.SetActive(false);
+                                _data.panel_02.gameObject.SetActive(false);
                                 OnClick_NextStep();
                             });
                     });
@@ -3353,7 +3354,7 @@ public class UIGuide : MonoBehaviour
                 StartWaitSecond(GetPanelTransitionTime(EN_TransitionType.AsSoon), false, () =>
                     {
                         string _text = CSVHelper.GetText(ETextType.Text_Guide_UnlockEndless);
-                        SetPanelDialog(_data.panel_dialog_01, _text, true);
+                        _dialog_obj = SetPanelDialog(_data.panel_dialog_01, _text, true);
                         Button _button_endless = CloneBtn(SingletonUI<UIWorldMain>.Instance.Mono.button_endless, _data.node_btn_endless, () =>
                             {
                                 ReclaimPanelDialog(_dialog_obj);

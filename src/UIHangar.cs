@@ -86,9 +86,9 @@ public class UIHangar : SingletonUI<UIHangar> {
 
 		for (int i = 0; i < mono.array_attribute.Length; i++) {
 			mono.array_attribute[i].Init(ClickAddLv);
-			// Only the item at index 3 gets the callback, so the content-shown animation hook
-			// fires once, from the fourth item; with fewer than four items it never fires.
-			UIUtility.TweenScrollItem(EUIAppearType.PopUp, mono.array_attribute[i].GetComponent<RectTransform>(), i, 4, 0.4f, 0.25f, 2f, 0.05f, i == 3 ? callback : null);
+			// Only the last item gets the callback, so the content-shown animation hook fires
+			// once, when every row is in.
+			UIUtility.TweenScrollItem(EUIAppearType.PopUp, mono.array_attribute[i].GetComponent<RectTransform>(), i, 4, 0.4f, 0.25f, 2f, 0.05f, i == mono.array_attribute.Length - 1 ? callback : null);
 		}
 
 		Register(mono.button_close, ClickClose);
@@ -156,9 +156,9 @@ public class UIHangar : SingletonUI<UIHangar> {
 				mono.text_before_value.text = _before_value.ToString();
 				mono.text_after_value.text = _after_value.ToString();
 			} else {
-				mono.text_before_value.text = string.Format("{0}s", _before_value);
-				// Only the new shield value is divided by 1000 (table in milliseconds); the
-				// current value is shown as stored, e.g. 3000 in the table becomes "3s".
+				// The shield is kept in milliseconds and both values are shown in seconds, e.g.
+				// 3000 in the table becomes "3s".
+				mono.text_before_value.text = string.Format("{0}s", _before_value / 1000.0f);
 				mono.text_after_value.text = string.Format("{0}s", _after_value / 1000.0f);
 			}
 			mono.text_money3.text = _hero.GetAttributeHanger(_type).cost.ToString();
@@ -174,6 +174,8 @@ public class UIHangar : SingletonUI<UIHangar> {
 				mono.panel_twice_confirm.SetActive(_active);
 			}
 			CheckUIAniCallBack(_active ? EN_UIANIWhen.ui_menu_upgrade_ask_show : EN_UIANIWhen.ui_menu_upgrade_ask_close);
+			// The guide waits for the confirm panel under the second-panel names.
+			CheckUIAniCallBack(_active ? EN_UIANIWhen.ui_second_panel_show : EN_UIANIWhen.ui_second_panel_hide);
 		});
 	}
 	#endregion

@@ -90,6 +90,7 @@ public class UIItemInfo : SingletonUI<UIItemInfo> {
 		SetBgActive();
 		mono.panel_info.gameObject.SetActive(false);
 		Register(mono.button_close, ClickClose);
+		Register(mono.button_detail, ClickDetail);
 	}
 
 	public void Init(ItemActor _item, Vector3 _pos) {

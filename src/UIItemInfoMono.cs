@@ -7,6 +7,8 @@ using UnityEngine.UI;
 public class UIItemInfoMono : UIMono {
 	public Button button_close;
 
+	public Button button_detail;
+
 	public Lib_Item lib_item;
 
 	public RectTransform panel_info;

@@ -1,5 +1,4 @@
 using LorbeVik;
-using LorbeVik.Data;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -110,6 +109,8 @@ public class UILevel : SingletonUI<UILevel>
         gamepad_agent.Init();
 
         level_data_manager = Singleton<LevelDataManager>.Instance;
+        // The mode outlives the window; a chapter mode is picked afresh below so its first page is built.
+        if (level_data_manager.LevelType != ELevelType.Endless) level_data_manager.SetLevelMode(ELevelType.None);
         mono.button_test.gameObject.SetActive(false);
         RefreshWatchAd();
         LoadUIEffect();
@@ -536,13 +537,14 @@ public class UILevel : SingletonUI<UILevel>
     {
         // Endless has no chapter page; only the panels are swapped.
         level_data_manager.SetLevelMode(ELevelType.Endless);
+        current_select_mode_btn = null;
         SetEndlessModeActive(true);
     }
 
     void SelectMode(ELevelType _type,Button _btn)
     {
         // Repeated taps on the selected mode button do nothing.
-        if (_btn.gameObject == current_select_mode_btn)
+        if (_btn == current_select_mode_btn)
             return;
         level_data_manager.SetLevelMode(_type);
         current_select_mode_btn = _btn;
@@ -692,8 +694,8 @@ public class UILevel : SingletonUI<UILevel>
 
         if (lib_endless == null)
             lib_endless = new List<Lib_Endless>();
-        else
-            lib_endless.Clear();
+        else // each mode switch builds the items again, so the old ones go first
+        { lib_endless.ForEach(_lib => Object.Destroy(_lib.gameObject)); lib_endless.Clear(); }
         //设置背景大小
         Vector2 _container_size = mono.image_endless_bg.GetComponent<RectTransform>().sizeDelta;
         // The endless panel holds two items per row, each row _lab_height tall, plus a _top_height

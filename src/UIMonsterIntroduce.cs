@@ -70,7 +70,7 @@ public class UIMonsterIntroduce : SingletonUI<UIMonsterIntroduce> {
 	/// 初始化
 	private void Init() {
 		// Game stays paused until WaitTimeClose ends; closing another way would leave it paused.
-		Global.CurBattle.PauseGame();
+		Global.CurBattle.PauseGame(true);
 	}
 
 	/// 激活状态下的初始化
@@ -138,7 +138,7 @@ public class UIMonsterIntroduce : SingletonUI<UIMonsterIntroduce> {
 
 		Global.CurBattle.Scene.CamearController.OpenFollow();
 		Global.CurBattle.PauseGame(false);
-		GuideManager.Instance.CheckGuide(EGuideCheckWhen.Battle_MonsterIntroduceOver, _monster);
+		GuideManager.Instance.CheckGuide(EGuideCheckWhen.Battle_MonsterIntroduceOver, CSVMonster.GetMonster(_monster.monster_id, 0));
 		Close();
 	}
 

@@ -156,8 +156,8 @@ public class UIOwnItem : SingletonUI<UIOwnItem>
         var maskBtn = maskObj.GetComponent<UnityEngine.UI.Button>();
         if (maskBtn != null)
         {
-            // A listener is added on every refresh, so repeated refreshes make the mask call
-            // ClickConfirm more than once per click.
+            // Removed first, so repeated refreshes leave one listener and a tap confirms once.
+            maskBtn.onClick.RemoveListener(ClickConfirm);
             maskBtn.onClick.AddListener(ClickConfirm);
         }
     }

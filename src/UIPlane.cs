@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CSVProto;
 using LorbeVik;
-using LorbeVik.Mono;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -70,6 +68,7 @@ public class UIPlane : SingletonUI<UIPlane>
             Singleton<InputManager>.Instance.EventTouchMove += TouchMove;
             Singleton<InputManager>.Instance.EventTouchUp += TouchUp;
             Singleton<EventManager>.Instance.RemoveAllWeaponResult += RemoveAllWeaponResult;
+            Singleton<EventManager>.Instance.RemoveWeaponResult += RemoveWeaponResult;
             Singleton<EventManager>.Instance.ResolveWeaponResult += RemoveWeaponResult;
             Singleton<EventManager>.Instance.RefreshJumpGuide += RefreshJumpGuide;
             Singleton<EventManager>.Instance.OpenEquipMainPanel += SetTipsText;
@@ -80,6 +79,7 @@ public class UIPlane : SingletonUI<UIPlane>
             Singleton<InputManager>.Instance.EventTouchMove -= TouchMove;
             Singleton<InputManager>.Instance.EventTouchUp -= TouchUp;
             Singleton<EventManager>.Instance.RemoveAllWeaponResult -= RemoveAllWeaponResult;
+            Singleton<EventManager>.Instance.RemoveWeaponResult -= RemoveWeaponResult;
             Singleton<EventManager>.Instance.ResolveWeaponResult -= RemoveWeaponResult;
             Singleton<EventManager>.Instance.RefreshJumpGuide -= RefreshJumpGuide;
             Singleton<EventManager>.Instance.OpenEquipMainPanel -= SetTipsText;

@@ -1,5 +1,4 @@
 using LitJson;
-using Mono_Game.AssetBundle;
 using System;
 using System.Collections;
 using UnityEngine;

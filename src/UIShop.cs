@@ -234,6 +234,12 @@ public class UIShop : SingletonUI<UIShop>
 
     private void ClickSecretShop()
     {
+        if (cur_panel == mono.panel_secret_shop)
+        {
+            return;
+        }
+        SwitchPanel(mono.panel_secret_shop, mono.button_secret_shop);
+        RefreshPanel(secret_good_list, mono.image_secret_scroll_bg, secret_bg_start_size);
     }
 
     private void ClickGift()
@@ -285,9 +291,8 @@ public class UIShop : SingletonUI<UIShop>
         if (_lib_list == null)
             return;
 
-        // Integer division counts full rows only: 5 goods give 5/2 = 2 rows, 276 high, so an odd
-        // last item is not counted.
-        float _total_high = cell_heigh * (_lib_list.Count / 2);
+        // Two goods a row, a last odd one on a row of its own: 5 goods give 3 rows, 414 high.
+        float _total_high = cell_heigh * ((_lib_list.Count + 1) / 2);
         if (_total_high > _start_size.y)
         {
             _scroll_bg.GetComponent<RectTransform>().sizeDelta = new Vector2(_start_size.x, _total_high);

@@ -3,7 +3,6 @@ using LorbeVik;
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using ST;
 
 /// <summary>
 /// @class UIUtility

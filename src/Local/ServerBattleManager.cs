@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.GUI.BattleGUI;
-using Assets.Scripts.Net;
 using LorbeVik;
 
 namespace Local

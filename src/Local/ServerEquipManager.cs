@@ -145,6 +145,7 @@ namespace Local
             {
                 player.FightHero.RemoveItemData(_item_actor);
                 Singleton<EventManager>.Instance.NotifyRefreshPlayerInfo();
+                Singleton<EventManager>.Instance.NotifyRefreshPackPanel();
             }
         }
 

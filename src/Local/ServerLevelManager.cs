@@ -238,17 +238,17 @@ public class ServerLevelManager : Singleton<ServerLevelManager>
             return;
         }
 
-        // 扣体力
-        if (!player.ChangeEnegry(-_level.Energy))
-        {
-            Singleton<ServerPlayerManager>.Instance.NotEnoughEnergy();
-            return;
-        }
-
         // 扣一张扫荡卡
         ItemActor sweepCard = player.GetItem(540101);
         if (sweepCard == null)
         {
+            return;
+        }
+
+        // 扣体力
+        if (!player.ChangeEnegry(-_level.Energy))
+        {
+            Singleton<ServerPlayerManager>.Instance.NotEnoughEnergy();
             return;
         }
         player.RemoveItem(sweepCard);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ST;
 using LorbeVik;
 
 namespace Local
@@ -61,9 +60,8 @@ namespace Local
                 return false;
             }
 
-            // The balance changes with no lower bound checked here; callers that spend do their
-            // own balance check first.
-            player.ChangeMoney1(_value);
+            // A spend the balance cannot cover is refused and counts nothing.
+            if (!player.ChangeMoney1(_value)) return false;
 
             if (_value < 0)
             {

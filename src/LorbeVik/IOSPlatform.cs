@@ -1,6 +1,5 @@
 using LorbeVik;
 using LitJson;
-using OpenTalk;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

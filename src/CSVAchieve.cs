@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Row of achieve.csv: one achievement, grouped with the others of its task_id (part_id 0 is the
+/// group's main entry). Keyed by id; a reload updates existing objects in place and drops rows no
+/// longer in the file.
+/// </summary>
+public class CSVAchieve
+{
+	/// <summary>
+	/// True only for rows seen in the current Load; entries left false are removed when it ends.
+	/// </summary>
+	private bool _isRefresh;
+
+	public int id;
+
+	public int task_id;
+
+	public int part_id;
+
+	public string name;
+
+	public string describe;
+
+	public string icon;
+
+	public int icon_asset;
+
+	public int sort_index;
+
+	public string reward_item;
+
+	public int task_type;
+
+	public string task_info;
+
+	public static Dictionary<ulong, CSVAchieve> data_list = new Dictionary<ulong, CSVAchieve>();
+
+	public static string Name()
+	{
+		return "achieve.csv";
+	}
+
+	public static string Path()
+	{
+		return CSVHelper.Combine(CSVAchieve.Name());
+	}
+
+	private static CSVAchieve Get(ulong key)
+	{
+		CSVAchieve result = null;
+		if (CSVAchieve.data_list.TryGetValue(key, out result))
+		{
+			return result;
+		}
+		return null;
+	}
+
+	public static CSVAchieve GetAchieve(int id)
+	{
+		ulong key = CSVHelper.GetKey(new object[]
+		{
+			id
+		});
+		return CSVAchieve.Get(key);
+	}
+
+	/// <summary>
+	/// Returns false only for missing bytes; a parse failure is logged and still returns true.
+	/// </summary>
+	public static bool Load()
+	{
+		byte[] bytes = CSVHelper.GetBytes(CSVAchieve.Path());
+		if (bytes == null)
+		{
+			Debug.LogError("Load ERROR, data is null");
+			return false;
+		}
+		return CSVAchieve.Load(bytes);
+	}
+
+	/// <summary>
+	/// Skips the header, then parses rows by column position. A row with too few cells or a
+	/// non-numeric cell ends parsing, and the prune that follows removes every key not reached.
+	/// </summary>
+	public static bool Load(byte[] data)
+	{
+		MemoryStream stream = new MemoryStream(data);
+		StreamReader streamReader = null;
+		try
+		{
+			streamReader = new StreamReader(stream, Encoding.UTF8);
+			streamReader.ReadLine();
+			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			{
+				string[] array = text.Trim().Split(new char[]
+				{
+					'|'
+				});
+				int num = 0;
+				CSVAchieve cSVAchieve = new CSVAchieve();
+				cSVAchieve._isRefresh = true;
+				cSVAchieve.id = Convert.ToInt32(array[num++]);
+				cSVAchieve.task_id = Convert.ToInt32(array[num++]);
+				cSVAchieve.part_id = Convert.ToInt32(array[num++]);
+				cSVAchieve.name = CSVHelper.GetLanguageValue("achieve", array[num++]);
+				cSVAchieve.describe = CSVHelper.GetLanguageValue("achieve", array[num++]);
+				cSVAchieve.icon = array[num++].Trim().Replace("\\n", "\n");
+				cSVAchieve.icon_asset = Convert.ToInt32(array[num++]);
+				cSVAchieve.sort_index = Convert.ToInt32(array[num++]);
+				cSVAchieve.reward_item = array[num++].Trim().Replace("\\n", "\n");
+				cSVAchieve.task_type = Convert.ToInt32(array[num++]);
+				cSVAchieve.task_info = array[num++].Trim().Replace("\\n", "\n");
+				ulong key = CSVHelper.GetKey(new object[]
+				{
+					cSVAchieve.id
+				});
+				// Updates in place so that references to the old object follow the reload.
+				if (!CSVAchieve.data_list.ContainsKey(key))
+				{
+					CSVAchieve.data_list.Add(key, cSVAchieve);
+				}
+				else
+				{
+					CSVAchieve cSVAchieve2 = null;
+					CSVAchieve.data_list.TryGetValue(key, out cSVAchieve2);
+					if (cSVAchieve2 == null)
+					{
+						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
+					}
+					else
+					{
+						cSVAchieve2.CloneData(cSVAchieve);
+					}
+				}
+			}
+			streamReader.Close();
+			streamReader.Dispose();
+		}
+		catch (Exception ex)
+		{
+			Debug.LogError("CSVAchieve.Load error failed");
+			Debug.LogError(ex.Message);
+			streamReader.Close();
+			streamReader.Dispose();
+		}
+		// Removal is deferred to a second pass because the dictionary cannot be modified while it
+		// is enumerated.
+		List<ulong> list = new List<ulong>();
+		foreach (KeyValuePair<ulong, CSVAchieve> current in CSVAchieve.data_list)
+		{
+			if (current.Value != null && current.Value._isRefresh)
+			{
+				current.Value._isRefresh = false;
+			}
+			else
+			{
+				list.Add(current.Key);
+			}
+		}
+		for (int i = 0; i < list.Count; i++)
+		{
+			CSVAchieve.data_list.Remove(list[i]);
+		}
+		return true;
+	}
+
+	private void CloneData(CSVAchieve baseTable)
+	{
+		this._isRefresh = baseTable._isRefresh;
+		this.id = baseTable.id;
+		this.task_id = baseTable.task_id;
+		this.part_id = baseTable.part_id;
+		this.name = baseTable.name;
+		this.describe = baseTable.describe;
+		this.icon = baseTable.icon;
+		this.icon_asset = baseTable.icon_asset;
+		this.sort_index = baseTable.sort_index;
+		this.reward_item = baseTable.reward_item;
+		this.task_type = baseTable.task_type;
+		this.task_info = baseTable.task_info;
+	}
+}

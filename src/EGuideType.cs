@@ -1,0 +1,36 @@
+/// <summary>
+/// The tutorial overlays. The name also picks the prefab UI/Prefab/Guide/Guide_&lt;name&gt;.
+/// </summary>
+public enum EGuideType
+{
+    None,
+    FirstEnterBattle,
+    PlaneHurtIntroduce,
+    BattleRotateWeapon,
+    Sheild,
+    GetExplodeGun,
+    WatchArsenal,
+    GetGem,
+    InlayGem,
+    BattleResultExit,
+    BattleResultBack,
+    IntensifyWeapon,
+    GetLaser,
+    AddPunch,
+    InlaySecondWeaponGem,
+    EnterNormalBattle,
+    LevelTacticsAdjust,
+    AdjustWeaponDirection,
+    IntensifyPlane,
+    EnterBossLevel,
+    Task,
+    AdvancedWeapon,
+    ResolveWeapon,
+    CompoundSameGem,
+    EnterEndlessLevel,
+    ContinueBattle,
+    UnlockEndless,
+    UnlockEliteLevel,
+    UnlockPurgatoryLevel,
+    BattleSceneIntroduce,
+}

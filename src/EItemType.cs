@@ -1,0 +1,12 @@
+/// <summary>
+/// Item kind (item.csv big_type). Weapon is the lowest and Gift the highest of a contiguous range; the pack's tab is (int)type - 2.
+/// </summary>
+public enum EItemType
+{
+    None = 0,
+    Weapon = 1,
+    Gem = 2,
+    Stuff = 3,
+    Consumable = 4,
+    Gift = 5,
+}

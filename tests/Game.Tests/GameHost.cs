@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Reflection;
+using LorbeVik;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the host does, on a fresh stand-in and fresh game singletons, with its own save
+/// folder, and drives it frame by frame.
+/// </summary>
+public static class GameHost
+{
+    public static string SaveDir { get; private set; }
+
+    /// <summary>
+    /// A new start of the program; the save folder is kept when given, as after a restart.
+    /// </summary>
+    public static void Boot(string _save_dir = null)
+    {
+        ResetGameStatics();
+        PlayerLoop.Reset();
+        SaveDir = _save_dir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        PlayerLoop.Init(Path.Combine(AppContext.BaseDirectory, "Resources"), SaveDir);
+        new GameObject("Main").AddComponent<Main>();
+    }
+
+    public static void Run(float _seconds)
+    {
+        PlayerLoop.Run(_seconds);
+    }
+
+    /// <summary>
+    /// Runs frames until the condition holds, failing after the given seconds.
+    /// </summary>
+    public static void RunUntil(Func<bool> _condition, float _max_seconds = 30f)
+    {
+        for (float t = 0; t < _max_seconds; t += PlayerLoop.FrameTime)
+        {
+            if (_condition())
+            {
+                return;
+            }
+            PlayerLoop.Tick(PlayerLoop.FrameTime);
+        }
+        Assert.True(_condition(), "condition not reached in " + _max_seconds + " s");
+    }
+
+    public static StateManager.StateDefine State
+    {
+        get { return Singleton<StateManager>.Instance.GetStateType(); }
+    }
+
+    public static bool IsSettled
+    {
+        get { return !Singleton<StateTransform>.Instance.IsTransforming; }
+    }
+
+    /// <summary>
+    /// Presses the active button of that name as a tap does.
+    /// </summary>
+    public static void Press(string _name)
+    {
+        foreach (Button _button in UnityEngine.Object.FindObjectsOfType<Button>())
+        {
+            if (_button.name == _name && _button.isActiveAndEnabled)
+            {
+                _button.onClick.Invoke();
+                return;
+            }
+        }
+        Assert.Fail("no active button " + _name);
+    }
+
+    /// <summary>
+    /// Clears every game singleton and the globals, as a new process would have them.
+    /// </summary>
+    private static void ResetGameStatics()
+    {
+        Assembly _game = typeof(Main).Assembly;
+        foreach (Type _type in _game.GetTypes())
+        {
+            for (Type _base = _type.BaseType; _base != null; _base = _base.BaseType)
+            {
+                if (!_base.IsGenericType)
+                {
+                    continue;
+                }
+                Type _def = _base.GetGenericTypeDefinition();
+                if (_def == typeof(Singleton<>) || _def == typeof(SingletonMono<>) || _def == typeof(SingletonUI<>))
+                {
+                    FieldInfo _field = _base.GetField("ms_instance", BindingFlags.Static | BindingFlags.NonPublic);
+                    _field.SetValue(null, null);
+                }
+            }
+        }
+        foreach (string _name in new[] { "main", "main_camera", "my_player", "g_battle" })
+        {
+            typeof(Global).GetField(_name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+    }
+}
