@@ -28,6 +28,35 @@ public static class GameHost
         new GameObject("Main").AddComponent<Main>();
     }
 
+    /// <summary>
+    /// A start that ends on the world screen: a new save first runs the login tutorial into the
+    /// opening; there the player skips all tutorials (as the skip button does), the game is saved
+    /// and started again, and the login goes on to the world.
+    /// </summary>
+    public static void BootToWorld(string _save_dir = null)
+    {
+        Boot(_save_dir);
+        RunUntil(() => IsSettled && (State == StateManager.StateDefine.OPENNING || State == StateManager.StateDefine.STATE_WORLD));
+        if (State == StateManager.StateDefine.OPENNING)
+        {
+            Singleton<GuideManager>.Instance.JumpAllGuide();
+            SaveManager.Instance.Save();
+            Boot(SaveDir);
+            RunUntil(() => IsSettled && State == StateManager.StateDefine.STATE_WORLD);
+        }
+        RunUntil(() => SingletonUI<UIWorldMain>.Instance != null && SingletonUI<UIPlayerBar>.Instance != null);
+    }
+
+    /// <summary>
+    /// The program stops (saving as the app does when it closes) and starts again on the same save.
+    /// </summary>
+    public static void Restart()
+    {
+        UnityEngine.Application.Quit();
+        PlayerLoop.Tick(PlayerLoop.FrameTime);
+        BootToWorld(SaveDir);
+    }
+
     public static void Run(float _seconds)
     {
         PlayerLoop.Run(_seconds);
