@@ -267,8 +267,7 @@ public class BattleHero : BattleActor
     }
 
     /// <summary>
-    /// Back to life with full HP where it fell, moving again; the revive offer paused the game,
-    /// so the game goes on.
+    /// Back to life with full HP where it fell, moving again (the revive offer resumes the game).
     /// </summary>
     public void ReviveHero()
     {
@@ -278,7 +277,6 @@ public class BattleHero : BattleActor
         controller.Play("Idle");
         agent_state.ChangeStateMove(TransformAgent.position);
         Singleton<BattleEventManager>.Instance.NotifyRefreshBattlePlayerInfo();
-        Global.CurBattle.PauseGame(false);
     }
     #endregion
 

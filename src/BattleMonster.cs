@@ -277,6 +277,17 @@ public class BattleMonster : BattleActor
         }
 
         GameTool.MakeBoomEffect(_pos, true, false, Utility.Random(0, 100) < table.dead_eff_rate ? table.dead_eff_id : 0);
+        // The fall of a normal, elite or boss monster (types 1..3) is marked with its word, and
+        // the monster's shake.csv row shakes the camera.
+        if (table.type >= 1 && table.type <= Type_Boss && SingletonUI<UIBattle>.Instance != null)
+        {
+            SingletonUI<UIBattle>.Instance.InitBoomWord((EBoomWordType)(table.type - 1), IsBoss ? EBoomWordAniType.Pop : EBoomWordAniType.Rise, _pos);
+        }
+        CSVShake _shake = CSVShake.GetShake(table.shake_id);
+        if (_shake != null && _battle.Scene != null && _battle.Scene.CamearController != null)
+        {
+            _battle.Scene.CamearController.Shake(_shake);
+        }
         SingletonMono<AudioManager>.Instance.PlaySound(table.sound_ID > 0 ? (EAudioClip)table.sound_ID : EAudioClip.sound_monster_dead);
 
         // dead_ani_type 1 plays the death animation for a second before the monster goes.

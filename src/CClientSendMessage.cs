@@ -10,7 +10,6 @@ public class CClientSendMessage : Singleton<CClientSendMessage>
     #region Login
     public void SendLogin()
     {
-        Singleton<ServerLoginManager>.Instance.HandlerInitLanguage();
         Singleton<ServerLoginManager>.Instance.HandlerCreatePlayer();
     }
     #endregion

@@ -15,6 +15,9 @@ public class CameraFollowControl : MonoBehaviour
     private Camera follow_camera;
     private Vector3 start_pos;
     private bool is_follow = false;
+    private CSVShake shake;
+    private float shake_time;
+    private Vector3 shake_offset;
 
     void Awake()
     {
@@ -32,6 +35,16 @@ public class CameraFollowControl : MonoBehaviour
     public void StopFollow()
     {
         is_follow = false;
+    }
+
+    /// <summary>
+    /// Shakes the camera for the row's time (ms): it swings speed times a second, from max units
+    /// off its place down to min.
+    /// </summary>
+    public void Shake(CSVShake _shake)
+    {
+        shake = _shake;
+        shake_time = 0f;
     }
 
     /// <summary>
@@ -62,6 +75,8 @@ public class CameraFollowControl : MonoBehaviour
 
     void LateUpdate()
     {
+        transform.position -= shake_offset;
+        shake_offset = Vector3.zero;
         if (is_follow)
         {
             Transform _target = GetTarget();
@@ -71,6 +86,21 @@ public class CameraFollowControl : MonoBehaviour
                 float _rate = Mathf.Clamp01(follow_speed * Time.deltaTime);
                 _pos.y += (GetFollowY(_target) - _pos.y) * _rate;
                 transform.position = _pos;
+            }
+        }
+        if (shake != null)
+        {
+            shake_time += Time.deltaTime;
+            float _rate = shake.time > 0 ? shake_time * 1000f / shake.time : 1f;
+            if (_rate >= 1f)
+            {
+                shake = null;
+            }
+            else
+            {
+                float _phase = shake_time * shake.speed * 2f * Mathf.PI;
+                shake_offset = new Vector3(Mathf.Sin(_phase), Mathf.Cos(_phase * 2f), 0f) * Mathf.Lerp(shake.max, shake.min, _rate);
+                transform.position += shake_offset;
             }
         }
         UpdateCameraArea();

@@ -1,45 +1,10 @@
-using UnityEngine;
-
 /// <summary>
 /// The smoke the hero gives off when it starts to fight after the opening talk: shown for durtion seconds each time it is played.
 /// </summary>
-public class HeroStartFight : MonoBehaviour
+public class HeroStartFight : HeroWhiff
 {
-    public float durtion = 1f;
-    public GameObject effect_go;
-
-    private float left_time;
-
-    void Awake()
-    {
-        if (effect_go != null)
-        {
-            effect_go.SetActive(false);
-        }
-    }
-
     public void PlayEffect()
     {
-        if (effect_go == null)
-        {
-            return;
-        }
-        // Playing again while shown starts the time over.
-        effect_go.SetActive(false);
-        effect_go.SetActive(true);
-        left_time = durtion;
-    }
-
-    void Update()
-    {
-        if (effect_go == null || !effect_go.activeSelf)
-        {
-            return;
-        }
-        left_time -= Time.deltaTime;
-        if (left_time <= 0f)
-        {
-            effect_go.SetActive(false);
-        }
+        Play();
     }
 }

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The hero's jet puff: shown for durtion seconds each time it is played.
+/// The hero's jet puff, and the base of its other short effects: shown for durtion seconds each time
+/// it is played.
 /// </summary>
 public class HeroWhiff : MonoBehaviour
 {

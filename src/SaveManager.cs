@@ -6,9 +6,14 @@ using UnityEngine;
 /// </summary>
 public class SaveManager : Singleton<SaveManager>
 {
+    /// <summary>
+    /// Also reads the saved language: the login screen's logo, the platform and the tables that
+    /// translate while they load all come after this.
+    /// </summary>
     public void Init()
     {
         Directory.CreateDirectory(Application.persistentDataPath);
+        Singleton<Local.ServerLoginManager>.Instance.HandlerInitLanguage();
     }
 
     public void Save()

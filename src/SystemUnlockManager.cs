@@ -5,6 +5,34 @@
 /// </summary>
 public class SystemUnlockManager : Singleton<SystemUnlockManager>
 {
+    private System.Collections.Generic.List<int> known_unlock_list;
+
+    /// <summary>
+    /// One system that has opened since it was last asked, or null; the first call only notes the
+    /// systems open already, so just those opened during play are told.
+    /// </summary>
+    public CSVSystem_unlock TakeNewUnlock()
+    {
+        bool _first = known_unlock_list == null;
+        if (_first)
+        {
+            known_unlock_list = new System.Collections.Generic.List<int>();
+        }
+        foreach (CSVSystem_unlock _table in CSVSystem_unlock.data_list.Values)
+        {
+            if (known_unlock_list.Contains(_table.type) || !IsUnlock(_table))
+            {
+                continue;
+            }
+            known_unlock_list.Add(_table.type);
+            if (!_first)
+            {
+                return _table;
+            }
+        }
+        return null;
+    }
+
     public SystemUnlockStatusData GetSysUnlockStatus(ESystemUnlockType _type)
     {
         return new SystemUnlockStatusData(IsUnlock(CSVSystem_unlock.GetSystem_unlock((int)_type)) ? ESystemUnlockStatusType.UnLock : ESystemUnlockStatusType.Lock);

@@ -628,22 +628,13 @@ public class UIEquipMain : SingletonUI<UIEquipMain>
     }
 
     /// <summary>
-    /// Advancing takes all of its stuff; with any short the tip says so and nothing changes.
+    /// Advancing takes all of its stuff; with any short the server's tip says so and nothing changes.
     /// </summary>
     private void ClickAdvancedConfirm()
     {
         if (select_item == null)
         {
             return;
-        }
-        List<StuffData> _stuff_list = select_item.WeaponData.list_advance_stuff;
-        for (int i = 0; i < _stuff_list.Count; i++)
-        {
-            if (Global.MyPlayer.GetItemNum(_stuff_list[i].id) < _stuff_list[i].num)
-            {
-                Singleton<MessageManager>.Instance.AddTips(CSVHelper.GetText(ETextType.Text_Not_Enough_Stuff));
-                return;
-            }
         }
         CloseAdvancedPanel();
         Singleton<CClientSendMessage>.Instance.SendAdvancedWeapon(select_item);

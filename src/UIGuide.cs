@@ -353,9 +353,9 @@ public class UIGuide : MonoBehaviour
             Singleton<DataCenter>.Instance.IsSaveData = true;
         }
 
-        // Progress is saved only outside a battle or when the battle is ending or waiting, never
-        // mid-fight.
-        if (Global.CurBattle == null || Global.CurBattle.Step == EBattleStep.End || Global.CurBattle.Step == EBattleStep.Wait)
+        // Progress is saved only outside a battle, in one not begun yet (a guide that ends by
+        // entering a level) or when the battle is ending or waiting, never mid-fight.
+        if (Global.CurBattle == null || Global.CurBattle.Step == EBattleStep.None || Global.CurBattle.Step == EBattleStep.End || Global.CurBattle.Step == EBattleStep.Wait)
         {
             Singleton<SaveManager>.Instance.Save();
         }

@@ -194,7 +194,7 @@ public class UIPack : SingletonUI<UIPack>
         else
         {
             lib_pack_itemIntroduce.Refresh(_lib_pack_cell.Item_Actor_List);
-            CheckUIAniCallBack(EN_UIANIWhen.ui_second_panel_show);
+            UIUtility.OpenUI(lib_pack_itemIntroduce.obj_content.transform, EUIAppearType.Expand, true, () => CheckUIAniCallBack(EN_UIANIWhen.ui_second_panel_show));
         }
         select_packCell = _lib_pack_cell;
     }

@@ -1146,6 +1146,7 @@ public class UIPlane : SingletonUI<UIPlane>
         current_plane.RefreshSlotActive(true);
         current_guide_type = EGuideOperationType.None;
         guide_action = null;
+        is_guide_disable_rotate = false;
     }
 
     public void SetGuideDisableRotate(bool _active)

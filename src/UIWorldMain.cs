@@ -46,7 +46,7 @@ public class UIWorldMain : SingletonUI<UIWorldMain>
 
     protected override void DoPanelAniOver(bool _is_open)
     {
-        if (!_is_open)
+        if (!_is_open || ShowNewUnlock())
         {
             return;
         }
@@ -60,6 +60,27 @@ public class UIWorldMain : SingletonUI<UIWorldMain>
         {
             Singleton<UIHandler>.Instance.CreateUI<UINoviceGift, UINoviceGiftMono>(EUIDepth.MainFront);
         }
+    }
+
+    /// <summary>
+    /// A system opened since the world was last shown flies its world button (arg1 of its
+    /// system_unlock.csv row) into place; the opening goes on when it lands. Systems with no button
+    /// here are passed over.
+    /// </summary>
+    private bool ShowNewUnlock()
+    {
+        CSVSystem_unlock _table;
+        while ((_table = Singleton<SystemUnlockManager>.Instance.TakeNewUnlock()) != null)
+        {
+            ButtonUnlockAni _btn = System.Array.Find(mono.GetComponentsInChildren<ButtonUnlockAni>(true), a => a.name == _table.arg1);
+            if (_btn != null)
+            {
+                UINewOptionUnlock _ui = Singleton<UIHandler>.Instance.CreateUI<UINewOptionUnlock, UINewOptionUnlockMono>(EUIDepth.MainFront);
+                _ui.Init(_btn, () => { _ui.Close(); DoPanelAniOver(true); }, null);
+                return true;
+            }
+        }
+        return false;
     }
 
     protected override void DoClose()

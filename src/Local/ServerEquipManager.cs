@@ -349,9 +349,15 @@ namespace Local
             if (_item == null)
                 return;
 
-            UpdateWeaponStatistics(_item, -1);
-
             Player player = Global.MyPlayer;
+
+            if (_item.WeaponData.list_advance_stuff.Exists(a => player.GetItemNum(a.id) < a.num))
+            {
+                Singleton<MessageManager>.Instance.AddTips(CSVHelper.GetText(ETextType.Text_Not_Enough_Stuff));
+                return;
+            }
+
+            UpdateWeaponStatistics(_item, -1);
 
             for (int i = 0; i < _item.WeaponData.list_advance_stuff.Count; i++)
             {

@@ -1,3 +1,7 @@
+using System.IO;
+using System.Text;
+using LitJson;
+using Local;
 using Xunit;
 
 public class LoginTests
@@ -8,5 +12,50 @@ public class LoginTests
         GameHost.BootToWorld();
         Assert.NotNull(Global.MyPlayer);
         Assert.True(SingletonUI<UIWorldMain>.Instance.Visible);
+    }
+
+    [Fact]
+    public void AChangedBalanceIsSavedAndReadBackAfterARestart()
+    {
+        GameHost.BootToWorld();
+        int _gems = Global.MyPlayer.Money1;
+        int _gold = Global.MyPlayer.Money3;
+        Singleton<ServerPlayerManager>.Instance.HandleChangeMoney1(50);
+        // A gem change writes the save at once.
+        JsonData _saved = JsonMapper.ToObject(File.ReadAllText(Singleton<PersistentData>.Instance.SavePath));
+        Assert.Equal(_gems + 50, (int)_saved["PlayerData"]["money1"]);
+
+        Singleton<ServerPlayerManager>.Instance.HandleChangeMoney3(-300);
+        GameHost.Restart();
+        Assert.Equal(_gems + 50, Global.MyPlayer.Money1);
+        Assert.Equal(_gold - 300, Global.MyPlayer.Money3);
+        Assert.Equal((_gold - 300).ToString(), ((UIPlayerBarMono)SingletonUI<UIPlayerBar>.Instance.GetUIMono()).text_money3.text);
+    }
+
+    [Fact]
+    public void TablesLoadInTheSavedLanguage()
+    {
+        GameHost.BootToWorld();
+        Singleton<LanguageManager>.Instance.Language = ELanguageType.ZH_Hant;
+        GameHost.Restart();
+        Assert.Equal("金幣不足。", CSVHelper.GetText(ETextType.Text_Not_Enough_Gold));
+
+        Singleton<LanguageManager>.Instance.Language = ELanguageType.English;
+        Assert.Equal("Endless Mode", CSVHelper.GetLanguageValue("text", " Endless "));
+        // Only the row of the cell's own table translates it; an untranslated cell stays as it is.
+        Assert.Equal("Chapter 1: Desert", CSVHelper.GetLanguageValue("text", "Chapter 1: Desert"));
+    }
+
+    [Fact]
+    public void ABrokenRowStopsTheTableLoad()
+    {
+        GameHost.Boot();
+        CSVText.Load(Encoding.UTF8.GetBytes("id|text\n1|One\n2|Two\n"));
+        CSVText.Load(Encoding.UTF8.GetBytes("id|text\n1|Uno\nx|Broken\n3|Tres\n"));
+        Assert.Equal("Uno", CSVText.GetText(1).text);
+        // Nothing after the broken row is read, and rows not read again are dropped.
+        Assert.Null(CSVText.GetText(3));
+        Assert.Null(CSVText.GetText(2));
+        CSVText.Load();
     }
 }
