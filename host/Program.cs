@@ -84,7 +84,8 @@ static void ShowObject(string title, Component root)
 }
 
 // Presses the first active, enabled button of that name (the tutorial overlay's first, then the
-// topmost window's) as the EventSystem does: pointer down, up and click on its GameObject.
+// topmost window's) as the EventSystem does: pointer down and click on its GameObject, at its point
+// on the screen.
 static void Press(string name)
 {
     Button[] buttons = Array.FindAll(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name == name && b.isActiveAndEnabled);
@@ -102,20 +103,11 @@ static void Press(string name)
         Console.WriteLine("no active button named " + name);
         return;
     }
-    Canvas canvas = target.GetComponentInParent<Canvas>();
-    Camera camera = canvas != null && canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
-    Vector2 position = camera != null ? (Vector2)camera.WorldToScreenPoint(target.transform.position) : Vector2.zero;
+    Camera camera = Camera.main;
     PointerEventData data = new PointerEventData(EventSystem.current)
     {
-        position = position,
-        pressPosition = position,
-        button = PointerEventData.InputButton.Left,
-        pointerPress = target.gameObject,
-        eligibleForClick = true,
-        clickCount = 1,
-        clickTime = Time.unscaledTime
+        position = camera != null ? (Vector2)camera.WorldToScreenPoint(target.transform.position) : Vector2.zero
     };
     ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerDownHandler);
-    ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerUpHandler);
     ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerClickHandler);
 }

@@ -8,7 +8,6 @@ public enum AIStateType
     HP = 3,
     Time = 4,
     Part = 5,
-    Hurt = 6,
 }
 
 /// <summary>
@@ -48,7 +47,6 @@ public enum AIMoveType
 /// </summary>
 public enum AIOrderType
 {
-    None = 0,
     Aim = 1,
     Attack = 2,
     ComplexMoveAI = 3,

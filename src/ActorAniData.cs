@@ -6,7 +6,6 @@ using LorbeVik;
 /// </summary>
 public class ActorAniData
 {
-    public int prefab_id;
     private Dictionary<string, ActorAniStateData> state_dic = new Dictionary<string, ActorAniStateData>();
 
     public bool IsContainsAniState(string _name)

@@ -25,7 +25,6 @@ public class ActorAniManager : Singleton<ActorAniManager>
         if (_text != null)
         {
             _data = new ActorAniData();
-            _data.prefab_id = _prefab_id;
             _data.Load(XMLNode.Parse(_text.text));
         }
         data_dic[_prefab_id] = _data;

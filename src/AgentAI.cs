@@ -29,11 +29,6 @@ public class AgentAI
         }
     }
 
-    public ExeAIState CurExeAIState
-    {
-        get { return cur_exe_state; }
-    }
-
     public void SetExeAIState(ExeAIState _state)
     {
         cur_exe_state = _state;

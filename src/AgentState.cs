@@ -31,11 +31,6 @@ public class AgentState
         state_die = new ObjectStateDie(_actor);
     }
 
-    public ObjectState CurState
-    {
-        get { return cur_state; }
-    }
-
     public ObjectStateMove StateMove
     {
         get { return state_move; }

@@ -4,9 +4,9 @@ using UnityEngine;
 /// The behaviour on an actor's prefab (hero or monster): the actor it belongs to, its visual
 /// config and animator, and the hero's movement area.
 /// Bullets find the actor they hit with collider.GetComponentInParent&lt;BattleActorCtrl&gt;().Actor.
-/// The prefabs (hero.csv / monster.csv prefab_id) hold: this on the root, a Collider2D on the
-/// Player_Hurt (hero) or Enemy_Hurt (monster) layer, a child "visual_config" (VisualConfig with
-/// body_size, its Animator "ani" playing Perform, Die, Idle); the hero also "array_slot" (5 slots),
+/// The prefabs (hero.csv / monster.csv prefab_id) hold: this (added on load) and VisualConfig
+/// (body_size) on the root, a Collider2D on the Player_Hurt (hero) or Enemy_Hurt (monster) layer,
+/// the Animator child "ani" playing Perform, Die, Idle; the hero also "array_slot" (5 slots),
 /// "auto_gun_slot", "fist_go", "rotate_effect"; a monster part a child "part_&lt;part&gt;" with its own
 /// collider (the boss 90101: part_1). Trap prefabs (level_trap.csv prefab_id): the Trap* behaviour
 /// with its "damage_go" child (TrapTriggerBomb: trigger_rect x, y, width).

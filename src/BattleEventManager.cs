@@ -20,7 +20,7 @@ public class BattleEventManager : Singleton<BattleEventManager>
     public Action RefreshBattlePlayerInfo;
 
     /// <summary>
-    /// 购买结果(不使用了)
+    /// 战斗中购买复活的结果(UIBuyLife 监听)
     /// </summary>
     public Action<bool> EndlessBuyLifeResult;
 

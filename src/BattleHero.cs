@@ -60,11 +60,6 @@ public class BattleHero : BattleActor
         get { return accelerated; }
     }
 
-    public ERotateWeaponState RotateState
-    {
-        get { return rotate_state; }
-    }
-
     public void InitParamBattleHero(int _unique_id, int _team_id, List<ItemActor> _equip_list, HeroData _hero_data)
     {
         unique_id = _unique_id;

@@ -27,11 +27,6 @@ public class BattleMonster : BattleActor
     private bool is_shown;
     private List<BattleMonsterPart> part_list = new List<BattleMonsterPart>();
 
-    public CSVMonster Table
-    {
-        get { return table; }
-    }
-
     public string Icon
     {
         get { return table.icon_name; }

@@ -50,25 +50,6 @@ public class CSVAchieve
 		return CSVHelper.Combine(CSVAchieve.Name());
 	}
 
-	private static CSVAchieve Get(ulong key)
-	{
-		CSVAchieve result = null;
-		if (CSVAchieve.data_list.TryGetValue(key, out result))
-		{
-			return result;
-		}
-		return null;
-	}
-
-	public static CSVAchieve GetAchieve(int id)
-	{
-		ulong key = CSVHelper.GetKey(new object[]
-		{
-			id
-		});
-		return CSVAchieve.Get(key);
-	}
-
 	/// <summary>
 	/// Returns false only for missing bytes; a parse failure is logged and still returns true.
 	/// </summary>

@@ -82,23 +82,31 @@ public class CSVAchieve_google_play
 					'|'
 				});
 				int num = 0;
-				CSVAchieve_google_play row = new CSVAchieve_google_play();
-				row._isRefresh = true;
-				row.id = Convert.ToInt32(array[num++]);
-				row.name = array[num++].Trim().Replace("\\n", "\n");
-				row.arg1 = Convert.ToInt32(array[num++]);
+				CSVAchieve_google_play cSVAchieve_google_play = new CSVAchieve_google_play();
+				cSVAchieve_google_play._isRefresh = true;
+				cSVAchieve_google_play.id = Convert.ToInt32(array[num++]);
+				cSVAchieve_google_play.name = array[num++].Trim().Replace("\\n", "\n");
+				cSVAchieve_google_play.arg1 = Convert.ToInt32(array[num++]);
 				ulong key = CSVHelper.GetKey(new object[]
 				{
-					row.id
+					cSVAchieve_google_play.id
 				});
-				CSVAchieve_google_play old = null;
-				if (CSVAchieve_google_play.data_list.TryGetValue(key, out old) && old != null)
+				if (!CSVAchieve_google_play.data_list.ContainsKey(key))
 				{
-					old.CloneData(row);
+					CSVAchieve_google_play.data_list.Add(key, cSVAchieve_google_play);
 				}
 				else
 				{
-					CSVAchieve_google_play.data_list[key] = row;
+					CSVAchieve_google_play cSVAchieve_google_play2 = null;
+					CSVAchieve_google_play.data_list.TryGetValue(key, out cSVAchieve_google_play2);
+					if (cSVAchieve_google_play2 == null)
+					{
+						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
+					}
+					else
+					{
+						cSVAchieve_google_play2.CloneData(cSVAchieve_google_play);
+					}
 				}
 			}
 			streamReader.Close();

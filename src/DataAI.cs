@@ -5,12 +5,10 @@ using System.Collections.Generic;
 /// </summary>
 public class DataAI
 {
-    public int id;
     public List<DataAIState> state_list = new List<DataAIState>();
 
     public void Load(XMLNode _root)
     {
-        id = Utility.StrToInt(Utility.Attribute(_root, "id", "0"), 0);
         foreach (XMLNode _node in _root.GetNodeList("state"))
         {
             DataAIState _state = DataAIState.Create(_node);

@@ -3,8 +3,6 @@
 /// </summary>
 public enum EEmitterDir
 {
-    Up = 0,
-    Down = 1,
-    Left = 2,
-    Right = 3,
+    Left,
+    Right,
 }

@@ -3,10 +3,8 @@
 /// </summary>
 public enum EItemGradeType
 {
-    None = 0,
     White = 1,
     Green = 2,
     Blue = 3,
     Purple = 4,
-    Orange = 5,
 }

@@ -3,7 +3,6 @@
 /// </summary>
 public enum EItemType
 {
-    None = 0,
     Weapon = 1,
     Gem = 2,
     Stuff = 3,

@@ -3,7 +3,6 @@
 /// </summary>
 public enum EShopGoodType
 {
-    None = 0,
     Gift = 1,
     SecretShop = 2,
     OverflowGood = 3,

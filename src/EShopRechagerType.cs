@@ -3,7 +3,6 @@
 /// </summary>
 public enum EShopRechagerType
 {
-    None = 0,
     Rmb = 1,
     Diamaond = 2,
 }

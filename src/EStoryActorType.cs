@@ -3,7 +3,6 @@
 /// </summary>
 public enum EStoryActorType
 {
-    None = 0,
     Player = 1,
     Npc = 2,
 }

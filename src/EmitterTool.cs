@@ -12,8 +12,6 @@ public static class EmitterTool
     {
         switch (_dir)
         {
-            case EEmitterDir.Down:
-                return Quaternion.Euler(0f, 0f, 180f);
             case EEmitterDir.Left:
                 return Quaternion.Euler(0f, 0f, 90f);
             case EEmitterDir.Right:

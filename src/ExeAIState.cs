@@ -23,11 +23,6 @@ public class ExeAIState
         get { return state; }
     }
 
-    public bool IsOver
-    {
-        get { return is_over; }
-    }
-
     public void Init(DataAIGroup _group, BattleActor _self, BattleActor _target)
     {
         group = _group;

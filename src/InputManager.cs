@@ -3,8 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Turns the first touch (or the mouse) into touch down / move (when it moved) / up events with the
-/// screen position;
-/// while disabled no events are sent. Main updates it every frame once it is initialised.
+/// screen position; while disabled no events are sent. Main updates it every frame once it is initialised.
 /// </summary>
 public class InputManager : Singleton<InputManager>
 {

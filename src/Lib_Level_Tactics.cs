@@ -8,16 +8,8 @@ public class Lib_Level_Tactics : MonoBehaviour
 {
     public Image image_icon;
 
-    private int tactics_id;
-
-    public int TacticsID
-    {
-        get { return tactics_id; }
-    }
-
     public void Init(int _tactics_id)
     {
-        tactics_id = _tactics_id;
         image_icon.sprite = Singleton<ResourceManager>.Instance.LoadSprite(8020007, string.Format("spr_level_tactics_{0:D2}", _tactics_id));
         gameObject.SetActive(true);
     }

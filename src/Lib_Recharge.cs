@@ -18,11 +18,6 @@ public class Lib_Recharge : MonoBehaviour
     private CSVRecharge data;
     private bool is_listen;
 
-    public CSVRecharge Data
-    {
-        get { return data; }
-    }
-
     public void Init(CSVRecharge _data)
     {
         data = _data;

@@ -4,8 +4,8 @@ using UnityEngine.UI;
 /// <summary>
 /// Scene references of the equipment window: the weapon list (cells copied from obj_equip_temp), its
 /// gun-type filter, and the selected weapon's panel with its attributes (firerate, projectiles,
-/// range, special, personal), their explanations (panel_explain: image_explain_bg_01..06 and
-/// text_explain_01..06, 01 for damage), gems, intensify panel and preview.
+/// range, special, personal), their explanations (panel_explain: text_explain_01..06, 01 for
+/// damage), gems, intensify panel and preview.
 /// </summary>
 public class UIEquipMainMono : UIMono
 {

@@ -15,7 +15,6 @@ public class UIHandbook : SingletonUI<UIHandbook>
     private List<CSVHandbook> handbook_list = new List<CSVHandbook>();
     private List<GameObject> gun_cell_list = new List<GameObject>();
     private int page;
-    private int select_index = -1;
 
     public UIHandbook()
     {
@@ -127,7 +126,6 @@ public class UIHandbook : SingletonUI<UIHandbook>
 
     private void SelectGun(int _index)
     {
-        select_index = _index;
         bool _has = _index >= 0 && _index < handbook_list.Count;
         mono.panel_detail.SetActive(_has);
         if (!_has)

@@ -20,11 +20,6 @@ public class UILevelBase : MonoBehaviour
     private Level level;
     private bool is_register = false;
 
-    public Level LevelData
-    {
-        get { return level; }
-    }
-
     public void Init(Level _level)
     {
         level = _level;

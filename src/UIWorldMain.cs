@@ -132,8 +132,8 @@ public class UIWorldMain : SingletonUI<UIWorldMain>
 
     #region Click
     /// <summary>
-    /// The level screen of the chapters; it starts on the normal chapters, so the mode is cleared first
-    /// (its normal button does nothing when the mode is normal already).
+    /// The level screen of the chapters; it starts on the normal chapters, so a mode left at endless is
+    /// cleared first (the level screen keeps an endless mode and opens its panel).
     /// </summary>
     public void ClickBattle()
     {

@@ -12,11 +12,6 @@ public class XMLNode
         element = _element;
     }
 
-    public string Name
-    {
-        get { return element.Name; }
-    }
-
     /// <summary>
     /// The root element of the XML text.
     /// </summary>

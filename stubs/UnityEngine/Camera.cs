@@ -6,18 +6,8 @@ namespace UnityEngine
     {
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 3.75f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
-        public Rect pixelRect
-        {
-            get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); }
-            set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
-        }
-
-        public float aspect { get { Rect r = pixelRect; return r.height == 0f ? 1f : r.width / r.height; } }
+        private static float aspect { get { return (float)Screen.width / Screen.height; } }
 
         /// <summary>The enabled camera tagged MainCamera, else the first enabled camera.</summary>
         public static Camera main
@@ -41,11 +31,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current
-        {
-            get { return main; }
-        }
-
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             float h = orthographicSize * 2f;
@@ -60,33 +45,23 @@ namespace UnityEngine
             return new Vector3(local.x / (h * aspect) + 0.5f, local.y / h + 0.5f, local.z);
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            Rect r = pixelRect;
-            return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect r = pixelRect;
-            return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            return ViewportToWorldPoint(ScreenToViewportPoint(position));
+            return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            return ViewportToScreenPoint(WorldToViewportPoint(position));
+            Vector3 v = WorldToViewportPoint(position);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
+        /// <summary>From the near clip plane (0.3) along the camera's forward.</summary>
         public Ray ScreenPointToRay(Vector3 position)
         {
             Vector3 p = position;
-            p.z = nearClipPlane;
-            return new Ray(ScreenToWorldPoint(p), transform.forward);
+            p.z = 0.3f;
+            return new Ray(ScreenToWorldPoint(p), transform.rotation * Vector3.forward);
         }
     }
 }

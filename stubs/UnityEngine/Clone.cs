@@ -1,5 +1,5 @@
 // Stand-in for Unity's Instantiate: deep-clones a GameObject hierarchy with new component instances and
-// copies their serialized fields (public or [SerializeField], not [NonSerialized]); references to
+// copies their serialized fields (public ones of the game's, not [NonSerialized]); references to
 // objects inside the cloned hierarchy are remapped to the clones, plain [Serializable] values deep-copied.
 using System;
 using System.Collections;
@@ -12,23 +12,15 @@ namespace UnityEngine
     {
         private static readonly Assembly s_StandIn = typeof(Object).Assembly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, bool hasPose, Vector3 pos, Quaternion rot)
+        /// <summary>Copies the GameObject (or the component's GameObject): the copy is a root at the
+        /// original's world position and rotation, with its local scale.</summary>
+        internal static Object Instantiate(Object original)
         {
             if (original == null)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject src = original as GameObject;
-            if (original is Component comp)
-            {
-                src = comp.gameObject;
-            }
-            if (src == null)
-            {
-                Object copy = original is Material m ? new Material(m) : original.ShallowCopy();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            GameObject src = original as GameObject ?? ((Component)original).gameObject;
 
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject clone = CloneTree(src, map);
@@ -42,27 +34,8 @@ namespace UnityEngine
                 }
             }
 
-            Transform t = clone.transform;
-            if (hasPose)
-            {
-                t.SetParent(parent, false);
-                t.position = pos;
-                t.rotation = rot;
-            }
-            else if (parent != null && !worldSpace)
-            {
-                t.SetParent(parent, false);
-            }
-            else
-            {
-                t.localPosition = src.transform.position;
-                t.localRotation = src.transform.rotation;
-                if (parent != null)
-                {
-                    t.localScale = src.transform.lossyScale;
-                    t.SetParent(parent, true);
-                }
-            }
+            clone.transform.localPosition = src.transform.position;
+            clone.transform.localRotation = src.transform.rotation;
             if (clone.activeInHierarchy)
             {
                 PlayerLoop.Activate(clone);
@@ -105,7 +78,7 @@ namespace UnityEngine
 
         private static bool IsBase(Type t)
         {
-            return t == null || t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject);
+            return t == null || t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour);
         }
 
         private static void CopyFields(object src, object dst, Type type, Dictionary<Object, Object> map, int depth)
@@ -129,7 +102,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (!standIn && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
+            if (!standIn && !f.IsPublic)
             {
                 return false;
             }

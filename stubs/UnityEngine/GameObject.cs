@@ -16,20 +16,8 @@ namespace UnityEngine
         private string m_Tag = "Untagged";
         private int m_Layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false, false)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, false, false)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         internal GameObject(string name, bool asset, bool rect)
@@ -130,12 +118,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                if (GetComponent(req.m_Type) == null)
                 {
-                    if (t != null && GetComponent(t) == null)
-                    {
-                        AddComponent(t);
-                    }
+                    AddComponent(req.m_Type);
                 }
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -201,36 +186,11 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return m_Components.FindAll(c => type.IsInstanceOfType(c)).ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
-            return GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
             List<Component> list = new List<Component>();
-            CollectInChildren(type, includeInactive, list, true);
-            return list.Count > 0 ? list[0] : null;
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
+            CollectInChildren(typeof(T), false, list, true);
+            return list.Count > 0 ? (T)(object)list[0] : default;
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -240,19 +200,7 @@ namespace UnityEngine
             return list.ConvertAll(c => (T)(object)c).ToArray();
         }
 
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(type, includeInactive, list, false);
-            return list.ToArray();
-        }
-
-        private bool CollectInChildren(Type type, bool includeInactive, List<Component> list, bool firstOnly)
+        internal bool CollectInChildren(Type type, bool includeInactive, List<Component> list, bool firstOnly)
         {
             if (!includeInactive && !activeInTree)
             {
@@ -281,53 +229,15 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>()
         {
-            return (T)(object)GetComponentInParent(typeof(T));
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
             for (Transform t = m_Transform; t != null; t = t.m_Parent)
             {
-                Component c = t.m_GameObject.GetComponent(type);
+                Component c = t.m_GameObject.GetComponent(typeof(T));
                 if (c != null)
                 {
-                    return c;
+                    return (T)(object)c;
                 }
             }
-            return null;
-        }
-
-        // ---- statics ----
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in PlayerLoop.s_Objects.ToArray())
-            {
-                if (go.m_Destroyed || !go.activeInHierarchy)
-                {
-                    continue;
-                }
-                if (name.IndexOf('/') < 0)
-                {
-                    if (go.name == name)
-                    {
-                        return go;
-                    }
-                }
-                else if (go.m_Transform.m_Parent == null)
-                {
-                    string path = name.TrimStart('/');
-                    int slash = path.IndexOf('/');
-                    if (slash > 0 && go.name == path.Substring(0, slash))
-                    {
-                        Transform t = go.m_Transform.Find(path.Substring(slash + 1));
-                        if (t != null && t.gameObject.activeInHierarchy)
-                        {
-                            return t.gameObject;
-                        }
-                    }
-                }
-            }
-            return null;
+            return default;
         }
     }
 
@@ -358,12 +268,6 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return m_GameObject.CompareTag(tag);
@@ -375,19 +279,19 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t, false); }
-        public Component GetComponentInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentInChildren(t, includeInactive); }
+        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type t) { return m_GameObject.GetComponentsInChildren(t, false); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
+
+        public Component[] GetComponentsInChildren(Type t, bool includeInactive)
+        {
+            List<Component> list = new List<Component>();
+            m_GameObject.CollectInChildren(t, includeInactive, list, false);
+            return list.ToArray();
+        }
+
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public Component GetComponentInParent(Type t) { return m_GameObject.GetComponentInParent(t); }
     }
 
     public class Behaviour : Component
@@ -441,28 +345,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return PlayerLoop.StartCoroutine(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = Messages.Call(this, methodName, value) as IEnumerator;
-            if (routine == null)
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            return PlayerLoop.StartCoroutine(this, routine, methodName);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            PlayerLoop.StopCoroutines(this, co => co.m_Root == routine);
+            return PlayerLoop.StartCoroutine(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -470,39 +353,9 @@ namespace UnityEngine
             PlayerLoop.StopCoroutines(this, co => co == routine);
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            PlayerLoop.StopCoroutines(this, co => co.m_MethodName == methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            PlayerLoop.StopCoroutines(this, co => true);
-        }
-
         public void Invoke(string methodName, float time)
         {
             PlayerLoop.s_Invokes.Add(new PlayerLoop.InvokeEntry { owner = this, method = methodName, due = Time.time + time, frame = Time.frameCount });
-        }
-
-        public void CancelInvoke()
-        {
-            PlayerLoop.s_Invokes.RemoveAll(e => e.owner == (object)this);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            PlayerLoop.s_Invokes.RemoveAll(e => e.owner == (object)this && e.method == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return PlayerLoop.s_Invokes.Exists(e => e.owner == (object)this);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return PlayerLoop.s_Invokes.Exists(e => e.owner == (object)this && e.method == methodName);
         }
     }
 }

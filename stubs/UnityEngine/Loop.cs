@@ -20,17 +20,11 @@ namespace UnityEngine
             public int frame;
         }
 
-        private struct PendingDestroy
-        {
-            public Object obj;
-            public float due;
-        }
-
         internal static readonly List<GameObject> s_Objects = new List<GameObject>();
         internal static readonly List<Behaviour> s_Behaviours = new List<Behaviour>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
-        private static readonly List<PendingDestroy> s_Destroys = new List<PendingDestroy>();
+        private static readonly List<Object> s_Destroys = new List<Object>();
         private static bool s_QuitSent;
 
         /// <summary>Length of one frame used by Run (default 1/30 s).</summary>
@@ -81,18 +75,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to the live behaviours, as a phone does when the app goes away.</summary>
-        public static void Pause(bool paused)
-        {
-            foreach (Behaviour b in s_Behaviours.ToArray())
-            {
-                if (b.isActiveAndEnabled && b is MonoBehaviour)
-                {
-                    Messages.Send(b, "OnApplicationPause", paused);
-                }
-            }
-        }
-
         /// <summary>Runs one frame of dt seconds (unscaled).</summary>
         public static void Tick(float dt)
         {
@@ -106,7 +88,7 @@ namespace UnityEngine
                     b.m_Started = true;
                     if (b is MonoBehaviour mb && Messages.Send(b, "Start") is IEnumerator routine && b.isActiveAndEnabled)
                     {
-                        StartCoroutine(mb, routine, null);
+                        StartCoroutine(mb, routine);
                     }
                 }
             }, false);
@@ -239,20 +221,18 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
-            s_Destroys.Add(new PendingDestroy { obj = obj, due = delay > 0f ? Time.time + delay : float.NegativeInfinity });
+            s_Destroys.Add(obj);
         }
 
         private static void RunDestroys()
         {
-            foreach (PendingDestroy d in s_Destroys.ToArray())
+            Object[] due = s_Destroys.ToArray();
+            s_Destroys.Clear();
+            foreach (Object obj in due)
             {
-                if (d.due <= Time.time)
-                {
-                    s_Destroys.Remove(d);
-                    DestroyNow(d.obj);
-                }
+                DestroyNow(obj);
             }
         }
 
@@ -350,7 +330,7 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -361,7 +341,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine(owner, routine, methodName);
+            Coroutine co = new Coroutine(owner, routine);
             s_Coroutines.Add(co);
             Step(co);
             return co;
@@ -433,7 +413,7 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction))
+                if (y is IEnumerator nested)
                 {
                     co.m_Stack.Push(nested);
                     continue;
@@ -497,11 +477,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        internal static object Call(Object target, string name, object value)
-        {
-            return value == null && Find(target.GetType(), name, 0) != null ? Send(target, name) : Send(target, name, value);
-        }
     }
 
     public static class Time
@@ -511,9 +486,7 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -528,24 +501,18 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * s_TimeScale;
             time += deltaTime;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
 
         internal static void ResetTime()
         {
             s_TimeScale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
+            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f;
             frameCount = 0;
-            fixedDeltaTime = 0.02f;
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         private enum Kind
         {
@@ -556,8 +523,6 @@ namespace UnityEngine
         }
 
         [NonSerialized] internal readonly MonoBehaviour m_Owner;
-        [NonSerialized] internal readonly IEnumerator m_Root;
-        [NonSerialized] internal readonly string m_MethodName;
         [NonSerialized] internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         [NonSerialized] internal bool m_Done;
         private Kind m_Kind;
@@ -565,11 +530,9 @@ namespace UnityEngine
         private float m_Until;
         private Func<bool> m_Ready;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Root = routine;
-            m_MethodName = methodName;
             m_Stack.Push(routine);
         }
 
@@ -590,13 +553,9 @@ namespace UnityEngine
                     m_Kind = Kind.Until;
                     m_Ready = () => c.m_Done;
                     break;
-                case AsyncOperation op:
+                case WWW www:
                     m_Kind = Kind.Until;
-                    m_Ready = () => op.isDone;
-                    break;
-                case CustomYieldInstruction cy:
-                    m_Kind = Kind.Until;
-                    m_Ready = () => !cy.keepWaiting;
+                    m_Ready = () => www.isDone;
                     break;
             }
         }
@@ -623,7 +582,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
 
@@ -633,61 +592,12 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    /// <summary>Resources.UnloadUnusedAssets finishes at once: yielding one waits a frame.</summary>
+    public class AsyncOperation
     {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private float m_WaitUntil = -1f;
-
-        private readonly float m_Time;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            m_Time = time;
-        }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntil < 0f)
-                {
-                    m_WaitUntil = Time.realtimeSinceStartup + m_Time;
-                }
-                return Time.realtimeSinceStartup < m_WaitUntil;
-            }
-        }
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; private set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-
-        internal void Complete()
-        {
-            isDone = true;
-        }
     }
 }

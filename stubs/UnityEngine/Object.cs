@@ -19,11 +19,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceID;
-        }
-
         public override string ToString()
         {
             return m_Destroyed ? "null" : name + " (" + GetType().FullName + ")";
@@ -69,11 +64,6 @@ namespace UnityEngine
             return !CompareBaseObjects(x, y);
         }
 
-        public static implicit operator bool(Object exists)
-        {
-            return !IsNull(exists);
-        }
-
         internal Object ShallowCopy()
         {
             Object o = (Object)MemberwiseClone();
@@ -85,79 +75,20 @@ namespace UnityEngine
         // ---- Instantiate ----
         public static Object Instantiate(Object original)
         {
-            return Cloner.Instantiate(original, null, false, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, true, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, true, true, position, rotation);
+            return Cloner.Instantiate(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Instantiate((Object)original);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
+            return (T)Cloner.Instantiate(original);
         }
 
         // ---- Destroy ----
         public static void Destroy(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            if (IsNull(obj))
-            {
-                return;
-            }
-            PlayerLoop.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            DestroyImmediate(obj, false);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
             if (!IsNull(obj))
             {
-                PlayerLoop.DestroyNow(obj);
+                PlayerLoop.ScheduleDestroy(obj);
             }
         }
 
@@ -181,64 +112,29 @@ namespace UnityEngine
         }
 
         // ---- Find ----
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
-        }
-
+        /// <summary>The live objects of the scene of the given type, on active GameObjects.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            Object[] all = FindObjectsOfType(typeof(T));
-            T[] result = new T[all.Length];
-            Array.Copy(all, result, all.Length);
-            return result;
-        }
-
-        /// <summary>The live objects of the scene of the given type, on active GameObjects.</summary>
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            List<Object> result = new List<Object>();
+            List<T> result = new List<T>();
             foreach (GameObject go in PlayerLoop.s_Objects.ToArray())
             {
                 if (go.m_Destroyed || !go.activeInHierarchy)
                 {
                     continue;
                 }
-                if (type.IsInstanceOfType(go))
+                if (go is T g)
                 {
-                    result.Add(go);
+                    result.Add(g);
                 }
                 foreach (Component c in go.m_Components)
                 {
-                    if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                    if (!c.m_Destroyed && c is T t)
                     {
-                        result.Add(c);
+                        result.Add(t);
                     }
                 }
             }
             return result.ToArray();
-        }
-    }
-
-    /// <summary>Base of assets made in code (e.g. StateMachineBehaviour).</summary>
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true);
-            o.name = string.Empty;
-            return o;
         }
     }
 }

@@ -7,138 +7,37 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     // ---- assets (blank placeholders when loaded from Resources) ----
-    public class Texture : Object
-    {
-        public virtual int width { get; set; } = 100;
-        public virtual int height { get; set; } = 100;
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D() : this(100, 100)
-        {
-        }
-
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-    }
-
     public class Sprite : Object
     {
-        public Sprite()
-        {
-            texture = new Texture2D();
-            rect = new Rect(0f, 0f, 100f, 100f);
-            pivot = new Vector2(50f, 50f);
-            pixelsPerUnit = 100f;
-        }
-
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-
-        public Bounds bounds
-        {
-            get
-            {
-                Vector2 size = rect.size / pixelsPerUnit;
-                Vector2 centre = (rect.size * 0.5f - pivot) / pixelsPerUnit;
-                return new Bounds(centre, size);
-            }
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return Create(texture, rect, pivot, 100f);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            Sprite s = new Sprite();
-            s.texture = texture;
-            s.rect = rect;
-            s.pivot = Vector2.Scale(pivot, rect.size);
-            s.pixelsPerUnit = pixelsPerUnit;
-            s.name = texture != null ? texture.name : string.Empty;
-            return s;
-        }
-    }
-
-    public class Shader : Object
-    {
-        private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-
-        public static Shader Find(string name)
-        {
-            if (!s_Shaders.TryGetValue(name, out Shader s))
-            {
-                s = new Shader();
-                s.name = name;
-                s_Shaders[name] = s;
-            }
-            return s;
-        }
+        public Rect rect { get; } = new Rect(0f, 0f, 100f, 100f);
+        public Vector2 pivot { get; } = new Vector2(50f, 50f);
     }
 
     public class Material : Object
     {
-        private readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
+        private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 
-        public Material() : this(Shader.Find("Sprites/Default"))
+        internal Material()
         {
         }
 
-        public Material(Shader shader)
+        internal Material(Material source)
         {
-            this.shader = shader;
-            name = string.Empty;
-        }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            renderQueue = source.renderQueue;
-            m_Values = new Dictionary<string, object>(source.m_Values);
+            m_Floats = new Dictionary<string, float>(source.m_Floats);
             name = source.name;
         }
 
-        public Shader shader { get; set; }
-        public int renderQueue { get; set; } = 3000;
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return Get<Texture>("_MainTex", null); } set { m_Values["_MainTex"] = value; } }
-
-        private T Get<T>(string name, T fallback)
-        {
-            return m_Values.TryGetValue(name, out object v) && v is T t ? t : fallback;
-        }
-
-        public void SetFloat(string name, float value) { m_Values[name] = value; }
-        public float GetFloat(string name) { return Get(name, 0f); }
-        public void SetColor(string name, Color value) { m_Values[name] = value; }
-        public Color GetColor(string name) { return Get(name, Color.white); }
-        public void SetTexture(string name, Texture value) { m_Values[name] = value; }
-        public Texture GetTexture(string name) { return Get<Texture>(name, null); }
+        public void SetFloat(string name, float value) { m_Floats[name] = value; }
     }
 
     // ---- renderers ----
     public class Renderer : Component
     {
-        private Material m_SharedMaterial;
+        private Material m_SharedMaterial = new Material();
         [NonSerialized] private bool m_MaterialInstanced;
 
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-
-        public Material sharedMaterial
-        {
-            get { return m_SharedMaterial; }
-            set { m_SharedMaterial = value; m_MaterialInstanced = false; }
-        }
 
         /// <summary>As in Unity, reading material gives this renderer its own copy of the shared one.</summary>
         public Material material
@@ -154,41 +53,10 @@ namespace UnityEngine
             }
             set { m_SharedMaterial = value; m_MaterialInstanced = true; }
         }
-
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.position, transform.lossyScale); }
-        }
     }
 
     public class SpriteRenderer : Renderer
     {
-        public SpriteRenderer()
-        {
-            sharedMaterial = new Material();
-        }
-
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                if (sprite == null)
-                {
-                    return new Bounds(transform.position, Vector3.zero);
-                }
-                Bounds local = sprite.bounds;
-                Bounds b = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
-                b.Encapsulate(transform.TransformPoint(local.max));
-                b.Encapsulate(transform.TransformPoint(new Vector3(local.min.x, local.max.y, 0f)));
-                b.Encapsulate(transform.TransformPoint(new Vector3(local.max.x, local.min.y, 0f)));
-                return b;
-            }
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -197,106 +65,6 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        [NonSerialized] private bool m_Playing;
-        [NonSerialized] private bool m_Paused;
-        [NonSerialized] private float m_StartTime;
-
-        public MainModule main { get { return new MainModule(this); } }
-        public bool playOnAwake { get; set; } = true;
-        public float duration { get; set; } = 5f;
-        public bool loop { get; set; } = true;
-        public float simulationSpeed { get; set; } = 1f;
-
-        /// <summary>A non-looping system stops by itself once its duration has passed.</summary>
-        public bool isPlaying
-        {
-            get
-            {
-                if (m_Playing && !loop && !m_Paused && Time.time - m_StartTime >= duration / Math.Max(simulationSpeed, 1e-6f))
-                {
-                    m_Playing = false;
-                }
-                return m_Playing && !m_Paused;
-            }
-        }
-
-        public bool isStopped { get { return !m_Playing; } }
-
-        private void OnEnable()
-        {
-            if (playOnAwake)
-            {
-                Play(false);
-            }
-        }
-
-        public void Play() { Play(true); }
-
-        public void Play(bool withChildren)
-        {
-            if (!m_Playing || m_Paused)
-            {
-                if (!m_Paused)
-                {
-                    m_StartTime = Time.time;
-                }
-                m_Playing = true;
-                m_Paused = false;
-            }
-            if (withChildren)
-            {
-                ForChildren(p => p.Play(false));
-            }
-        }
-
-        public void Stop() { Stop(true); }
-
-        public void Stop(bool withChildren)
-        {
-            m_Playing = false;
-            m_Paused = false;
-            if (withChildren)
-            {
-                ForChildren(p => p.Stop(false));
-            }
-        }
-
-        public void Pause() { Pause(true); }
-
-        public void Pause(bool withChildren)
-        {
-            m_Paused = m_Playing;
-            if (withChildren)
-            {
-                ForChildren(p => p.Pause(false));
-            }
-        }
-
-        public void Clear() { }
-
-        private void ForChildren(Action<ParticleSystem> action)
-        {
-            foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))
-            {
-                if (p != this)
-                {
-                    action(p);
-                }
-            }
-        }
-
-        public struct MainModule
-        {
-            private readonly ParticleSystem m_System;
-
-            internal MainModule(ParticleSystem system)
-            {
-                m_System = system;
-            }
-
-            public float duration { get { return m_System.duration; } set { m_System.duration = value; } }
-            public bool loop { get { return m_System.loop; } set { m_System.loop = value; } }
-        }
     }
 
     // ---- animation ----
@@ -305,20 +73,18 @@ namespace UnityEngine
     {
         internal string m_Name;
 
-        public int fullPathHash { get; internal set; }
-        public int shortNameHash { get; internal set; }
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
 
         public bool IsName(string name)
         {
-            return m_Name != null && (name == m_Name || name.EndsWith("." + m_Name, StringComparison.Ordinal) || Animator.StringToHash(name) == fullPathHash);
+            return m_Name != null && (name == m_Name || name.EndsWith("." + m_Name, StringComparison.Ordinal));
         }
     }
 
-    /// <summary>Base of the scripts of animator states. In the stand-in they are attached to an Animator with
-    /// Animator.AddBehaviour (or a prefab's Animator "behaviours" field) for one state or all.</summary>
-    public abstract class StateMachineBehaviour : ScriptableObject
+    /// <summary>Base of the scripts of animator states. In the stand-in they are attached to an Animator by a
+    /// prefab's Animator "behaviours" field, for one state ("state") or all.</summary>
+    public abstract class StateMachineBehaviour : Object
     {
         [NonSerialized] internal string m_StateName;
 
@@ -329,8 +95,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        [SerializeField] private List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
-        [SerializeField] private string defaultState = null;
+        private List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         [NonSerialized] private string m_State;
         [NonSerialized] private string m_Entered;
         [NonSerialized] private float m_Time;
@@ -338,27 +103,7 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
 
         /// <summary>Length in seconds of every state (Unity reads it from the clip; 1 s here).</summary>
-        public float stateLength { get; set; } = 1f;
-
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                uint h = 2166136261;
-                foreach (char c in name)
-                {
-                    h = (h ^ c) * 16777619;
-                }
-                return (int)h;
-            }
-        }
-
-        /// <summary>Stand-in: attaches a state script for the named state (null = every state).</summary>
-        public void AddBehaviour(StateMachineBehaviour behaviour, string stateName = null)
-        {
-            behaviour.m_StateName = stateName;
-            behaviours.Add(behaviour);
-        }
+        private const float StateLength = 1f;
 
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour
         {
@@ -385,14 +130,6 @@ namespace UnityEngine
             behaviours = copies;
         }
 
-        private void OnEnable()
-        {
-            if (m_State == null && !string.IsNullOrEmpty(defaultState))
-            {
-                Play(defaultState);
-            }
-        }
-
         /// <summary>Deactivating the GameObject resets the state, as Unity rebinds on activation.</summary>
         private void OnDisable()
         {
@@ -400,18 +137,12 @@ namespace UnityEngine
             {
                 return;
             }
-            Rebind();
-        }
-
-        public void Rebind()
-        {
             m_State = null;
             m_Entered = null;
             m_Time = 0f;
         }
 
         public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
 
         public void Play(string stateName, int layer, float normalizedTime)
         {
@@ -445,14 +176,7 @@ namespace UnityEngine
 
         private AnimatorStateInfo Info()
         {
-            AnimatorStateInfo info = new AnimatorStateInfo { length = stateLength, normalizedTime = m_Time };
-            if (m_State != null)
-            {
-                info.m_Name = m_State;
-                info.shortNameHash = StringToHash(m_State);
-                info.fullPathHash = StringToHash("Base Layer." + m_State);
-            }
-            return info;
+            return new AnimatorStateInfo { length = StateLength, normalizedTime = m_Time, m_Name = m_State };
         }
 
         private IEnumerable<StateMachineBehaviour> For(string state)
@@ -497,7 +221,7 @@ namespace UnityEngine
                     return;
                 }
             }
-            m_Time += Time.deltaTime * speed / Math.Max(stateLength, 1e-6f);
+            m_Time += Time.deltaTime * speed / StateLength;
             foreach (StateMachineBehaviour b in For(m_State))
             {
                 b.OnStateUpdate(this, Info(), 0);
@@ -510,13 +234,10 @@ namespace UnityEngine
     // ---- audio ----
     public class AudioClip : Object
     {
-        public float length { get; set; }
     }
 
     public class AudioListener : Behaviour
     {
-        public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
     }
 
     public class AudioSource : Behaviour
@@ -526,15 +247,12 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
 
         private void OnEnable()
         {
-            if (playOnAwake && clip != null)
+            if (clip != null)
             {
                 Play();
             }
@@ -551,10 +269,8 @@ namespace UnityEngine
             m_Paused = false;
         }
 
-        public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { m_Playing = false; m_Paused = false; }
         public void Pause() { m_Paused = m_Playing; }
-        public void UnPause() { m_Paused = false; }
     }
 }

@@ -9,41 +9,22 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public struct Scene
     {
-        internal string m_Name;
         internal int m_Index;
-
-        public string name { get { return m_Name; } }
-        public int buildIndex { get { return m_Index; } }
-
-        public bool IsValid()
-        {
-            return m_Name != null;
-        }
-
-        public static bool operator ==(Scene a, Scene b) { return a.m_Name == b.m_Name && a.m_Index == b.m_Index; }
-        public static bool operator !=(Scene a, Scene b) { return !(a == b); }
-        public override bool Equals(object other) { return other is Scene s && s == this; }
-        public override int GetHashCode() { return m_Index; }
     }
 
     public static class SceneManager
     {
         private const string StartScene = "Start";
         private static readonly List<string> s_Names = new List<string> { StartScene };
-        private static Scene s_Active = new Scene { m_Name = StartScene, m_Index = 0 };
         private static Scene? s_Pending;
-        private static LoadSceneMode s_PendingMode;
         private static Scene? s_Loaded;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static Scene GetActiveScene() { return s_Active; }
 
         private static Scene Named(string name)
         {
@@ -53,28 +34,12 @@ namespace UnityEngine.SceneManagement
                 s_Names.Add(name);
                 i = s_Names.Count - 1;
             }
-            return new Scene { m_Name = name, m_Index = i };
+            return new Scene { m_Index = i };
         }
 
         public static void LoadScene(string sceneName)
         {
-            LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
             s_Pending = Named(sceneName);
-            s_PendingMode = mode;
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            LoadScene(sceneBuildIndex < s_Names.Count ? s_Names[sceneBuildIndex] : sceneBuildIndex.ToString(), mode);
         }
 
         /// <summary>End of frame: unloads the old scene's objects.</summary>
@@ -86,16 +51,12 @@ namespace UnityEngine.SceneManagement
             }
             Scene next = s_Pending.Value;
             s_Pending = null;
-            if (s_PendingMode == LoadSceneMode.Single)
+            foreach (GameObject go in PlayerLoop.s_Objects.ToArray())
             {
-                foreach (GameObject go in PlayerLoop.s_Objects.ToArray())
+                if (!go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_DontDestroyOnLoad)
                 {
-                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_DontDestroyOnLoad)
-                    {
-                        PlayerLoop.DestroyNow(go);
-                    }
+                    PlayerLoop.DestroyNow(go);
                 }
-                s_Active = next;
             }
             s_Loaded = next;
         }
@@ -111,7 +72,7 @@ namespace UnityEngine.SceneManagement
             s_Loaded = null;
             try
             {
-                sceneLoaded?.Invoke(scene, s_PendingMode);
+                sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
             }
             catch (System.Exception e)
             {
@@ -121,7 +82,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (b is MonoBehaviour && b.isActiveAndEnabled)
                 {
-                    Messages.Send(b, "OnLevelWasLoaded", scene.buildIndex);
+                    Messages.Send(b, "OnLevelWasLoaded", scene.m_Index);
                 }
             }
         }
@@ -130,7 +91,6 @@ namespace UnityEngine.SceneManagement
         {
             s_Names.Clear();
             s_Names.Add(StartScene);
-            s_Active = new Scene { m_Name = StartScene, m_Index = 0 };
             s_Pending = null;
             s_Loaded = null;
             sceneLoaded = null;

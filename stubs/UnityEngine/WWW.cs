@@ -1,5 +1,5 @@
 // Stand-in for Unity's WWW and WWWForm: real HTTP with HttpClient. A WWW is yieldable in a coroutine
-// until the request is done; error is null on success.
+// until the request is done; error is null on success. A form is posted url-encoded.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : IDisposable
     {
         private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
@@ -18,37 +18,21 @@ namespace UnityEngine
         private byte[] m_Bytes = new byte[0];
         private string m_Error;
 
-        public WWW(string url) : this(url, null, null)
+        public WWW(string url) : this(url, (byte[])null)
         {
         }
 
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
+        public WWW(string url, WWWForm form) : this(url, form.data)
         {
         }
 
-        private WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        private WWW(string url, byte[] postData)
         {
-            this.url = url;
             HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
             if (postData != null)
             {
                 request.Content = new ByteArrayContent(postData);
-                string type = "application/x-www-form-urlencoded";
-                if (headers != null && headers.TryGetValue("Content-Type", out string t))
-                {
-                    type = t;
-                }
-                request.Content.Headers.TryAddWithoutValidation("Content-Type", type);
-            }
-            if (headers != null)
-            {
-                foreach (KeyValuePair<string, string> h in headers)
-                {
-                    if (h.Key != "Content-Type")
-                    {
-                        request.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                    }
-                }
+                request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
             }
             m_Task = Send(request);
         }
@@ -72,16 +56,9 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; private set; }
-        public bool isDone { get { return m_Task.IsCompleted; } }
+        internal bool isDone { get { return m_Task.IsCompleted; } }
         public string error { get { return isDone ? m_Error : null; } }
-        public byte[] bytes { get { return isDone ? m_Bytes : new byte[0]; } }
         public string text { get { return isDone ? Encoding.UTF8.GetString(m_Bytes) : string.Empty; } }
-
-        public override bool keepWaiting
-        {
-            get { return !isDone; }
-        }
 
         public void Dispose()
         {
@@ -101,17 +78,7 @@ namespace UnityEngine
             m_Fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? string.Empty));
         }
 
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
-        }
-
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-        }
-
-        public byte[] data
+        internal byte[] data
         {
             get { return Encoding.UTF8.GetBytes(string.Join("&", m_Fields)); }
         }

@@ -1,4 +1,6 @@
+using System.IO;
 using LorbeVik;
+using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -14,5 +16,26 @@ public class StartTests
         GameHost.Run(1f);
         Assert.Equal(StateManager.StateDefine.STATE_LOGIN, GameHost.State);
         Assert.Null(SingletonUI<UILogo>.Instance);
+    }
+
+    [Fact]
+    public void TheBackKeyClosesTheTopWindowThenAsksToLeaveAndLeavingSavesAndQuits()
+    {
+        GameHost.BootToWorld();
+        Local.ServerPlayerManager.Instance.HandleChangeMoney3(123);
+        // The first press closes the top window (the novice gift the world offers), the next asks.
+        Assert.NotNull(SingletonUI<UINoviceGift>.Instance);
+        UnityEngine.Input.PressKey(KeyCode.Escape);
+        GameHost.Run(0.5f);
+        Assert.Null(SingletonUI<UINoviceGift>.Instance);
+        Assert.Null(SingletonUI<UITwiceConfirm>.Instance);
+        UnityEngine.Input.PressKey(KeyCode.Escape);
+        GameHost.Run(0.5f);
+        UITwiceConfirm _confirm = SingletonUI<UITwiceConfirm>.Instance;
+        Assert.Equal(CSVHelper.GetText(ETextType.Text_IsExitGame), _confirm.GetUIMono<UITwiceConfirmMono>().text_content.text);
+
+        GameHost.Press("button_confirm");
+        Assert.True(Application.quitRequested);
+        Assert.Contains("\"money3\":" + Global.MyPlayer.Money3, File.ReadAllText(Path.Combine(GameHost.SaveDir, "save.json")));
     }
 }
