@@ -17,11 +17,6 @@ public class Lib_Item : MonoBehaviour
     private bool is_show_info;
     private bool is_listen;
 
-    public ItemActor Item
-    {
-        get { return item; }
-    }
-
     /// <summary>
     /// An empty slot.
     /// </summary>

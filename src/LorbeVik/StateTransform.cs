@@ -30,11 +30,6 @@ namespace LorbeVik
         private StateManager.StateDefine next_type;
         private bool is_load_over;
 
-        public bool IsTransforming
-        {
-            get { return phase != EPhase.None; }
-        }
-
         public void TransformState(StateManager.StateDefine _type, TransformType _transform_type = TransformType.Fade)
         {
             if (phase != EPhase.None)

@@ -31,7 +31,7 @@ public class BattleTests
         _shown_items.AddRange(_win.drop_item_list.FindAll(_slot => _slot.gameObject.activeSelf));
         foreach (Lib_Item _slot in _shown_items)
         {
-            _items[_slot.Item.ItemData.ItemID] += _slot.text_num.gameObject.activeSelf ? int.Parse(_slot.text_num.text.Substring(1)) : 1;
+            _items[((ItemActor)GameHost.Field(_slot, "item")).ItemData.ItemID] += _slot.text_num.gameObject.activeSelf ? int.Parse(_slot.text_num.text.Substring(1)) : 1;
         }
         Assert.True(_stars > 0 && _shown_gold > 0 && _shown_exp > 0 && _shown_items.Count > 0);
 

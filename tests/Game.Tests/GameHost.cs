@@ -83,9 +83,20 @@ public static class GameHost
         get { return Singleton<StateManager>.Instance.GetStateType(); }
     }
 
+    /// <summary>
+    /// No change of state is under way.
+    /// </summary>
     public static bool IsSettled
     {
-        get { return !Singleton<StateTransform>.Instance.IsTransforming; }
+        get { return Field(Singleton<StateTransform>.Instance, "phase").ToString() == "None"; }
+    }
+
+    /// <summary>
+    /// A private field of a game object, read as the game holds it.
+    /// </summary>
+    public static object Field(object _obj, string _name)
+    {
+        return _obj.GetType().GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_obj);
     }
 
     /// <summary>

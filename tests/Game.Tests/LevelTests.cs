@@ -76,7 +76,7 @@ public class LevelTests
         foreach (Lib_Item _item in SingletonUI<UISweepCardOver>.Instance.GetUIMono<UISweepCardOverMono>().item_list.Where(i => i.gameObject.activeSelf))
         {
             int _num = _item.text_num.gameObject.activeSelf ? int.Parse(_item.text_num.text.Substring(1)) : 1;
-            int i = System.Array.IndexOf(_ids, _item.Item.ItemData.ItemID);
+            int i = System.Array.IndexOf(_ids, ((ItemActor)GameHost.Field(_item, "item")).ItemData.ItemID);
             _before[i] += _num;
         }
         Assert.Equal(_before, _ids.Select(id => _player.GetItemNum(id)).ToArray());
