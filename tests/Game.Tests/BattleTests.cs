@@ -161,7 +161,7 @@ public class BattleTests
         GameHost.Press("button_battle");
         RunTalking(() => SingletonUI<UILevel>.Instance != null && GameHost.IsSettled);
         GameHost.Press("button_level_1");
-        RunTalking(() => FindButton("button_fight") != null);
+        RunTalking(() => GameHost.FindButton("button_fight") != null);
         GameHost.Press("button_fight");
         RunTalking(() => Global.CurBattle != null && Global.CurBattle.Step == EBattleStep.Update && !Global.CurBattle.IsPause);
         Global.CurBattle.SetMakeMonsterStatus(false);
@@ -175,17 +175,12 @@ public class BattleTests
     {
         GameHost.RunUntil(() =>
         {
-            Button _talk = FindButton("button_next") ?? FindButton("button_bg");
+            Button _talk = GameHost.FindButton("button_next") ?? GameHost.FindButton("button_bg");
             if (_talk != null)
             {
                 _talk.onClick.Invoke();
             }
             return _condition();
         }, _max_seconds);
-    }
-
-    private static Button FindButton(string _name)
-    {
-        return Array.Find(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name == _name && b.isActiveAndEnabled);
     }
 }

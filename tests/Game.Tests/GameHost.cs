@@ -100,19 +100,45 @@ public static class GameHost
     }
 
     /// <summary>
+    /// The active button of that name, or null.
+    /// </summary>
+    public static Button FindButton(string _name)
+    {
+        return Array.Find(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name == _name && b.isActiveAndEnabled);
+    }
+
+    /// <summary>
     /// Presses the active button of that name as a tap does.
     /// </summary>
     public static void Press(string _name)
     {
-        foreach (Button _button in UnityEngine.Object.FindObjectsOfType<Button>())
+        Button _button = FindButton(_name);
+        Assert.True(_button != null, "no active button " + _name);
+        _button.onClick.Invoke();
+    }
+
+    /// <summary>
+    /// Where a UI object is on the screen.
+    /// </summary>
+    public static Vector2 Screen(Transform _tr)
+    {
+        return Singleton<UIHandler>.Instance.UICamera_MainFront.WorldToScreenPoint(_tr.position);
+    }
+
+    /// <summary>
+    /// The finger goes down, is held for the seconds, moves to each point in turn and lifts.
+    /// </summary>
+    public static void Drag(Vector2 _from, float _hold, params Vector2[] _path)
+    {
+        Input.SetMouse(_from, true);
+        Run(_hold);
+        foreach (Vector2 _pos in _path)
         {
-            if (_button.name == _name && _button.isActiveAndEnabled)
-            {
-                _button.onClick.Invoke();
-                return;
-            }
+            Input.SetMouse(_pos, true);
+            Run(0.3f);
         }
-        Assert.Fail("no active button " + _name);
+        Input.SetMouse(_path.Length > 0 ? _path[_path.Length - 1] : _from, false);
+        Run(0.1f);
     }
 
     /// <summary>

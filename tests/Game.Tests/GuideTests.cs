@@ -70,35 +70,14 @@ public class GuideTests
         }, 120f);
     }
 
-    private static Vector2 Screen(Transform _tr)
-    {
-        return Singleton<UIHandler>.Instance.UICamera_MainFront.WorldToScreenPoint(_tr.position);
-    }
-
-    /// <summary>
-    /// The finger goes down, is held for the seconds, moves to each point in turn and lifts.
-    /// </summary>
-    private static void Touch(Vector2 _from, float _hold, params Vector2[] _path)
-    {
-        Input.SetMouse(_from, true);
-        GameHost.Run(_hold);
-        foreach (Vector2 _pos in _path)
-        {
-            Input.SetMouse(_pos, true);
-            GameHost.Run(0.3f);
-        }
-        Input.SetMouse(_path.Length > 0 ? _path[_path.Length - 1] : _from, false);
-        GameHost.Run(0.1f);
-    }
-
     /// <summary>
     /// A slide beside the object toward the angle (degrees from the right, counterclockwise).
     /// </summary>
     private static void Turn(GameObject _go, float _angle)
     {
-        Vector2 _center = Screen(_go.transform);
+        Vector2 _center = GameHost.Screen(_go.transform);
         Vector2 _dir = new Vector2((float)System.Math.Cos(_angle * System.Math.PI / 180), (float)System.Math.Sin(_angle * System.Math.PI / 180));
-        Touch(_center + _dir * 80f, 0.1f, _center + _dir * 120f, _center + _dir * 160f);
+        GameHost.Drag(_center + _dir * 80f, 0.1f, _center + _dir * 120f, _center + _dir * 160f);
     }
 
     private static string SavedGuideFlags()
@@ -143,12 +122,12 @@ public class GuideTests
         UIPlane _plane = SingletonUI<UIPlane>.Instance;
         Tap("button_weapon(Clone)");
         Tap("button_dialog_01");
-        Touch(Screen(SingletonUI<UIEquipMain>.Instance.GetLibEquipTransformGuide(0)), 0.6f, Screen(_plane.GetGuideSlot(0).transform));
+        GameHost.Drag(GameHost.Screen(SingletonUI<UIEquipMain>.Instance.GetLibEquipTransformGuide(0)), 0.6f, GameHost.Screen(_plane.GetGuideSlot(0).transform));
         Tap("button_dialog_02");
         Tap("button_dialog_03");
         Turn(_plane.WeaponObj, 45f);
         Tap("button_dialog_04");
-        Touch(Screen(_plane.AutoGunObj.transform), 0.1f);
+        GameHost.Drag(GameHost.Screen(_plane.AutoGunObj.transform), 0.1f);
         Turn(_plane.AutoGunObj, 45f);
         Tap("button_close(Clone)");
         Tap("button_battle(Clone)");

@@ -14,27 +14,6 @@ public class WeaponTests
     private const int WeaponPart = 410101;
     private const int FireGem = 310101;     // inlaid for 100 gold, taken out for 50
 
-    private static Vector2 Screen(Component _c)
-    {
-        return Singleton<UIHandler>.Instance.UICamera_MainFront.WorldToScreenPoint(_c.transform.position);
-    }
-
-    /// <summary>
-    /// The finger goes down, is held for the seconds, moves to each point in turn and lifts.
-    /// </summary>
-    private static void Drag(Vector2 _from, float _hold, params Vector2[] _path)
-    {
-        Input.SetMouse(_from, true);
-        GameHost.Run(_hold);
-        foreach (Vector2 _pos in _path)
-        {
-            Input.SetMouse(_pos, true);
-            GameHost.Run(0.3f);
-        }
-        Input.SetMouse(_path.Length > 0 ? _path[_path.Length - 1] : _from, false);
-        GameHost.Run(0.1f);
-    }
-
     /// <summary>
     /// The world with the items in the pack, the equipment window open; the first weapon's cell.
     /// </summary>
@@ -56,7 +35,7 @@ public class WeaponTests
     private static ItemActor SelectWith(params int[] _item_ids)
     {
         Lib_Equip _cell = OpenEquipWith(_item_ids);
-        Drag(Screen(_cell), 0.1f);
+        GameHost.Drag(GameHost.Screen(_cell.transform), 0.1f);
         Assert.True(SingletonUI<UIEquipMain>.Instance.Mono.panel_weapon.activeSelf);
         return _cell.item;
     }
@@ -72,15 +51,15 @@ public class WeaponTests
     {
         Lib_Equip _cell = OpenEquipWith(Flak);
         Lib_PlaneWeaponEquip _plane = SingletonUI<UIPlane>.Instance.CurrentPlane;
-        Vector2 _slot = Screen(_plane.area_collider_list[0].transform);
+        Vector2 _slot = GameHost.Screen(_plane.area_collider_list[0].transform);
 
-        Drag(Screen(_cell), 0.5f, _slot);
-        Drag(_slot, 0.1f);
+        GameHost.Drag(GameHost.Screen(_cell.transform), 0.5f, _slot);
+        GameHost.Drag(_slot, 0.1f);
         Assert.True(_cell.item.IsEquip);
         Assert.Equal(_cell.item, Assert.Single(Global.MyPlayer.FightHero.EquipList));
         Assert.Single(_plane.AllWeaponList);
 
-        Drag(_slot, 0.2f, Screen(_cell));
+        GameHost.Drag(_slot, 0.2f, GameHost.Screen(_cell.transform));
         Assert.False(_cell.item.IsEquip);
         Assert.Empty(Global.MyPlayer.FightHero.EquipList);
         Assert.Empty(_plane.AllWeaponList);
@@ -90,9 +69,9 @@ public class WeaponTests
     public void AWeaponTurnedInItsSlotKeepsItsAngleOverARestart()
     {
         Lib_Equip _cell = OpenEquipWith(Flak);
-        Vector2 _slot = Screen(SingletonUI<UIPlane>.Instance.CurrentPlane.area_collider_list[0].transform);
-        Drag(Screen(_cell), 0.5f, _slot);
-        Drag(_slot, 0.1f, _slot + new Vector2(0, 100));
+        Vector2 _slot = GameHost.Screen(SingletonUI<UIPlane>.Instance.CurrentPlane.area_collider_list[0].transform);
+        GameHost.Drag(GameHost.Screen(_cell.transform), 0.5f, _slot);
+        GameHost.Drag(_slot, 0.1f, _slot + new Vector2(0, 100));
 
         GameHost.Restart();
         Lib_PlaneWeaponEquip.STR_WeaponAndSlot _weapon = Assert.Single(SingletonUI<UIPlane>.Instance.CurrentPlane.AllWeaponList);
@@ -105,11 +84,11 @@ public class WeaponTests
     {
         Lib_Equip _flak = OpenEquipWith(Flak, Blaster);
         Lib_PlaneWeaponEquip _plane = SingletonUI<UIPlane>.Instance.CurrentPlane;
-        Drag(Screen(_flak), 0.5f, Screen(_plane.area_collider_list[0].transform));
-        Drag(Screen(_plane.area_collider_list[0].transform), 0.1f);
+        GameHost.Drag(GameHost.Screen(_flak.transform), 0.5f, GameHost.Screen(_plane.area_collider_list[0].transform));
+        GameHost.Drag(GameHost.Screen(_plane.area_collider_list[0].transform), 0.1f);
         Lib_Equip _blaster = SingletonUI<UIEquipMain>.Instance.GetLibEquipTransformGuide(1).GetComponent<Lib_Equip>();
 
-        Drag(Screen(_blaster), 0.5f, Screen(_plane));
+        GameHost.Drag(GameHost.Screen(_blaster.transform), 0.5f, GameHost.Screen(_plane.transform));
         Assert.Equal(CSVHelper.GetText(ETextType.Text_Go_Slot_Add_Lv), Tip());
         Assert.False(_blaster.item.IsEquip);
         Assert.Equal(_flak.item, Assert.Single(Global.MyPlayer.FightHero.EquipList));
@@ -178,10 +157,10 @@ public class WeaponTests
     {
         Lib_Equip _cell = OpenEquipWith(Flak);
         Lib_PlaneWeaponEquip _plane = SingletonUI<UIPlane>.Instance.CurrentPlane;
-        Vector2 _slot = Screen(_plane.area_collider_list[0].transform);
-        Drag(Screen(_cell), 0.5f, _slot);
-        Drag(_slot, 0.1f);
-        Drag(Screen(_cell), 0.1f);
+        Vector2 _slot = GameHost.Screen(_plane.area_collider_list[0].transform);
+        GameHost.Drag(GameHost.Screen(_cell.transform), 0.5f, _slot);
+        GameHost.Drag(_slot, 0.1f);
+        GameHost.Drag(GameHost.Screen(_cell.transform), 0.1f);
         GameHost.Press("button_resolve");
         GameHost.Press("button_confirm");
 
