@@ -145,7 +145,7 @@ public class CClientSendMessage : Singleton<CClientSendMessage>
                 return;
             }
         }
-        ShopData _data = FindShopDataByGoodID(_good_id);
+        ShopData _data = Singleton<ShopDataManager>.Instance.GetShopDataByGoodID(_good_id);
         if (_data != null)
         {
             Singleton<ServerEquipManager>.Instance.HandleBuyGood(_data);
@@ -154,7 +154,7 @@ public class CClientSendMessage : Singleton<CClientSendMessage>
 
     public void OnRestorePurchase(string _good_id)
     {
-        ShopData _data = FindShopDataByGoodID(_good_id);
+        ShopData _data = Singleton<ShopDataManager>.Instance.GetShopDataByGoodID(_good_id);
         if (_data != null)
         {
             Singleton<ServerEquipManager>.Instance.HandleRestorePurchase(_data);
@@ -164,30 +164,6 @@ public class CClientSendMessage : Singleton<CClientSendMessage>
     public void OnKTplayGetRewards(int _rewards_id, int _rewards_value, string _rewards_name)
     {
         Singleton<ServerEquipManager>.Instance.HandleGetItems(_rewards_id, _rewards_value);
-    }
-
-    private ShopData FindShopDataByGoodID(string _good_id)
-    {
-        ShopDataManager _manager = Singleton<ShopDataManager>.Instance;
-        if (_manager.NoviceGift != null && _manager.NoviceGift.GoodID == _good_id)
-        {
-            return _manager.NoviceGift;
-        }
-        foreach (var _list in new[] { _manager.GiftList, _manager.SecretShopList, _manager.OverlapGoodList })
-        {
-            if (_list == null)
-            {
-                continue;
-            }
-            foreach (ShopData _data in _list)
-            {
-                if (_data.GoodID == _good_id)
-                {
-                    return _data;
-                }
-            }
-        }
-        return null;
     }
     #endregion
 

@@ -37,6 +37,14 @@ public class ShopDataManager : Singleton<ShopDataManager>, Local.IPersistentData
         return null;
     }
 
+    /// <summary>
+    /// The good that the store knows by that product id, or null.
+    /// </summary>
+    public ShopData GetShopDataByGoodID(string _good_id)
+    {
+        return shop_list.Find(a => a.GoodID == _good_id);
+    }
+
     private void Init(JsonData _json)
     {
         shop_list.Clear();
