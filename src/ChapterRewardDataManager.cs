@@ -33,7 +33,7 @@ public class ChapterRewardDataManager : Singleton<ChapterRewardDataManager>, Loc
         {
             ChapterRewardData _data = GetChapterRewardData((ELevelType)Utility.StrToInt(_row[1], 0), Utility.StrToInt(_row[2], 0));
             int _star = Utility.StrToInt(_row[3], 0);
-            List<RewardData> _list = RewardData.ParseList(_row[4]);
+            List<RewardData> _list = Utility.ParseList(_row[4], a => new RewardData(a));
             if (_star == 0)
             {
                 _data.ChapterRewardList.AddRange(_list);

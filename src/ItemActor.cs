@@ -219,14 +219,7 @@ public class GiftData
         {
             return;
         }
-        string[] _arr = _reward.Split(';');
-        for (int i = 0; i < _arr.Length; i++)
-        {
-            if (!string.IsNullOrEmpty(_arr[i].Trim()))
-            {
-                gift_item_list.Add(new GiftRewardData(_arr[i]));
-            }
-        }
+        gift_item_list = Utility.ParseList(_reward, a => new GiftRewardData(a));
     }
 }
 

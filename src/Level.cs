@@ -105,22 +105,12 @@ public class Level
     public void Init(CSVLevel _table, ELevelStateType _level_state, int _star)
     {
         table = _table;
-        first_pass_reword_list = RewardData.ParseList(_table.first_reward);
-        drop_item_list = new List<DropItemData>();
+        first_pass_reword_list = Utility.ParseList(_table.first_reward, a => new RewardData(a));
+        drop_item_list = Utility.ParseList(_table.drop_item, a => new DropItemData(a));
         total_rote = 0;
-        if (!string.IsNullOrEmpty(_table.drop_item) && _table.drop_item.Trim() != "0")
+        foreach (DropItemData _drop in drop_item_list)
         {
-            string[] _arr = _table.drop_item.Split(';');
-            for (int i = 0; i < _arr.Length; i++)
-            {
-                if (string.IsNullOrEmpty(_arr[i].Trim()))
-                {
-                    continue;
-                }
-                DropItemData _drop = new DropItemData(_arr[i]);
-                drop_item_list.Add(_drop);
-                total_rote += _drop.rate;
-            }
+            total_rote += _drop.rate;
         }
         InitSetValue(_level_state, _star, 0, 0, null, null);
     }

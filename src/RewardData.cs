@@ -47,24 +47,6 @@ public class RewardData
         num += _num;
     }
 
-    public static List<RewardData> ParseList(string _str)
-    {
-        List<RewardData> _list = new List<RewardData>();
-        if (string.IsNullOrEmpty(_str) || _str.Trim() == "0")
-        {
-            return _list;
-        }
-        string[] _arr = _str.Split(';');
-        for (int i = 0; i < _arr.Length; i++)
-        {
-            if (!string.IsNullOrEmpty(_arr[i].Trim()))
-            {
-                _list.Add(new RewardData(_arr[i]));
-            }
-        }
-        return _list;
-    }
-
     /// <summary>
     /// The rows of a reward table of Resources/Table ('|' columns, header line first, as the other
     /// tables): gift.csv and chapter_reward.csv. An absent table has no rows.

@@ -42,7 +42,7 @@ public class TaskData
     public void Init(CSVTask _table, Enum_TaskState _task_state, int _finish_count = 0)
     {
         table = _table;
-        reward_list = RewardData.ParseList(_table.reward_item);
+        reward_list = Utility.ParseList(_table.reward_item, a => new RewardData(a));
         condition = new TaskCondition(_table.task_info);
         InitSetValue(_task_state, _finish_count);
     }

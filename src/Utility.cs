@@ -149,6 +149,26 @@ public static class Utility
     }
 
     /// <summary>
+    /// The entries of a ';'-separated list of a table cell; "0" or an empty cell is none.
+    /// </summary>
+    public static List<T> ParseList<T>(string _str, Func<string, T> _parse)
+    {
+        List<T> _list = new List<T>();
+        if (string.IsNullOrEmpty(_str) || _str.Trim() == "0")
+        {
+            return _list;
+        }
+        foreach (string _entry in _str.Split(';'))
+        {
+            if (!string.IsNullOrEmpty(_entry.Trim()))
+            {
+                _list.Add(_parse(_entry));
+            }
+        }
+        return _list;
+    }
+
+    /// <summary>
     /// "x,y,z" (missing parts are 0); an empty string gives zero.
     /// </summary>
     public static Vector3 StrToVector3(string _str)

@@ -37,7 +37,7 @@ public class WeaponData
         table_item = _table_item;
         table = CSVWeapon.GetWeapon(_table_item.item_id);
         resolve_stuff = new StuffData(table.decompose);
-        list_advance_stuff = StuffData.ParseList(table.evolution_item);
+        list_advance_stuff = Utility.ParseList(table.evolution_item, a => new StuffData(a));
 
         // Gems that fit the slots of the new weapon stay inlaid; the others go back to the pack.
         ItemActor[] _old_gems = gem_array;
