@@ -116,7 +116,6 @@ public class PersistentData : Singleton<PersistentData>
         Directory.CreateDirectory(Application.persistentDataPath);
         string _temp = SavePath + ".tmp";
         File.WriteAllText(_temp, _data.ToJson());
-        File.Copy(_temp, SavePath, true);
-        File.Delete(_temp);
+        File.Move(_temp, SavePath, true);
     }
 }
