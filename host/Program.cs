@@ -1,10 +1,13 @@
 // The program's start: does Unity's part. It boots the Unity stand-in on the build's Resources folder,
 // creates the GameObject holding Main (what the first scene holds) and runs frames at 30 fps.
 // Commands on standard input: a button's name presses it, "wait S" runs S seconds, "show" prints the
-// open windows, "quit" ends. Argument: the save folder (default ./save).
+// open windows, "touch X Y down|move|up" moves the finger, "back" is the back key, "where NAME" prints
+// where objects of that name are on the screen, "quit" ends. Argument: the save folder (default ./save).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -38,6 +41,22 @@ while (!Application.quitRequested)
     else if (line.StartsWith("wait ") && float.TryParse(line.Substring(5), NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
     {
         PlayerLoop.Run(seconds);
+    }
+    else if (line.StartsWith("touch "))
+    {
+        // The finger at a screen point goes down, moves there or lifts; then one frame runs.
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        Input.SetMouse(new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)), words[3] != "up");
+        PlayerLoop.Tick(PlayerLoop.FrameTime);
+    }
+    else if (line == "back")
+    {
+        Input.PressKey(KeyCode.Escape);
+        PlayerLoop.Tick(PlayerLoop.FrameTime);
+    }
+    else if (line.StartsWith("where "))
+    {
+        Where(line.Substring(6).Trim());
     }
     else if (line.Length > 0)
     {
@@ -83,19 +102,35 @@ static void ShowObject(string title, Component root)
     }
 }
 
+// The screen point of each active object of that name: UI objects as the UI cameras see them, the
+// rest as the game's main camera does.
+static void Where(string name)
+{
+    Camera ui = Singleton<UIHandler>.Instance.UICamera_MainFront;
+    foreach (Transform tr in UnityEngine.Object.FindObjectsOfType<Transform>())
+    {
+        if (tr.name == name && tr.gameObject.activeInHierarchy)
+        {
+            Camera camera = ui != null && tr.IsChildOf(ui.transform.root) ? ui : Global.MainCamera != null ? Global.MainCamera : Camera.main;
+            Vector3 point = camera.WorldToScreenPoint(tr.position);
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1:0} {2:0}", tr.parent != null ? tr.parent.name + "/" + name : name, point.x, point.y));
+        }
+    }
+}
+
 // Presses the first active, enabled button of that name (the tutorial overlay's first, then the
 // topmost window's) as the EventSystem does: pointer down and click on its GameObject, at its point
-// on the screen.
+// on the screen. Windows are drawn canvas by canvas, each canvas's in sibling order.
 static void Press(string name)
 {
     Button[] buttons = Array.FindAll(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name == name && b.isActiveAndEnabled);
     Component guide = Singleton<GuideManager>.Instance.CurGuide;
     Button target = guide == null ? null : Array.Find(buttons, b => b.transform.IsChildOf(guide.transform));
-    var windows = Singleton<UIHandler>.Instance.UIList;
+    List<UIMono> windows = Singleton<UIHandler>.Instance.UIList.Select(ui => ui.GetUIMono()).Where(mono => mono != null)
+        .OrderBy(mono => mono.transform.parent.GetSiblingIndex()).ThenBy(mono => mono.transform.GetSiblingIndex()).ToList();
     for (int i = windows.Count - 1; i >= 0 && target == null; i--)
     {
-        UIMono mono = windows[i].GetUIMono();
-        target = mono == null ? null : Array.Find(buttons, b => b.transform.IsChildOf(mono.transform));
+        target = Array.Find(buttons, b => b.transform.IsChildOf(windows[i].transform));
     }
     target = target ?? (buttons.Length > 0 ? buttons[0] : null);
     if (target == null)
