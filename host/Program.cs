@@ -4,10 +4,8 @@
 // open windows, "touch X Y down|move|up" moves the finger, "back" is the back key, "where NAME" prints
 // where objects of that name are on the screen, "quit" ends. Argument: the save folder (default ./save).
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -120,17 +118,17 @@ static void Where(string name)
 
 // Presses the first active, enabled button of that name (the tutorial overlay's first, then the
 // topmost window's) as the EventSystem does: pointer down and click on its GameObject, at its point
-// on the screen. Windows are drawn canvas by canvas, each canvas's in sibling order.
+// on the screen.
 static void Press(string name)
 {
     Button[] buttons = Array.FindAll(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name == name && b.isActiveAndEnabled);
     Component guide = Singleton<GuideManager>.Instance.CurGuide;
     Button target = guide == null ? null : Array.Find(buttons, b => b.transform.IsChildOf(guide.transform));
-    List<UIMono> windows = Singleton<UIHandler>.Instance.UIList.Select(ui => ui.GetUIMono()).Where(mono => mono != null)
-        .OrderBy(mono => mono.transform.parent.GetSiblingIndex()).ThenBy(mono => mono.transform.GetSiblingIndex()).ToList();
+    var windows = Singleton<UIHandler>.Instance.UIList;
     for (int i = windows.Count - 1; i >= 0 && target == null; i--)
     {
-        target = Array.Find(buttons, b => b.transform.IsChildOf(windows[i].transform));
+        UIMono mono = windows[i].GetUIMono();
+        target = mono == null ? null : Array.Find(buttons, b => b.transform.IsChildOf(mono.transform));
     }
     target = target ?? (buttons.Length > 0 ? buttons[0] : null);
     if (target == null)

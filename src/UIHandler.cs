@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Singleton owning every open window: the list is ordered by sibling index, so the last entry is
-/// the topmost window.
+/// Singleton owning every open window: the list is ordered by canvas, then by sibling index, so the
+/// last entry is the topmost window.
 /// </summary>
 public class UIHandler : Singleton<UIHandler>
 {
@@ -349,9 +349,9 @@ public class UIHandler : Singleton<UIHandler>
         bool flag = false;
         this.ui_list.Sort(delegate (UIBase x, UIBase y)
         {
-            // Sibling indices are compared across windows that may sit under different canvases,
-            // so the order holds only among windows on one canvas.
-            return x.GetUIMono().transform.GetSiblingIndex().CompareTo(y.GetUIMono().transform.GetSiblingIndex());
+            // Canvases are drawn in their sibling order under the root, then each canvas's windows.
+            int canvas = x.GetUIMono().transform.parent.GetSiblingIndex().CompareTo(y.GetUIMono().transform.parent.GetSiblingIndex());
+            return canvas != 0 ? canvas : x.GetUIMono().transform.GetSiblingIndex().CompareTo(y.GetUIMono().transform.GetSiblingIndex());
         });
         for (int i = this.ui_list.Count - 1; i >= 0; i--)
         {

@@ -54,10 +54,10 @@ public class UIMessageBox : SingletonUI<UIMessageBox> {
 	}
 	
 	/// <summary>
-	/// Closing only resets and notifies; the box is kept, as it is marked not to be destroyed.
+	/// Closes as the cancel button does (back key, mask); the box is kept, as it is marked not to be destroyed.
 	/// </summary>
 	public override void Close() {
-		CloseUI();
+		SetOpenEffect(false, CloseUI);
 	}
 	#endregion
 	

@@ -99,16 +99,19 @@ public class UITwiceConfirm : SingletonUI<UITwiceConfirm>
         SetOpenEffect(false, CloseUI);
     }
 
-    private void CloseUI()
+    /// <summary>
+    /// Closes as the cancel button does, without its handler (back key, mask).
+    /// </summary>
+    public override void Close()
 	{
-		Close();
+		SetOpenEffect(false, CloseUI);
 	}
     
     /// <summary>
     /// Sends the dialog back to the first sibling, resets its position and tells MessageManager the
     /// confirmation is over.
     /// </summary>
-    public override void Close()
+    private void CloseUI()
     {
         root.transform.SetAsFirstSibling();
         mono.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
