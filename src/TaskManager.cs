@@ -382,7 +382,7 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
     /// <summary>
     /// Returns null when the group is missing or has no PartID 0 entry.
     /// </summary>
-    AchievementData GetMainAchieveData(int _key)
+    public AchievementData GetMainAchieveData(int _key)
     {
         Dictionary<int, List<AchievementData>> _dic = AchievementDic;
         AchievementData _data = null;
@@ -891,7 +891,7 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
                 AchievementData _data = _list.Find(a => a.ID == _id);
                 if (null != _data)
                 {
-                    _data.InitSetValue(TaskData.Enum_TaskState.finish);
+                    _data.ChangeTaskState(TaskData.Enum_TaskState.finish);
                 }
             }
         }

@@ -123,7 +123,8 @@ public class UITask : SingletonUI<UITask>
     }
 
     /// <summary>
-    /// Each achievement group shows its first stage not yet claimed, or its last one once all are.
+    /// Each achievement group shows its first stage not yet claimed, or its last one once all are;
+    /// the numbered stages come first and the group's main stage last.
     /// </summary>
     private void BuildAchieveList()
     {
@@ -132,15 +133,17 @@ public class UITask : SingletonUI<UITask>
         foreach (int _key in _manager.AchievementDic.Keys)
         {
             List<AchievementData> _stages = _manager.GetChildAchieveData(_key);
-            if (_stages.Count == 0)
+            _stages.Sort((a, b) => a.PartID.CompareTo(b.PartID));
+            // The main stage (PartID 0) has the group's largest target, so it comes after the others.
+            AchievementData _main = _manager.GetMainAchieveData(_key);
+            if (_main != null)
             {
-                _stages = new List<AchievementData>(_manager.AchievementDic[_key]);
+                _stages.Add(_main);
             }
             if (_stages.Count == 0)
             {
                 continue;
             }
-            _stages.Sort((a, b) => a.PartID.CompareTo(b.PartID));
             AchievementData _shown = _stages.Find(a => a.TaskState != TaskData.Enum_TaskState.finish);
             achieve_list.Add(_shown ?? _stages[_stages.Count - 1]);
         }

@@ -76,4 +76,33 @@ public class TaskTests
         Assert.Equal(TaskData.Enum_TaskState.normal, _half_done.TaskState);
         Assert.Equal(2, _half_done.FinishCount);
     }
+
+    [Fact]
+    public void AGroupsFinishedMainStageShowsAfterItsStagesAndStaysClaimed()
+    {
+        GameHost.BootToWorld();
+        Singleton<Local.ServerPlayerManager>.Instance.HandleChangeMoney1(100);
+        GameHost.Press("button_shop");
+        for (int i = 0; i < 10; i++)
+        {
+            GameHost.Press("button_buy_3");   // a sweep card for 20 gems
+        }
+        GameHost.Press("button_achievement");
+        GameHost.Run(0.5f);
+        SingletonUI<UITask>.Instance.Mono.button_achievement.onClick.Invoke();
+        GameHost.Run(0.5f);
+
+        // Row 0 is Gem Spender 1 (200 gems spent), row 1 Shopper 1 and then Shopper, the main stage.
+        GameHost.Press("button_get_1");
+        int _gems = Global.MyPlayer.Money1;
+        int _gold = Global.MyPlayer.Money3;
+        GameHost.Press("button_get_1");
+        Assert.Equal(_gems + 100, Global.MyPlayer.Money1);
+        Assert.Equal(_gold + 2000, Global.MyPlayer.Money3);
+
+        GameHost.Restart();
+        AchievementData _shopper = Singleton<TaskManager>.Instance.GetMainAchieveData(14);
+        Assert.Equal(TaskData.Enum_TaskState.finish, _shopper.TaskState);
+        Assert.Equal(10, _shopper.FinishCount);
+    }
 }
