@@ -11,6 +11,8 @@ public class CClientSendMessage : Singleton<CClientSendMessage>
     public void SendLogin()
     {
         Singleton<ServerLoginManager>.Instance.HandlerCreatePlayer();
+        // The weapon counts of the loaded pack, which the weapon achievements and tasks read.
+        Singleton<ServerEquipManager>.Instance.InitWeaponStatistics();
     }
     #endregion
 

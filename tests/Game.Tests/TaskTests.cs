@@ -105,4 +105,24 @@ public class TaskTests
         Assert.Equal(TaskData.Enum_TaskState.finish, _shopper.TaskState);
         Assert.Equal(10, _shopper.FinishCount);
     }
+
+    [Fact]
+    public void ThreeKindsOfWeaponsOwnedCountForArsenalAtTheNextStart()
+    {
+        GameHost.BootToWorld();
+        foreach (int _weapon in new[] { 20101, 50101, 70101 })
+        {
+            Singleton<Local.ServerEquipManager>.Instance.HandleAddItem(_weapon);
+        }
+
+        GameHost.Restart();
+        AchievementData _arsenal = Singleton<TaskManager>.Instance.AchievementDic[13].Find(a => a.PartID == 1);
+        Assert.Equal(3, _arsenal.FinishCount);
+        GameHost.Press("button_achievement");
+        GameHost.Run(0.5f);
+        SingletonUI<UITask>.Instance.Mono.button_achievement.onClick.Invoke();
+        GameHost.Run(0.5f);
+        GameHost.Press("button_get_0");
+        Assert.Equal(TaskData.Enum_TaskState.finish, _arsenal.TaskState);
+    }
 }
