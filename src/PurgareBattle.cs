@@ -34,7 +34,7 @@ public class PurgareBattle : BaseBattle
         resurrect_count = CSVHelper.GetSettingIntValue(ESettingType.Buy_Life_Count);
 
         buy_life_count = 0;
-        arr_life_cost = new int[] { CSVHelper.GetSettingIntValue(ESettingType.Buy_Life_Money1) };
+        arr_life_cost = Utility.ParseList(CSVHelper.GetSettingStrValue(ESettingType.Buy_Life_Money1), a => Utility.StrToInt(a, 0)).ToArray();
 
         #region 招式相关
         rotate_weapon_count = CSVHelper.GetSettingIntValue(ESettingType.Battle_RotateWeapon_Count);

@@ -960,7 +960,8 @@ public class UIPlane : SingletonUI<UIPlane>
     /// <summary>
     /// Kills any running tween on the object first, so successive finger moves never stack tweens.
     /// The change is wrapped into -180..180 so the turn always takes the short way round. For
-    /// example, from 350 to a target of 10 gives -340, which becomes +20.
+    /// example, from 350 to a target of 10 gives -340, which becomes +20. The plane's angles are
+    /// saved where the turn ends, as a lift may come while it still runs.
     /// </summary>
     private void RotateWeaponToTargetAngle(GameObject _weapon, Vector3 _target_angle, Action _action = null, bool _is_broken = false, float _min_angle = 0, float _max_angle = 360)
     {
@@ -993,7 +994,7 @@ public class UIPlane : SingletonUI<UIPlane>
             {
                 _weapon.transform.localRotation = Quaternion.Euler(_cur_angle);
             }
-        }).Open();
+        }).SetOverCallBack(current_plane.SaveAllWeaponData).Open();
     }
 
     private void KillValueTweener(GameObject _go)

@@ -95,6 +95,21 @@ public class BattleTests
         GameHost.Run(3f);
         Assert.False(_hero.IsDie);
         Assert.Equal(1, Global.CurBattle.BuyLifeCount);
+
+        // The second revive has a price of its own, refused with a gem too few.
+        _hero.TakeDamage(_hero.HPMax);
+        GameHost.RunUntil(() => SingletonUI<UIBuyLife>.Instance != null, 5f);
+        int _second = Global.CurBattle.GetBuyLiftCost();
+        Assert.True(_second > 0);
+        _server.HandleChangeMoney1(_second - 1);
+        GameHost.Press("button_buy");
+        GameHost.Run(0.5f);
+        Assert.True(_hero.IsDie);
+        Assert.Equal(_second - 1, Global.MyPlayer.Money1);
+        _server.HandleChangeMoney1(1);
+        GameHost.Press("button_buy");
+        Assert.Equal(0, Global.MyPlayer.Money1);
+        Assert.Equal(2, Global.CurBattle.BuyLifeCount);
     }
 
     [Fact]

@@ -71,7 +71,13 @@ public class WeaponTests
         Lib_Equip _cell = OpenEquipWith(Flak);
         Vector2 _slot = GameHost.Screen(SingletonUI<UIPlane>.Instance.CurrentPlane.area_collider_list[0].transform);
         GameHost.Drag(GameHost.Screen(_cell.transform), 0.5f, _slot);
-        GameHost.Drag(_slot, 0.1f, _slot + new Vector2(0, 100));
+        // The finger lifts a frame after the move, while the 0.15 s turn still runs.
+        Input.SetMouse(_slot, true);
+        GameHost.Run(0.1f);
+        Input.SetMouse(_slot + new Vector2(0, 100), true);
+        GameHost.Run(PlayerLoop.FrameTime);
+        Input.SetMouse(_slot + new Vector2(0, 100), false);
+        GameHost.Run(0.5f);
 
         GameHost.Restart();
         Lib_PlaneWeaponEquip.STR_WeaponAndSlot _weapon = Assert.Single(SingletonUI<UIPlane>.Instance.CurrentPlane.AllWeaponList);
