@@ -160,7 +160,6 @@ public class UILevel : SingletonUI<UILevel>
         Register(mono.button_back,ClickBack);
         Register(mono.button_test,ClickEnterTestLevel);
         Register(mono.button_normal,ClickNormal);
-        Register(mono.button_endless, ClickEndless);
         Register(mono.button_purgatory, ClickPurgatory);
         Register(mono.button_start_endless, ClickStartEndless);
         Register(mono.button_chapter_reward, ClickChapterReward);
@@ -174,6 +173,7 @@ public class UILevel : SingletonUI<UILevel>
 
         Singleton<UITool>.Instance.IntBtnSystemUnlcok(mono.button_elite, ESystemUnlockType.level_elite, ClickElite, false);
         Singleton<UITool>.Instance.IntBtnSystemUnlcok(mono.button_purgatory, ESystemUnlockType.level_purgatory, ClickPurgatory, false);
+        Singleton<UITool>.Instance.IntBtnSystemUnlcok(mono.button_endless, ESystemUnlockType.endless, ClickEndless, false);
     }
 
     void GoLevelType(ELevelType type)

@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// The world screen: the buttons to the battles, the pack, the plane's weapons, the hangar, the
-/// handbook, the tasks and the shop. It brings up the plane (UIPlane) with it, slides its panels away
-/// while a full screen window is open, and starts the guide of the main view once it is shown.
+/// handbook, the tasks, the shop and the community, and the music and sound switches. It brings up
+/// the plane (UIPlane) with it, slides its panels away while a full screen window is open, and starts
+/// the guide of the main view once it is shown.
 /// </summary>
 public class UIWorldMain : SingletonUI<UIWorldMain>
 {
@@ -96,6 +97,7 @@ public class UIWorldMain : SingletonUI<UIWorldMain>
             Singleton<EventManager>.Instance.TaskGetReward += OnTaskGetReward;
             Singleton<EventManager>.Instance.AchieveGetReward += OnAchieveGetReward;
             Singleton<EventManager>.Instance.RefreshShopRedPoint += RefreshShopRedPoint;
+            Singleton<EventManager>.Instance.KTplayHasNotification += RefreshKTplayRedPoint;
         }
         else
         {
@@ -103,20 +105,25 @@ public class UIWorldMain : SingletonUI<UIWorldMain>
             Singleton<EventManager>.Instance.TaskGetReward -= OnTaskGetReward;
             Singleton<EventManager>.Instance.AchieveGetReward -= OnAchieveGetReward;
             Singleton<EventManager>.Instance.RefreshShopRedPoint -= RefreshShopRedPoint;
+            Singleton<EventManager>.Instance.KTplayHasNotification -= RefreshKTplayRedPoint;
         }
     }
 
     private void Init()
     {
         Register(mono.button_battle, ClickBattle);
-        Register(mono.button_endless, ClickEndless);
         Register(mono.button_pack, ClickPack);
         Register(mono.button_weapon, ClickWeapon);
         Register(mono.button_handbook, ClickHandbook);
         Register(mono.button_achievement, ClickAchievement);
         Register(mono.button_rotate_all_gun, ClickRotateAllWeapon);
         Register(mono.button_shop, ClickShop);
+        Register(mono.button_ktplay, () => SingletonMono<LorbeVik.Platform>.Instance.Agent.ShowKTplay());
+        Register(mono.button_music, () => SingletonMono<AudioManager>.Instance.ToggleMusic());
+        Register(mono.button_sound, () => SingletonMono<AudioManager>.Instance.ToggleSound());
         Singleton<UITool>.Instance.IntBtnSystemUnlcok(mono.button_tech_lab, ESystemUnlockType.techLab, ClickHanger, false);
+        Singleton<UITool>.Instance.IntBtnSystemUnlcok(mono.button_endless, ESystemUnlockType.endless, ClickEndless, false);
+        mono.button_ktplay.gameObject.SetActive(SingletonMono<LorbeVik.Platform>.Instance.KTPlayAvailable);
 
         panel_left_pos = mono.panel_left.localPosition;
         panel_right_pos = mono.panel_right.localPosition;
@@ -128,6 +135,7 @@ public class UIWorldMain : SingletonUI<UIWorldMain>
 
         RefreshTaskRedPoint();
         RefreshShopRedPoint();
+        RefreshKTplayRedPoint();
     }
 
     #region Click
@@ -267,6 +275,15 @@ public class UIWorldMain : SingletonUI<UIWorldMain>
             return;
         }
         UIUtility.SetRedPoint(mono.button_shop, !Global.MyPlayer.ShopRedPointClick);
+    }
+
+    private void RefreshKTplayRedPoint()
+    {
+        if (root == null)
+        {
+            return;
+        }
+        UIUtility.SetRedPoint(mono.button_ktplay, SingletonMono<LorbeVik.Platform>.Instance.KTplayHasMessage);
     }
     #endregion
 }

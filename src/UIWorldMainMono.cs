@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Scene references of the world screen. The buttons sit on three panels that slide away while a full
-/// screen window is open; the achievement and shop buttons carry an image_red_point child.
+/// screen window is open; the achievement, shop and community buttons carry an image_red_point child.
 /// </summary>
 public class UIWorldMainMono : UIMono
 {
@@ -20,6 +20,9 @@ public class UIWorldMainMono : UIMono
     public Button button_achievement;
     public Button button_rotate_all_gun;
     public Button button_shop;
+    public Button button_ktplay;
+    public Button button_music;
+    public Button button_sound;
 
     /// <summary>
     /// Shown while all the plane's weapons turn together.

@@ -11,11 +11,40 @@ public class EndlessTests
         return _item == null ? 0 : _item.Count;
     }
 
+    /// <summary>
+    /// Passes levels 1-1 to 1-8, which opens endless mode (system_unlock.csv).
+    /// </summary>
+    private static void PassTo1_8()
+    {
+        LevelDataManager _levels = Singleton<LevelDataManager>.Instance;
+        for (int i = 1; i <= 8; i++)
+        {
+            _levels.PassLevel(_levels.GetLevel(ELevelType.Normal, i));
+        }
+    }
+
     private static void OpenEndlessPanel()
     {
         GameHost.BootToWorld();
+        PassTo1_8();
         GameHost.Press("button_endless");
         GameHost.RunUntil(() => SingletonUI<UILevel>.Instance != null && GameHost.IsSettled);
+    }
+
+    [Fact]
+    public void EndlessModeGivesItsUnlockTipOnBothScreensUntil1_8IsPassed()
+    {
+        GameHost.BootToWorld();
+        GameHost.Press("button_endless");
+        Assert.Equal("Endless mode opens after you pass level 1-8.", GameHost.Tip());
+        GameHost.Press("button_battle");
+        GameHost.RunUntil(() => SingletonUI<UILevel>.Instance != null && GameHost.IsSettled);
+        GameHost.Press("button_endless");
+        Assert.Equal(ELevelType.Normal, Singleton<LevelDataManager>.Instance.LevelType);
+
+        PassTo1_8();
+        GameHost.Press("button_endless");
+        Assert.Equal(ELevelType.Endless, Singleton<LevelDataManager>.Instance.LevelType);
     }
 
     [Fact]

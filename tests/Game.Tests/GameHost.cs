@@ -118,6 +118,15 @@ public static class GameHost
     }
 
     /// <summary>
+    /// The text of the tip shown, or null.
+    /// </summary>
+    public static string Tip()
+    {
+        UIMessageBox _box = SingletonUI<UIMessageBox>.Instance;
+        return _box == null ? null : _box.GetUIMono<UIMessageBoxMono>().text_content.text;
+    }
+
+    /// <summary>
     /// Where a UI object is on the screen.
     /// </summary>
     public static Vector2 Screen(Transform _tr)

@@ -33,6 +33,22 @@ public class LoginTests
     }
 
     [Fact]
+    public void TheWorldsMusicAndSoundSwitchesAreSavedAndReadBackAfterARestart()
+    {
+        GameHost.BootToWorld();
+        GameHost.Press("button_music");
+        GameHost.Restart();
+        AudioManager _audio = SingletonMono<AudioManager>.Instance;
+        Assert.False(_audio.IsPlayBG);
+        Assert.True(_audio.IsPlaySE);
+
+        GameHost.Press("button_music");
+        GameHost.Press("button_sound");
+        Assert.True(_audio.IsPlayBG);
+        Assert.False(_audio.IsPlaySE);
+    }
+
+    [Fact]
     public void TablesLoadInTheSavedLanguage()
     {
         GameHost.BootToWorld();

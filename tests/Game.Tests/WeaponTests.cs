@@ -40,12 +40,6 @@ public class WeaponTests
         return _cell.item;
     }
 
-    private static string Tip()
-    {
-        UIMessageBox _box = SingletonUI<UIMessageBox>.Instance;
-        return _box == null ? null : _box.GetUIMono<UIMessageBoxMono>().text_content.text;
-    }
-
     [Fact]
     public void AWeaponDraggedOntoASlotIsEquippedAndDraggedOffIsRemoved()
     {
@@ -89,7 +83,7 @@ public class WeaponTests
         Lib_Equip _blaster = SingletonUI<UIEquipMain>.Instance.GetLibEquipTransformGuide(1).GetComponent<Lib_Equip>();
 
         GameHost.Drag(GameHost.Screen(_blaster.transform), 0.5f, GameHost.Screen(_plane.transform));
-        Assert.Equal(CSVHelper.GetText(ETextType.Text_Go_Slot_Add_Lv), Tip());
+        Assert.Equal(CSVHelper.GetText(ETextType.Text_Go_Slot_Add_Lv), GameHost.Tip());
         Assert.False(_blaster.item.IsEquip);
         Assert.Equal(_flak.item, Assert.Single(Global.MyPlayer.FightHero.EquipList));
         GameHost.Press("button_confirm");
@@ -103,7 +97,7 @@ public class WeaponTests
         Singleton<ServerPlayerManager>.Instance.HandleChangeMoney3(50 - Global.MyPlayer.Money3);
         GameHost.Press("button_intensify");
         GameHost.Press("button_intensify_confirm");
-        Assert.Equal(CSVHelper.GetText(ETextType.Text_Not_Enough_Gold), Tip());
+        Assert.Equal(CSVHelper.GetText(ETextType.Text_Not_Enough_Gold), GameHost.Tip());
         Assert.Equal(0, _flak.WeaponData.IntensCount);
         Assert.Equal(50, Global.MyPlayer.Money3);
 
@@ -140,7 +134,7 @@ public class WeaponTests
         GameHost.Press("button_intensify");
         GameHost.Press("button_advanced");
         GameHost.Press("button_advanced_confirm");
-        Assert.Equal(CSVHelper.GetText(ETextType.Text_Not_Enough_Stuff), Tip());
+        Assert.Equal(CSVHelper.GetText(ETextType.Text_Not_Enough_Stuff), GameHost.Tip());
         Assert.Equal(Flak, _flak.ItemData.ItemID);
         Assert.Equal(2, Global.MyPlayer.GetItemNum(WeaponPart));
 
