@@ -96,11 +96,12 @@ public class PersistentData : Singleton<PersistentData>
     }
 
     /// <summary>
-    /// Writes the whole save; nothing is written before the player exists.
+    /// Writes the whole save; nothing is written before the player exists, nor while saving is off
+    /// (DataCenter.IsSaveData, switched off while a tutorial or the opening runs).
     /// </summary>
     public void Save()
     {
-        if (Global.MyPlayer == null)
+        if (Global.MyPlayer == null || !Singleton<DataCenter>.Instance.IsSaveData)
         {
             return;
         }

@@ -48,12 +48,20 @@ public static class GameHost
     }
 
     /// <summary>
-    /// The program stops (saving as the app does when it closes) and starts again on the same save.
+    /// The program stops, saving as the app does when it closes.
     /// </summary>
-    public static void Restart()
+    public static void Quit()
     {
         UnityEngine.Application.Quit();
         PlayerLoop.Tick(PlayerLoop.FrameTime);
+    }
+
+    /// <summary>
+    /// The program stops and starts again on the same save.
+    /// </summary>
+    public static void Restart()
+    {
+        Quit();
         BootToWorld(SaveDir);
     }
 

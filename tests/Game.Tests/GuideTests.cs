@@ -145,6 +145,18 @@ public class GuideTests
     }
 
     [Fact]
+    public void QuittingDuringTheOpeningBringsItBackOnTheNextStart()
+    {
+        GameHost.Boot();
+        GameHost.RunUntil(() => SingletonUI<UIOpenning>.Instance != null);
+        GameHost.Run(3f);
+        GameHost.Quit();
+        GameHost.Boot(GameHost.SaveDir);
+        GameHost.RunUntil(() => GameHost.IsSettled && (GameHost.State == StateManager.StateDefine.OPENNING || GameHost.State == StateManager.StateDefine.STATE_WORLD));
+        Assert.Equal(StateManager.StateDefine.OPENNING, GameHost.State);
+    }
+
+    [Fact]
     public void TheSkipButtonEndsEveryGuideForGood()
     {
         PlayPlotBattle();
