@@ -488,9 +488,11 @@ public class Player : IPersistentData
             energy_recover_time -= _delta_time;
             if (energy_recover_time <= 0 && energy < energy_max)
             {
-                // ChangeEnegry(1) also moves the full time one point earlier, so it stays
-                // consistent with the countdown.
+                // The timer's point was already counted in the full time: ChangeEnegry(1) would pull
+                // it one point earlier, so it is put back.
+                string _full_time = EnergyRealfullTime;
                 ChangeEnegry(1);
+                if (energy < energy_max) EnergyRealfullTime = _full_time;
 
                 ResetEnergyRecoverTime();
 

@@ -33,6 +33,21 @@ public class LoginTests
     }
 
     [Fact]
+    public void AnEnergyPointTheTimerGaveBackIsNotCountedAgainAfterARestart()
+    {
+        GameHost.BootToWorld();
+        Player _player = Global.MyPlayer;
+        Singleton<ServerPlayerManager>.Instance.HandleChangeEnegry(-6);
+        // The real clock stands still while game time runs here: the full time is moved back by the
+        // one point's time the game then runs, as the clock would move on.
+        int _cd = CSVHelper.GetSettingIntValue(ESettingType.Energy_Recover_Time);
+        _player.EnergyRealfullTime = System.DateTime.Parse(_player.EnergyRealfullTime).AddSeconds(-_cd).ToString();
+        GameHost.RunUntil(() => _player.Energy == 115, _cd + 30);
+        GameHost.Restart();
+        Assert.Equal(115, Global.MyPlayer.Energy);
+    }
+
+    [Fact]
     public void TablesLoadInTheSavedLanguage()
     {
         GameHost.BootToWorld();
