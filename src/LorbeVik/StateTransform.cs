@@ -6,7 +6,7 @@ namespace LorbeVik
     /// <summary>
     /// Moves the game from one state to another: effect in, old DoExit, UI cleanup, new DoLevelBefore,
     /// scene load, DoLevelAfter until NotifyLoadOver, new DoStart, effect out. A request made while one
-    /// runs is ignored.
+    /// runs (the latest one) starts when it ends, since the player may have paid for it.
     /// </summary>
     public class StateTransform : Singleton<StateTransform>
     {
@@ -29,11 +29,13 @@ namespace LorbeVik
         private StateManager.StateDefine pre_type;
         private StateManager.StateDefine next_type;
         private bool is_load_over;
+        private System.Action queued;
 
         public void TransformState(StateManager.StateDefine _type, TransformType _transform_type = TransformType.Fade)
         {
             if (phase != EPhase.None)
             {
+                queued = () => TransformState(_type, _transform_type);
                 return;
             }
             pre_type = Singleton<StateManager>.Instance.GetStateType();
@@ -71,6 +73,9 @@ namespace LorbeVik
                         effect.Destroy();
                         effect = null;
                         phase = EPhase.None;
+                        System.Action _queued = queued;
+                        queued = null;
+                        _queued?.Invoke();
                     }
                     break;
             }

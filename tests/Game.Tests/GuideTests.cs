@@ -157,6 +157,20 @@ public class GuideTests
     }
 
     [Fact]
+    public void TheContinueButtonTappedDuringTheFadeIntoTheWorldStartsTheBattle()
+    {
+        // Left in the plot battle: the next start offers to continue it while the world fades in.
+        GameHost.Boot();
+        GameHost.RunUntil(() => GameHost.IsSettled && GameHost.State == StateManager.StateDefine.STATE_BATTLE, 60f);
+        GameHost.Quit();
+        GameHost.Boot(GameHost.SaveDir);
+        GameHost.RunUntil(() => GuideButton("button_battle(Clone)") != null);
+        Assert.False(GameHost.IsSettled);
+        GameHost.Press("button_battle(Clone)");
+        GameHost.RunUntil(() => GameHost.IsSettled && GameHost.State == StateManager.StateDefine.STATE_BATTLE);
+    }
+
+    [Fact]
     public void TheSkipButtonEndsEveryGuideForGood()
     {
         PlayPlotBattle();
