@@ -100,14 +100,14 @@ static void ShowObject(string title, Component root)
     }
 }
 
-// The screen point of each active object of that name: UI objects as the UI cameras see them, the
-// rest as the game's main camera does.
+// The screen point of each active object of that name (FindObjectsOfType finds only active ones): UI
+// objects as the UI cameras see them, the rest as the game's main camera does.
 static void Where(string name)
 {
     Camera ui = Singleton<UIHandler>.Instance.UICamera_MainFront;
     foreach (Transform tr in UnityEngine.Object.FindObjectsOfType<Transform>())
     {
-        if (tr.name == name && tr.gameObject.activeInHierarchy)
+        if (tr.name == name)
         {
             Camera camera = ui != null && tr.IsChildOf(ui.transform.root) ? ui : Global.MainCamera != null ? Global.MainCamera : Camera.main;
             Vector3 point = camera.WorldToScreenPoint(tr.position);
