@@ -51,7 +51,7 @@ public class CSVAchieve
 	}
 
 	/// <summary>
-	/// Returns false only for missing bytes; a parse failure is logged and still returns true.
+	/// Returns false when the bytes are null or a row fails to parse.
 	/// </summary>
 	public static bool Load()
 	{
@@ -66,12 +66,13 @@ public class CSVAchieve
 
 	/// <summary>
 	/// Skips the header, then parses rows by column position. A row with too few cells or a
-	/// non-numeric cell ends parsing, and the prune that follows removes every key not reached.
+	/// non-numeric cell ends parsing; then nothing is pruned and false is returned.
 	/// </summary>
 	public static bool Load(byte[] data)
 	{
 		MemoryStream stream = new MemoryStream(data);
 		StreamReader streamReader = null;
+		bool success = true;
 		try
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
@@ -128,6 +129,7 @@ public class CSVAchieve
 			Debug.LogError(ex.Message);
 			streamReader.Close();
 			streamReader.Dispose();
+			success = false;
 		}
 		// Removal is deferred to a second pass because the dictionary cannot be modified while it
 		// is enumerated.
@@ -138,7 +140,7 @@ public class CSVAchieve
 			{
 				current.Value._isRefresh = false;
 			}
-			else
+			else if (success)
 			{
 				list.Add(current.Key);
 			}
@@ -147,7 +149,7 @@ public class CSVAchieve
 		{
 			CSVAchieve.data_list.Remove(list[i]);
 		}
-		return true;
+		return success;
 	}
 
 	private void CloneData(CSVAchieve baseTable)

@@ -50,7 +50,7 @@ public class CSVAchieve_google_play
 	}
 
 	/// <summary>
-	/// Returns false only for missing bytes; a parse failure is logged and still returns true.
+	/// Returns false when the bytes are null or a row fails to parse.
 	/// </summary>
 	public static bool Load()
 	{
@@ -64,13 +64,14 @@ public class CSVAchieve_google_play
 	}
 
 	/// <summary>
-	/// Skips the header and reads id|name|arg1 rows. A failing row stops parsing, and every entry
-	/// not yet refreshed is then pruned.
+	/// Skips the header and reads id|name|arg1 rows. A failing row stops parsing; then
+	/// nothing is pruned and false is returned.
 	/// </summary>
 	public static bool Load(byte[] data)
 	{
 		MemoryStream stream = new MemoryStream(data);
 		StreamReader streamReader = null;
+		bool success = true;
 		try
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
@@ -118,6 +119,7 @@ public class CSVAchieve_google_play
 			Debug.LogError(ex.Message);
 			streamReader.Close();
 			streamReader.Dispose();
+			success = false;
 		}
 		List<ulong> list = new List<ulong>();
 		foreach (KeyValuePair<ulong, CSVAchieve_google_play> current in CSVAchieve_google_play.data_list)
@@ -126,7 +128,7 @@ public class CSVAchieve_google_play
 			{
 				current.Value._isRefresh = false;
 			}
-			else
+			else if (success)
 			{
 				list.Add(current.Key);
 			}
@@ -135,7 +137,7 @@ public class CSVAchieve_google_play
 		{
 			CSVAchieve_google_play.data_list.Remove(list[i]);
 		}
-		return true;
+		return success;
 	}
 
 	private void CloneData(CSVAchieve_google_play baseTable)

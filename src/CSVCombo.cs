@@ -72,6 +72,7 @@ public class CSVCombo
 	{
 		MemoryStream ms = new MemoryStream(data);
 		StreamReader reader = null;
+		bool success = true;
 		try
 		{
 			reader = new StreamReader(ms,Encoding.UTF8);
@@ -123,11 +124,12 @@ public class CSVCombo
 			Debug.LogError(e.Message);
 			reader.Close();
             reader.Dispose();
+            success = false;
 		}
 		
 		// Every row not flagged in this load is removed, and the flags of the rest are cleared for
-		// the next load. If parsing threw, the rows after the failing line were never flagged, so
-		// they are dropped too. The method still returns true.
+		// the next load. If parsing threw, nothing is
+		// removed and false is returned.
 		List<ulong> removeDatas = new List<ulong>();
 		foreach (KeyValuePair<ulong,CSVCombo> pair in data_list)
 		{
@@ -137,7 +139,7 @@ public class CSVCombo
 			{
 				_object._isRefresh = false;
 			}
-			else
+			else if(success)
 			{
 				removeDatas.Add(key);
 			}			
@@ -150,7 +152,7 @@ public class CSVCombo
 				data_list.Remove(key);
 			}
 		}
-		return true;
+		return success;
 	}
 	
 	private void CloneData(CSVCombo baseTable)

@@ -79,6 +79,7 @@ public class CSVDrop_item
 	{
 		MemoryStream ms = new MemoryStream(data);
 		StreamReader reader = null;
+		bool success = true;
 		try
 		{
 			reader = new StreamReader(ms,Encoding.UTF8);
@@ -138,10 +139,11 @@ public class CSVDrop_item
 			Debug.LogError(e.Message);
 			reader.Close();
             reader.Dispose();
+            success = false;
 		}
 		
 		// Rows not seen in this load are dropped and the flags of surviving rows are reset. After
-		// an exception, the unparsed remainder is dropped as well, yet true is returned.
+		// an exception nothing is dropped, and false is returned.
 		List<ulong> removeDatas = new List<ulong>();
 		foreach (KeyValuePair<ulong,CSVDrop_item> pair in data_list)
 		{
@@ -151,7 +153,7 @@ public class CSVDrop_item
 			{
 				_object._isRefresh = false;
 			}
-			else
+			else if(success)
 			{
 				removeDatas.Add(key);
 			}			
@@ -164,7 +166,7 @@ public class CSVDrop_item
 				data_list.Remove(key);
 			}
 		}
-		return true;
+		return success;
 	}
 	
 	/// <summary>

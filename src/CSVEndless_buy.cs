@@ -80,6 +80,7 @@ public class CSVEndless_buy
 	{
 		MemoryStream ms = new MemoryStream(data);
 		StreamReader reader = null;
+		bool success = true;
 		try
 		{
 			reader = new StreamReader(ms,Encoding.UTF8);
@@ -144,10 +145,11 @@ public class CSVEndless_buy
 			Debug.LogError(e.Message);
 			reader.Close();
             reader.Dispose();
+            success = false;
 		}
 		
-		// Keys not refreshed by this load are removed. If parsing stopped on an exception, rows
-		// past that point are removed too, and true is still returned.
+		// Keys not refreshed by this load are removed. If parsing stopped on an exception,
+		// nothing is removed and false is returned.
 		List<ulong> removeDatas = new List<ulong>();
 		foreach (KeyValuePair<ulong,CSVEndless_buy> pair in data_list)
 		{
@@ -157,7 +159,7 @@ public class CSVEndless_buy
 			{
 				_object._isRefresh = false;
 			}
-			else
+			else if(success)
 			{
 				removeDatas.Add(key);
 			}			
@@ -170,7 +172,7 @@ public class CSVEndless_buy
 				data_list.Remove(key);
 			}
 		}
-		return true;
+		return success;
 	}
 	
 	/// <summary>

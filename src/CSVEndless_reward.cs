@@ -72,6 +72,7 @@ public class CSVEndless_reward
 	{
 		MemoryStream ms = new MemoryStream(data);
 		StreamReader reader = null;
+		bool success = true;
 		try
 		{
 			reader = new StreamReader(ms,Encoding.UTF8);
@@ -124,10 +125,11 @@ public class CSVEndless_reward
 			Debug.LogError(e.Message);
 			reader.Close();
             reader.Dispose();
+            success = false;
 		}
 		
-		// Drops every row that this load did not flag, then resets the flags. This includes rows
-		// after a parse failure; the result is true either way.
+		// Drops every row that this load did not flag, then resets the flags. After a parse failure
+		// nothing is dropped and the result is false.
 		List<ulong> removeDatas = new List<ulong>();
 		foreach (KeyValuePair<ulong,CSVEndless_reward> pair in data_list)
 		{
@@ -137,7 +139,7 @@ public class CSVEndless_reward
 			{
 				_object._isRefresh = false;
 			}
-			else
+			else if(success)
 			{
 				removeDatas.Add(key);
 			}			
@@ -150,7 +152,7 @@ public class CSVEndless_reward
 				data_list.Remove(key);
 			}
 		}
-		return true;
+		return success;
 	}
 	
 	/// <summary>

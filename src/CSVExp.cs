@@ -70,6 +70,7 @@ public class CSVExp
 	{
 		MemoryStream ms = new MemoryStream(data);
 		StreamReader reader = null;
+		bool success = true;
 		try
 		{
 			reader = new StreamReader(ms,Encoding.UTF8);
@@ -121,10 +122,11 @@ public class CSVExp
 			Debug.LogError(e.Message);
 			reader.Close();
             reader.Dispose();
+            success = false;
 		}
 		
-		// Removes levels absent from this load and clears flags on the rest. A parse exception
-		// leaves later lines unflagged, so they are removed, and true is returned.
+		// Removes levels absent from this load and clears flags on the rest. After a parse
+		// exception nothing is removed, and false is returned.
 		List<ulong> removeDatas = new List<ulong>();
 		foreach (KeyValuePair<ulong,CSVExp> pair in data_list)
 		{
@@ -134,7 +136,7 @@ public class CSVExp
 			{
 				_object._isRefresh = false;
 			}
-			else
+			else if(success)
 			{
 				removeDatas.Add(key);
 			}			
@@ -147,7 +149,7 @@ public class CSVExp
 				data_list.Remove(key);
 			}
 		}
-		return true;
+		return success;
 	}
 	
 	/// <summary>

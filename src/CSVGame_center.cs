@@ -70,6 +70,7 @@ public class CSVGame_center
 	{
 		MemoryStream ms = new MemoryStream(data);
 		StreamReader reader = null;
+		bool success = true;
 		try
 		{
 			reader = new StreamReader(ms,Encoding.UTF8);
@@ -122,10 +123,11 @@ public class CSVGame_center
 			Debug.LogError(e.Message);
 			reader.Close();
             reader.Dispose();
+            success = false;
 		}
 		
 		// Entries not refreshed by this load are removed and the surviving flags reset. If an
-		// exception cut parsing short, the unread rows go too; the method still reports true.
+		// exception cut parsing short, nothing is removed and the method reports false.
 		List<ulong> removeDatas = new List<ulong>();
 		foreach (KeyValuePair<ulong,CSVGame_center> pair in data_list)
 		{
@@ -135,7 +137,7 @@ public class CSVGame_center
 			{
 				_object._isRefresh = false;
 			}
-			else
+			else if(success)
 			{
 				removeDatas.Add(key);
 			}			
@@ -148,7 +150,7 @@ public class CSVGame_center
 				data_list.Remove(key);
 			}
 		}
-		return true;
+		return success;
 	}
 	
 	/// <summary>

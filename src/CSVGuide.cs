@@ -74,6 +74,7 @@ public class CSVGuide
 	{
 		MemoryStream ms = new MemoryStream(data);
 		StreamReader reader = null;
+		bool success = true;
 		try
 		{
 			reader = new StreamReader(ms,Encoding.UTF8);
@@ -129,10 +130,11 @@ public class CSVGuide
 			Debug.LogError(e.Message);
 			reader.Close();
             reader.Dispose();
+            success = false;
 		}
 		
-		// Removes every entry not flagged in this load and resets the others. Lines after a parse
-		// failure count as absent. True is returned regardless.
+		// Removes every entry not flagged in this load and resets the others. After a parse
+		// failure nothing is removed, and false is returned.
 		List<ulong> removeDatas = new List<ulong>();
 		foreach (KeyValuePair<ulong,CSVGuide> pair in data_list)
 		{
@@ -142,7 +144,7 @@ public class CSVGuide
 			{
 				_object._isRefresh = false;
 			}
-			else
+			else if(success)
 			{
 				removeDatas.Add(key);
 			}			
@@ -155,7 +157,7 @@ public class CSVGuide
 				data_list.Remove(key);
 			}
 		}
-		return true;
+		return success;
 	}
 	
 	/// <summary>

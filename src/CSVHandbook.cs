@@ -84,6 +84,7 @@ public class CSVHandbook
 	{
 		MemoryStream ms = new MemoryStream(data);
 		StreamReader reader = null;
+		bool success = true;
 		try
 		{
 			reader = new StreamReader(ms,Encoding.UTF8);
@@ -151,10 +152,11 @@ public class CSVHandbook
 			Debug.LogError(e.Message);
 			reader.Close();
             reader.Dispose();
+            success = false;
 		}
 		
-		// Rows absent from this load are removed and surviving flags reset. After an exception,
-		// the rows not yet parsed are removed as well, and the method still returns true.
+		// Rows absent from this load are removed and surviving flags reset. After an exception
+		// nothing is removed, and the method returns false.
 		List<ulong> removeDatas = new List<ulong>();
 		foreach (KeyValuePair<ulong,CSVHandbook> pair in data_list)
 		{
@@ -164,7 +166,7 @@ public class CSVHandbook
 			{
 				_object._isRefresh = false;
 			}
-			else
+			else if(success)
 			{
 				removeDatas.Add(key);
 			}			
@@ -177,7 +179,7 @@ public class CSVHandbook
 				data_list.Remove(key);
 			}
 		}
-		return true;
+		return success;
 	}
 	
 	/// <summary>

@@ -68,8 +68,7 @@ public class CSVHelp
 
     #region Load data
     /// <summary>
-    /// Returns false only when the file bytes are null. A parse error inside Load(byte[]) is logged
-    /// and still returns true.
+    /// Returns false when the file bytes are null or a row fails to parse.
     /// </summary>
     public static bool Load()
     {
@@ -94,6 +93,7 @@ public class CSVHelp
         // 通过二进制数组创建一个二进制流 
         MemoryStream fs = new MemoryStream( data );
         StreamReader streamReader = null;
+        bool success = true;
         try
         {
             // 使用读取二进制的方式将流转换成StreamReader类型
@@ -157,6 +157,7 @@ public class CSVHelp
             UnityEngine.Debug.LogError(e.Message);
             streamReader.Close();
             streamReader.Dispose();
+            success = false;
         }
 
         //刷新
@@ -169,7 +170,7 @@ public class CSVHelp
              {
                  data_obj._isRefresh = false;
              }
-             else
+             else if (success)
              {
                  delKeyList.Add(keyHash);
              }
@@ -184,7 +185,7 @@ public class CSVHelp
                 data_list.Remove(delKey);
             }
         }
-        return true;
+        return success;
     }
 
     /// <summary>

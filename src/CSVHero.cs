@@ -71,8 +71,7 @@ public class CSVHero
 
     #region Load data
     /// <summary>
-    /// Returns false only when the bytes are null. A parse failure is logged and still reports
-    /// true.
+    /// Returns false when the bytes are null or a row fails to parse.
     /// </summary>
     public static bool Load()
     {
@@ -97,6 +96,7 @@ public class CSVHero
         // 通过二进制数组创建一个二进制流 
         MemoryStream fs = new MemoryStream( data );
         StreamReader streamReader = null;
+        bool success = true;
         try
         {
             // 使用读取二进制的方式将流转换成StreamReader类型
@@ -164,6 +164,7 @@ public class CSVHero
             UnityEngine.Debug.LogError(e.Message);
             streamReader.Close();
             streamReader.Dispose();
+            success = false;
         }
 
         //刷新
@@ -176,7 +177,7 @@ public class CSVHero
              {
                  data_obj._isRefresh = false;
              }
-             else
+             else if (success)
              {
                  delKeyList.Add(keyHash);
              }
@@ -191,7 +192,7 @@ public class CSVHero
                 data_list.Remove(delKey);
             }
         }
-        return true;
+        return success;
     }
 
     /// <summary>

@@ -77,7 +77,7 @@ public class CSVHero_hanger
 
     #region Load data
     /// <summary>
-    /// Returns false only for null bytes. Parse failures are logged and still return true.
+    /// Returns false when the bytes are null or a row fails to parse.
     /// </summary>
     public static bool Load()
     {
@@ -102,6 +102,7 @@ public class CSVHero_hanger
         // 通过二进制数组创建一个二进制流 
         MemoryStream fs = new MemoryStream( data );
         StreamReader streamReader = null;
+        bool success = true;
         try
         {
             // 使用读取二进制的方式将流转换成StreamReader类型
@@ -165,6 +166,7 @@ public class CSVHero_hanger
             UnityEngine.Debug.LogError(e.Message);
             streamReader.Close();
             streamReader.Dispose();
+            success = false;
         }
 
         //刷新
@@ -177,7 +179,7 @@ public class CSVHero_hanger
              {
                  data_obj._isRefresh = false;
              }
-             else
+             else if (success)
              {
                  delKeyList.Add(keyHash);
              }
@@ -192,7 +194,7 @@ public class CSVHero_hanger
                 data_list.Remove(delKey);
             }
         }
-        return true;
+        return success;
     }
 
     /// <summary>

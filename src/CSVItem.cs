@@ -86,8 +86,7 @@ public class CSVItem
 
     #region Load data
     /// <summary>
-    /// Returns false only when the bytes are null. Errors while parsing are logged and still yield
-    /// true.
+    /// Returns false when the bytes are null or a row fails to parse.
     /// </summary>
     public static bool Load()
     {
@@ -112,6 +111,7 @@ public class CSVItem
         // 通过二进制数组创建一个二进制流 
         MemoryStream fs = new MemoryStream( data );
         StreamReader streamReader = null;
+        bool success = true;
         try
         {
             // 使用读取二进制的方式将流转换成StreamReader类型
@@ -190,6 +190,7 @@ public class CSVItem
             UnityEngine.Debug.LogError(e.Message);
             streamReader.Close();
             streamReader.Dispose();
+            success = false;
         }
 
         //刷新
@@ -202,7 +203,7 @@ public class CSVItem
              {
                  data_obj._isRefresh = false;
              }
-             else
+             else if (success)
              {
                  delKeyList.Add(keyHash);
              }
@@ -217,7 +218,7 @@ public class CSVItem
                 data_list.Remove(delKey);
             }
         }
-        return true;
+        return success;
     }
 
     /// <summary>

@@ -117,7 +117,7 @@ public class CSVLevel
 
     #region Load data
     /// <summary>
-    /// Returns false only for null bytes. Parse errors are logged and the result is still true.
+    /// Returns false when the bytes are null or a row fails to parse.
     /// </summary>
     public static bool Load()
     {
@@ -142,6 +142,7 @@ public class CSVLevel
         // 通过二进制数组创建一个二进制流 
         MemoryStream fs = new MemoryStream( data );
         StreamReader streamReader = null;
+        bool success = true;
         try
         {
             // 使用读取二进制的方式将流转换成StreamReader类型
@@ -255,6 +256,7 @@ public class CSVLevel
             UnityEngine.Debug.LogError(e.Message);
             streamReader.Close();
             streamReader.Dispose();
+            success = false;
         }
 
         //刷新
@@ -267,7 +269,7 @@ public class CSVLevel
              {
                  data_obj._isRefresh = false;
              }
-             else
+             else if (success)
              {
                  delKeyList.Add(keyHash);
              }
@@ -282,7 +284,7 @@ public class CSVLevel
                 data_list.Remove(delKey);
             }
         }
-        return true;
+        return success;
     }
 
     /// <summary>

@@ -64,7 +64,7 @@ public class CSVLevel_formation
 
     #region Load data
     /// <summary>
-    /// Returns false only when the bytes are null. Parse errors still return true after logging.
+    /// Returns false when the bytes are null or a row fails to parse.
     /// </summary>
     public static bool Load()
     {
@@ -88,6 +88,7 @@ public class CSVLevel_formation
         // 通过二进制数组创建一个二进制流 
         MemoryStream fs = new MemoryStream( data );
         StreamReader streamReader = null;
+        bool success = true;
         try
         {
             // 使用读取二进制的方式将流转换成StreamReader类型
@@ -145,6 +146,7 @@ public class CSVLevel_formation
             UnityEngine.Debug.LogError(e.Message);
             streamReader.Close();
             streamReader.Dispose();
+            success = false;
         }
 
         //刷新
@@ -157,7 +159,7 @@ public class CSVLevel_formation
              {
                  data_obj._isRefresh = false;
              }
-             else
+             else if (success)
              {
                  delKeyList.Add(keyHash);
              }
@@ -171,7 +173,7 @@ public class CSVLevel_formation
                 data_list.Remove(delKey);
             }
         }
-        return true;
+        return success;
     }
 
     /// <summary>

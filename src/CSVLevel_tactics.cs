@@ -61,7 +61,7 @@ public class CSVLevel_tactics
 
     #region Load data
     /// <summary>
-    /// Returns false only when the bytes are null. A parse error is logged and still yields true.
+    /// Returns false when the bytes are null or a row fails to parse.
     /// </summary>
     public static bool Load()
     {
@@ -85,6 +85,7 @@ public class CSVLevel_tactics
         // 通过二进制数组创建一个二进制流 
         MemoryStream fs = new MemoryStream( data );
         StreamReader streamReader = null;
+        bool success = true;
         try
         {
             // 使用读取二进制的方式将流转换成StreamReader类型
@@ -139,6 +140,7 @@ public class CSVLevel_tactics
             UnityEngine.Debug.LogError(e.Message);
             streamReader.Close();
             streamReader.Dispose();
+            success = false;
         }
 
         //刷新
@@ -151,7 +153,7 @@ public class CSVLevel_tactics
              {
                  data_obj._isRefresh = false;
              }
-             else
+             else if (success)
              {
                  delKeyList.Add(keyHash);
              }
@@ -166,7 +168,7 @@ public class CSVLevel_tactics
                 data_list.Remove(delKey);
             }
         }
-        return true;
+        return success;
     }
 
     /// <summary>

@@ -54,6 +54,7 @@ public class CSVLevel_tips
   {
     System.IO.MemoryStream stream = new System.IO.MemoryStream (data);
     System.IO.StreamReader sReader = null;
+    bool success = true;
     try {
       sReader = new System.IO.StreamReader (stream, System.Text.Encoding.UTF8);
       // 跳过第一行文字
@@ -92,6 +93,7 @@ public class CSVLevel_tips
       Debug.LogError (ex.Message);
       sReader.Close ();
       sReader.Dispose ();
+      success = false;
     }
     // Keys are gathered first and removed afterwards, because removing from a Dictionary while
     // enumerating it throws.
@@ -101,7 +103,7 @@ public class CSVLevel_tips
       CSVLevel_tips item = keyValue.Value;
       if (item != null && item._isRefresh) {
         item._isRefresh = false;
-      } else {
+      } else if (success) {
         del_list.Add (key);
       }
     }
@@ -111,7 +113,7 @@ public class CSVLevel_tips
         data_list.Remove (key);
       }
     }
-    return true;
+    return success;
   }
   private void CloneData (CSVLevel_tips baseTable)
   {

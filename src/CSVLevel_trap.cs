@@ -62,6 +62,7 @@ public class CSVLevel_trap
   {
     System.IO.MemoryStream stream = new System.IO.MemoryStream (data);
     System.IO.StreamReader sReader = null;
+    bool success = true;
     try {
       sReader = new System.IO.StreamReader (stream, System.Text.Encoding.UTF8);
       // 跳过第一行文字
@@ -109,16 +110,18 @@ public class CSVLevel_trap
       Debug.LogError (ex.Message);
       sReader.Close ();
       sReader.Dispose ();
+      success = false;
     }
-    // Rows not present in this load keep _isRefresh false and are removed here; removal is
-    // deferred because the Dictionary cannot change while being enumerated.
+    // Rows not present in this load keep _isRefresh false and are removed here unless a row
+    // failed to parse; removal is deferred because the Dictionary cannot change while being
+    // enumerated.
     List<ulong> del_list = new List<ulong> ();
     foreach (KeyValuePair<ulong, CSVLevel_trap> keyValue in data_list) {
       ulong key = keyValue.Key;
       CSVLevel_trap item = keyValue.Value;
       if (item != null && item._isRefresh) {
         item._isRefresh = false;
-      } else {
+      } else if (success) {
         del_list.Add (key);
       }
     }
@@ -128,7 +131,7 @@ public class CSVLevel_trap
         data_list.Remove (key);
       }
     }
-    return true;
+    return success;
   }
   private void CloneData (CSVLevel_trap baseTable)
   {

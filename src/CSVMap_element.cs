@@ -54,6 +54,7 @@ public class CSVMap_element
   {
     System.IO.MemoryStream stream = new System.IO.MemoryStream (data);
     System.IO.StreamReader sReader = null;
+    bool success = true;
     try {
       sReader = new System.IO.StreamReader (stream, System.Text.Encoding.UTF8);
       // 跳过第一行文字
@@ -93,6 +94,7 @@ public class CSVMap_element
       Debug.LogError (ex.Message);
       sReader.Close ();
       sReader.Dispose ();
+      success = false;
     }
     // Key removal happens after enumeration finishes, since changing the Dictionary inside foreach
     // throws.
@@ -102,7 +104,7 @@ public class CSVMap_element
       CSVMap_element item = keyValue.Value;
       if (item != null && item._isRefresh) {
         item._isRefresh = false;
-      } else {
+      } else if (success) {
         del_list.Add (key);
       }
     }
@@ -112,7 +114,7 @@ public class CSVMap_element
         data_list.Remove (key);
       }
     }
-    return true;
+    return success;
   }
   private void CloneData (CSVMap_element baseTable)
   {

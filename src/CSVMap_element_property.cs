@@ -59,6 +59,7 @@ public class CSVMap_element_property
   {
     System.IO.MemoryStream stream = new System.IO.MemoryStream (data);
     System.IO.StreamReader sReader = null;
+    bool success = true;
     try {
       sReader = new System.IO.StreamReader (stream, System.Text.Encoding.UTF8);
       // 跳过第一行文字
@@ -100,16 +101,17 @@ public class CSVMap_element_property
       Debug.LogError (ex.Message);
       sReader.Close ();
       sReader.Dispose ();
+      success = false;
     }
-    // Anything not flagged in this load is removed; keys are collected first to avoid changing the
-    // Dictionary during enumeration.
+    // Anything not flagged in this load is removed unless a row failed to parse; keys are
+    // collected first to avoid changing the Dictionary during enumeration.
     List<ulong> del_list = new List<ulong> ();
     foreach (KeyValuePair<ulong, CSVMap_element_property> keyValue in data_list) {
       ulong key = keyValue.Key;
       CSVMap_element_property item = keyValue.Value;
       if (item != null && item._isRefresh) {
         item._isRefresh = false;
-      } else {
+      } else if (success) {
         del_list.Add (key);
       }
     }
@@ -119,7 +121,7 @@ public class CSVMap_element_property
         data_list.Remove (key);
       }
     }
-    return true;
+    return success;
   }
   private void CloneData (CSVMap_element_property baseTable)
   {

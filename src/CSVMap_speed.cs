@@ -56,6 +56,7 @@ public class CSVMap_speed
   {
     System.IO.MemoryStream stream = new System.IO.MemoryStream (data);
     System.IO.StreamReader sReader = null;
+    bool success = true;
     try {
       sReader = new System.IO.StreamReader (stream, System.Text.Encoding.UTF8);
       // 跳过第一行文字
@@ -96,16 +97,17 @@ public class CSVMap_speed
       Debug.LogError (ex.Message);
       sReader.Close ();
       sReader.Dispose ();
+      success = false;
     }
-    // Entries not flagged in this load are removed after enumeration, since removing inside
-    // foreach throws.
+    // Entries not flagged in this load are removed, unless a row failed to parse, after
+    // enumeration, since removing inside foreach throws.
     List<ulong> del_list = new List<ulong> ();
     foreach (KeyValuePair<ulong, CSVMap_speed> keyValue in data_list) {
       ulong key = keyValue.Key;
       CSVMap_speed item = keyValue.Value;
       if (item != null && item._isRefresh) {
         item._isRefresh = false;
-      } else {
+      } else if (success) {
         del_list.Add (key);
       }
     }
@@ -115,7 +117,7 @@ public class CSVMap_speed
         data_list.Remove (key);
       }
     }
-    return true;
+    return success;
   }
   private void CloneData (CSVMap_speed baseTable)
   {

@@ -89,6 +89,7 @@ public class CSVMonster
   {
     System.IO.MemoryStream stream = new System.IO.MemoryStream (data);
     System.IO.StreamReader sReader = null;
+    bool success = true;
     try {
       sReader = new System.IO.StreamReader (stream, System.Text.Encoding.UTF8);
       // 跳过第一行文字
@@ -164,16 +165,17 @@ public class CSVMonster
       Debug.LogError (ex.Message);
       sReader.Close ();
       sReader.Dispose ();
+      success = false;
     }
-    // Anything not seen in this load is removed; deletion is deferred because the Dictionary
-    // cannot change during enumeration.
+    // Anything not seen in this load is removed unless a row failed to parse; deletion is
+    // deferred because the Dictionary cannot change during enumeration.
     List<ulong> del_list = new List<ulong> ();
     foreach (KeyValuePair<ulong, CSVMonster> keyValue in data_list) {
       ulong key = keyValue.Key;
       CSVMonster item = keyValue.Value;
       if (item != null && item._isRefresh) {
         item._isRefresh = false;
-      } else {
+      } else if (success) {
         del_list.Add (key);
       }
     }
@@ -183,7 +185,7 @@ public class CSVMonster
         data_list.Remove (key);
       }
     }
-    return true;
+    return success;
   }
   /// <summary>
   /// Every field listed in the class must be copied here, or a reload leaves that field holding its

@@ -56,6 +56,7 @@ public class CSVMonster_manual
   {
     System.IO.MemoryStream stream = new System.IO.MemoryStream (data);
     System.IO.StreamReader sReader = null;
+    bool success = true;
     try {
       sReader = new System.IO.StreamReader (stream, System.Text.Encoding.UTF8);
       // 跳过第一行文字
@@ -98,16 +99,17 @@ public class CSVMonster_manual
       Debug.LogError (ex.Message);
       sReader.Close ();
       sReader.Dispose ();
+      success = false;
     }
-    // Entries left unflagged are removed after enumeration ends, since changing the Dictionary
-    // inside foreach throws.
+    // Entries left unflagged are removed, unless a row failed to parse, after enumeration ends,
+    // since changing the Dictionary inside foreach throws.
     List<ulong> del_list = new List<ulong> ();
     foreach (KeyValuePair<ulong, CSVMonster_manual> keyValue in data_list) {
       ulong key = keyValue.Key;
       CSVMonster_manual item = keyValue.Value;
       if (item != null && item._isRefresh) {
         item._isRefresh = false;
-      } else {
+      } else if (success) {
         del_list.Add (key);
       }
     }
@@ -117,7 +119,7 @@ public class CSVMonster_manual
         data_list.Remove (key);
       }
     }
-    return true;
+    return success;
   }
   private void CloneData (CSVMonster_manual baseTable)
   {

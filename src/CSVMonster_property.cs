@@ -70,12 +70,13 @@ public class CSVMonster_property
     }
     /// <summary>
     /// Parses the whole file into data_list, then drops any cached row this file did not contain.
-    /// Always returns true, even if parsing stopped on a bad row.
+    /// If parsing stopped on a bad row, nothing is dropped and false is returned.
     /// </summary>
     public static bool Load(byte[] data)
     {
         var stream = new MemoryStream(data);
         StreamReader reader = null;
+        bool success = true;
         try
         {
             reader = new StreamReader(stream, Encoding.UTF8);
@@ -140,6 +141,7 @@ public class CSVMonster_property
             Debug.LogError(e.Message);
             reader.Close();
             reader.Dispose();
+            success = false;
         }
         //开发版本：清理：消除数据修改行为不随版本更新问题
         //generate the key list to remove
@@ -155,7 +157,10 @@ public class CSVMonster_property
                 csv._isRefresh = false;
                 continue;
             }
-            data_key_list.Add(key);
+            if(success)
+            {
+                data_key_list.Add(key);
+            }
         }
         //remove data
         for(int i = 0, size = data_key_list.Count; i < size; ++i)
@@ -166,7 +171,7 @@ public class CSVMonster_property
                 data_list.Remove(key);
             }
         }
-        return true;
+        return success;
     }
     /// <summary>
     /// clone from td-package csv file,

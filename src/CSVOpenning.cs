@@ -53,13 +53,14 @@ public class CSVOpenning
         return Load(data);
     }
     /// <summary>
-    /// Loads and merges rows by id, then removes rows absent from this data. Returns true even
-    /// after a parse error.
+    /// Loads and merges rows by id, then removes rows absent from this data. After a parse
+    /// error nothing is removed and false is returned.
     /// </summary>
     public static bool Load(byte[] data)
     {
         var stream = new MemoryStream(data);
         StreamReader reader = null;
+        bool success = true;
         try
         {
             reader = new StreamReader(stream, Encoding.UTF8);
@@ -69,7 +70,7 @@ public class CSVOpenning
             while (line != null)
             {
                 // Fields are read strictly by position; a short row throws and stops the load, and
-                // later rows are then pruned.
+                // nothing is then pruned.
                 string[] fieldArray = line.Trim().Split(new char[]{'|'});
                 int fieldIndex = 0;
                 CSVOpenning baseTable = new CSVOpenning();
@@ -112,6 +113,7 @@ public class CSVOpenning
             Debug.LogError(e.Message);
             reader.Close();
             reader.Dispose();
+            success = false;
         }
         //开发版本：清理：消除数据修改行为不随版本更新问题
         //generate the key list to remove
@@ -127,7 +129,10 @@ public class CSVOpenning
                 csv._isRefresh = false;
                 continue;
             }
-            data_key_list.Add(key);
+            if(success)
+            {
+                data_key_list.Add(key);
+            }
         }
         //remove data
         for(int i = 0, size = data_key_list.Count; i < size; ++i)
@@ -138,7 +143,7 @@ public class CSVOpenning
                 data_list.Remove(key);
             }
         }
-        return true;
+        return success;
     }
     /// <summary>
     /// clone from td-package csv file,

@@ -66,13 +66,14 @@ public class CSVRecharge
         return Load(data);
     }
     /// <summary>
-    /// Merges rows by id and prunes rows missing from this data. Always returns true, including
-    /// after a caught parse error.
+    /// Merges rows by id and prunes rows missing from this data. After a caught parse error
+    /// nothing is pruned and false is returned.
     /// </summary>
     public static bool Load(byte[] data)
     {
         var stream = new MemoryStream(data);
         StreamReader reader = null;
+        bool success = true;
         try
         {
             reader = new StreamReader(stream, Encoding.UTF8);
@@ -134,6 +135,7 @@ public class CSVRecharge
             Debug.LogError(e.Message);
             reader.Close();
             reader.Dispose();
+            success = false;
         }
         //开发版本：清理：消除数据修改行为不随版本更新问题
         //generate the key list to remove
@@ -149,7 +151,10 @@ public class CSVRecharge
                 csv._isRefresh = false;
                 continue;
             }
-            data_key_list.Add(key);
+            if(success)
+            {
+                data_key_list.Add(key);
+            }
         }
         //remove data
         for(int i = 0, size = data_key_list.Count; i < size; ++i)
@@ -160,7 +165,7 @@ public class CSVRecharge
                 data_list.Remove(key);
             }
         }
-        return true;
+        return success;
     }
     /// <summary>
     /// clone from td-package csv file,

@@ -55,13 +55,14 @@ public class CSVRecharge_info
         return Load(data);
     }
     /// <summary>
-    /// Merges by id, then removes rows not present in this data. Returns true even if parsing
-    /// failed partway.
+    /// Merges by id, then removes rows not present in this data. If parsing fails
+    /// partway, nothing is removed and false is returned.
     /// </summary>
     public static bool Load(byte[] data)
     {
         var stream = new MemoryStream(data);
         StreamReader reader = null;
+        bool success = true;
         try
         {
             reader = new StreamReader(stream, Encoding.UTF8);
@@ -111,6 +112,7 @@ public class CSVRecharge_info
             Debug.LogError(e.Message);
             reader.Close();
             reader.Dispose();
+            success = false;
         }
         //开发版本：清理：消除数据修改行为不随版本更新问题
         //generate the key list to remove
@@ -125,7 +127,10 @@ public class CSVRecharge_info
                 csv._isRefresh = false;
                 continue;
             }
-            data_key_list.Add(key);
+            if(success)
+            {
+                data_key_list.Add(key);
+            }
         }
         //remove data
         for(int i = 0, size = data_key_list.Count; i < size; ++i)
@@ -136,7 +141,7 @@ public class CSVRecharge_info
                 data_list.Remove(key);
             }
         }
-        return true;
+        return success;
     }
     /// <summary>
     /// clone from td-package csv file,

@@ -50,13 +50,14 @@ public class CSVSetting
         return Load(data);
     }
     /// <summary>
-    /// Merges rows by id and drops ids missing from this data. Returns true even after a caught
-    /// parse error.
+    /// Merges rows by id and drops ids missing from this data. After a caught parse error
+    /// nothing is dropped and false is returned.
     /// </summary>
     public static bool Load(byte[] data)
     {
         var stream = new MemoryStream(data);
         StreamReader reader = null;
+        bool success = true;
         try
         {
             reader = new StreamReader(stream, Encoding.UTF8);
@@ -104,6 +105,7 @@ public class CSVSetting
             Debug.LogError(e.Message);
             reader.Close();
             reader.Dispose();
+            success = false;
         }
         //开发版本：清理：消除数据修改行为不随版本更新问题
         //generate the key list to remove
@@ -119,7 +121,10 @@ public class CSVSetting
                 csv._isRefresh = false;
                 continue;
             }
-            data_key_list.Add(key);
+            if(success)
+            {
+                data_key_list.Add(key);
+            }
         }
         //remove data
         for(int i = 0, size = data_key_list.Count; i < size; ++i)
@@ -130,7 +135,7 @@ public class CSVSetting
                 data_list.Remove(key);
             }
         }
-        return true;
+        return success;
     }
     /// <summary>
     /// clone from td-package csv file,

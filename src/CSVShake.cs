@@ -54,12 +54,13 @@ public class CSVShake
         return Load(data);
     }
     /// <summary>
-    /// Merges by id and prunes missing rows; returns true even after a parse error.
+    /// Merges by id and prunes missing rows; after a parse error nothing is pruned and false is returned.
     /// </summary>
     public static bool Load(byte[] data)
     {
         var stream = new MemoryStream(data);
         StreamReader reader = null;
+        bool success = true;
         try
         {
             reader = new StreamReader(stream, Encoding.UTF8);
@@ -110,6 +111,7 @@ public class CSVShake
             Debug.LogError(e.Message);
             reader.Close();
             reader.Dispose();
+            success = false;
         }
         //开发版本：清理：消除数据修改行为不随版本更新问题
         //generate the key list to remove
@@ -125,7 +127,10 @@ public class CSVShake
                 csv._isRefresh = false;
                 continue;
             }
-            data_key_list.Add(key);
+            if(success)
+            {
+                data_key_list.Add(key);
+            }
         }
         //remove data
         for(int i = 0, size = data_key_list.Count; i < size; ++i)
@@ -136,7 +141,7 @@ public class CSVShake
                 data_list.Remove(key);
             }
         }
-        return true;
+        return success;
     }
     /// <summary>
     /// clone from td-package csv file,

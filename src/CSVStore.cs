@@ -58,12 +58,14 @@ public class CSVStore
         return Load(data);
     }
     /// <summary>
-    /// Merges rows by id and prunes ids absent from this data. Always returns true.
+    /// Merges rows by id and prunes ids absent from this data. After a parse error nothing is
+    /// pruned and false is returned.
     /// </summary>
     public static bool Load(byte[] data)
     {
         var stream = new MemoryStream(data);
         StreamReader reader = null;
+        bool success = true;
         try
         {
             reader = new StreamReader(stream, Encoding.UTF8);
@@ -72,8 +74,8 @@ public class CSVStore
             string line = reader.ReadLine();
             while (line != null)
             {
-                // Ten fields are read by position; a short row throws and ends the load, and rows
-                // after it are then pruned.
+                // Ten fields are read by position; a short row throws and ends the load, and nothing
+                // is then pruned.
                 string[] fieldArray = line.Trim().Split(new char[]{'|'});
                 int fieldIndex = 0;
                 CSVStore baseTable = new CSVStore();
@@ -121,6 +123,7 @@ public class CSVStore
             Debug.LogError(e.Message);
             reader.Close();
             reader.Dispose();
+            success = false;
         }
         //开发版本：清理：消除数据修改行为不随版本更新问题
         //generate the key list to remove
@@ -136,7 +139,10 @@ public class CSVStore
                 csv._isRefresh = false;
                 continue;
             }
-            data_key_list.Add(key);
+            if(success)
+            {
+                data_key_list.Add(key);
+            }
         }
         //remove data
         for(int i = 0, size = data_key_list.Count; i < size; ++i)
@@ -147,7 +153,7 @@ public class CSVStore
                 data_list.Remove(key);
             }
         }
-        return true;
+        return success;
     }
     /// <summary>
     /// clone from td-package csv file,

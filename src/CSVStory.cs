@@ -62,12 +62,14 @@ public class CSVStory
         return Load(data);
     }
     /// <summary>
-    /// Merges by id and removes rows missing from this data; returns true even after a parse error.
+    /// Merges by id and removes rows missing from this data; after a parse error nothing is
+    /// removed and false is returned.
     /// </summary>
     public static bool Load(byte[] data)
     {
         var stream = new MemoryStream(data);
         StreamReader reader = null;
+        bool success = true;
         try
         {
             reader = new StreamReader(stream, Encoding.UTF8);
@@ -128,6 +130,7 @@ public class CSVStory
             Debug.LogError(e.Message);
             reader.Close();
             reader.Dispose();
+            success = false;
         }
         //开发版本：清理：消除数据修改行为不随版本更新问题
         //generate the key list to remove
@@ -143,7 +146,10 @@ public class CSVStory
                 csv._isRefresh = false;
                 continue;
             }
-            data_key_list.Add(key);
+            if(success)
+            {
+                data_key_list.Add(key);
+            }
         }
         //remove data
         for(int i = 0, size = data_key_list.Count; i < size; ++i)
@@ -154,7 +160,7 @@ public class CSVStory
                 data_list.Remove(key);
             }
         }
-        return true;
+        return success;
     }
     /// <summary>
     /// clone from td-package csv file,

@@ -74,8 +74,7 @@ public class CSVSystem_unlock
 	}
 
 	/// <summary>
-	/// Returns false only when the file bytes are null; parse errors are logged and still return
-	/// true.
+	/// Returns false when the bytes are null or a row fails to parse.
 	/// </summary>
 	public static bool Load()
 	{
@@ -91,13 +90,13 @@ public class CSVSystem_unlock
 	/// <summary>
 	/// Skips the header line, then parses each '|' separated row in column order. Rows already
 	/// keyed are overwritten in place, and rows absent from this data are dropped at the end. A bad
-	/// row aborts the rest of the file, but the prune still runs, so entries past that row are
-	/// removed.
+	/// row aborts the rest of the file, and then nothing is removed.
 	/// </summary>
 	public static bool Load(byte[] data)
 	{
 		MemoryStream stream = new MemoryStream(data);
 		StreamReader streamReader = null;
+		bool success = true;
 		try
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
@@ -164,6 +163,7 @@ public class CSVSystem_unlock
 			Debug.LogError(ex.Message);
 			streamReader.Close();
 			streamReader.Dispose();
+			success = false;
 		}
 		// Keys are gathered first and removed afterwards, because a Dictionary cannot be changed
 		// while it is being enumerated.
@@ -180,7 +180,7 @@ public class CSVSystem_unlock
 					// Reset so the next Load starts with every entry marked as not seen.
 					value._isRefresh = false;
 				}
-				else
+				else if (success)
 				{
 					list.Add(key2);
 				}
@@ -194,7 +194,7 @@ public class CSVSystem_unlock
 				CSVSystem_unlock.data_list.Remove(key3);
 			}
 		}
-		return true;
+		return success;
 	}
 
 	private void CloneData(CSVSystem_unlock baseTable)

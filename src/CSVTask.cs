@@ -79,7 +79,7 @@ public class CSVTask
 	}
 
 	/// <summary>
-	/// Returns false only for missing bytes; a parse failure is logged and still returns true.
+	/// Returns false when the bytes are null or a row fails to parse.
 	/// </summary>
 	public static bool Load()
 	{
@@ -94,12 +94,13 @@ public class CSVTask
 
 	/// <summary>
 	/// Skips the header, then parses rows by column position. A row with too few cells or a
-	/// non-numeric cell ends parsing, and the prune that follows removes every key not reached.
+	/// non-numeric cell ends parsing; then nothing is pruned and false is returned.
 	/// </summary>
 	public static bool Load(byte[] data)
 	{
 		MemoryStream stream = new MemoryStream(data);
 		StreamReader streamReader = null;
+		bool success = true;
 		try
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
@@ -162,6 +163,7 @@ public class CSVTask
 			Debug.LogError(ex.Message);
 			streamReader.Close();
 			streamReader.Dispose();
+			success = false;
 		}
 		// Removal is deferred to a second pass because the dictionary cannot be modified while it
 		// is enumerated.
@@ -178,7 +180,7 @@ public class CSVTask
 					// Cleared so the next reload can tell which rows it saw.
 					value._isRefresh = false;
 				}
-				else
+				else if (success)
 				{
 					list.Add(key2);
 				}
@@ -192,7 +194,7 @@ public class CSVTask
 				CSVTask.data_list.Remove(key3);
 			}
 		}
-		return true;
+		return success;
 	}
 
 	private void CloneData(CSVTask baseTable)

@@ -51,7 +51,7 @@ public class CSVText
 	}
 
 	/// <summary>
-	/// False only when no bytes are found; a parse error still returns true.
+	/// Returns false when the bytes are null or a row fails to parse.
 	/// </summary>
 	public static bool Load()
 	{
@@ -65,13 +65,14 @@ public class CSVText
 	}
 
 	/// <summary>
-	/// Skips the header and reads id|text rows. A failing row stops parsing, and every entry not
-	/// yet refreshed is then pruned.
+	/// Skips the header and reads id|text rows. A failing row stops parsing; then
+	/// nothing is pruned and false is returned.
 	/// </summary>
 	public static bool Load(byte[] data)
 	{
 		MemoryStream stream = new MemoryStream(data);
 		StreamReader streamReader = null;
+		bool success = true;
 		try
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
@@ -121,6 +122,7 @@ public class CSVText
 			Debug.LogError(ex.Message);
 			streamReader.Close();
 			streamReader.Dispose();
+			success = false;
 		}
 		// Stale keys are collected first, because removing while enumerating would throw.
 		List<ulong> list = new List<ulong>();
@@ -135,7 +137,7 @@ public class CSVText
 				{
 					value._isRefresh = false;
 				}
-				else
+				else if (success)
 				{
 					list.Add(key2);
 				}
@@ -149,7 +151,7 @@ public class CSVText
 				CSVText.data_list.Remove(key3);
 			}
 		}
-		return true;
+		return success;
 	}
 
 	private void CloneData(CSVText baseTable)

@@ -55,7 +55,7 @@ public class CSVTranslation_English
 	}
 
 	/// <summary>
-	/// Returns false only if the bytes are null.
+	/// Returns false when the bytes are null or a row fails to parse.
 	/// </summary>
 	public static bool Load()
 	{
@@ -70,12 +70,13 @@ public class CSVTranslation_English
 
 	/// <summary>
 	/// Skips the header; columns must be id|table|chinese|trans in that order. An exception stops
-	/// parsing, and the prune then drops every row not yet read.
+	/// parsing, and then nothing is pruned.
 	/// </summary>
 	public static bool Load(byte[] data)
 	{
 		MemoryStream stream = new MemoryStream(data);
 		StreamReader streamReader = null;
+		bool success = true;
 		try
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
@@ -126,6 +127,7 @@ public class CSVTranslation_English
 			Debug.LogError(ex.Message);
 			streamReader.Close();
 			streamReader.Dispose();
+			success = false;
 		}
 		// Two passes: keys are collected during enumeration and removed afterwards.
 		List<ulong> list = new List<ulong>();
@@ -140,7 +142,7 @@ public class CSVTranslation_English
 				{
 					value._isRefresh = false;
 				}
-				else
+				else if (success)
 				{
 					list.Add(key2);
 				}
@@ -154,7 +156,7 @@ public class CSVTranslation_English
 				CSVTranslation_English.data_list.Remove(key3);
 			}
 		}
-		return true;
+		return success;
 	}
 
 	private void CloneData(CSVTranslation_English baseTable)

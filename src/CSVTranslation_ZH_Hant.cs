@@ -55,7 +55,7 @@ public class CSVTranslation_ZH_Hant
 	}
 
 	/// <summary>
-	/// False only when the file bytes are missing; parse failures return true.
+	/// Returns false when the bytes are null or a row fails to parse.
 	/// </summary>
 	public static bool Load()
 	{
@@ -69,13 +69,14 @@ public class CSVTranslation_ZH_Hant
 	}
 
 	/// <summary>
-	/// The header line is skipped. A failing row ends the loop, and the prune then removes
-	/// everything not yet refreshed.
+	/// The header line is skipped. A failing row ends the loop, and then nothing is
+	/// removed.
 	/// </summary>
 	public static bool Load(byte[] data)
 	{
 		MemoryStream stream = new MemoryStream(data);
 		StreamReader streamReader = null;
+		bool success = true;
 		try
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
@@ -127,6 +128,7 @@ public class CSVTranslation_ZH_Hant
 			Debug.LogError(ex.Message);
 			streamReader.Close();
 			streamReader.Dispose();
+			success = false;
 		}
 		// Deletion waits until enumeration ends, since the dictionary cannot change during it.
 		List<ulong> list = new List<ulong>();
@@ -141,7 +143,7 @@ public class CSVTranslation_ZH_Hant
 				{
 					value._isRefresh = false;
 				}
-				else
+				else if (success)
 				{
 					list.Add(key2);
 				}
@@ -155,7 +157,7 @@ public class CSVTranslation_ZH_Hant
 				CSVTranslation_ZH_Hant.data_list.Remove(key3);
 			}
 		}
-		return true;
+		return success;
 	}
 
 	private void CloneData(CSVTranslation_ZH_Hant baseTable)

@@ -100,7 +100,7 @@ public class CSVWeapon
 	}
 
 	/// <summary>
-	/// Returns false only when no bytes are found.
+	/// Returns false when the bytes are null or a row fails to parse.
 	/// </summary>
 	public static bool Load()
 	{
@@ -115,13 +115,14 @@ public class CSVWeapon
 
 	/// <summary>
 	/// Skips the header, then reads 23 '|' separated cells per row by position. Inserting a column
-	/// shifts every later field, and a short or non-numeric row stops parsing, after which unread
-	/// weapons are pruned.
+	/// shifts every later field, and a short or non-numeric row stops parsing, after which no
+	/// weapon is pruned.
 	/// </summary>
 	public static bool Load(byte[] data)
 	{
 		MemoryStream stream = new MemoryStream(data);
 		StreamReader streamReader = null;
+		bool success = true;
 		try
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
@@ -193,6 +194,7 @@ public class CSVWeapon
 			Debug.LogError(ex.Message);
 			streamReader.Close();
 			streamReader.Dispose();
+			success = false;
 		}
 		// Stale keys are gathered first and removed in a second pass.
 		List<ulong> list = new List<ulong>();
@@ -208,7 +210,7 @@ public class CSVWeapon
 					// Reset so the next Load can detect removed rows.
 					value._isRefresh = false;
 				}
-				else
+				else if (success)
 				{
 					list.Add(key2);
 				}
@@ -222,7 +224,7 @@ public class CSVWeapon
 				CSVWeapon.data_list.Remove(key3);
 			}
 		}
-		return true;
+		return success;
 	}
 
 	private void CloneData(CSVWeapon baseTable)

@@ -70,7 +70,7 @@ public class CSVWeapon_formula
 	}
 
 	/// <summary>
-	/// False only when the bytes are null; a parse error still returns true.
+	/// Returns false when the bytes are null or a row fails to parse.
 	/// </summary>
 	public static bool Load()
 	{
@@ -84,13 +84,14 @@ public class CSVWeapon_formula
 	}
 
 	/// <summary>
-	/// Skips the header. A failing row stops parsing, and every (type, lv) entry not reached is
-	/// then removed.
+	/// Skips the header. A failing row stops parsing, and then no (type, lv) entry is
+	/// removed.
 	/// </summary>
 	public static bool Load(byte[] data)
 	{
 		MemoryStream stream = new MemoryStream(data);
 		StreamReader streamReader = null;
+		bool success = true;
 		try
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
@@ -148,6 +149,7 @@ public class CSVWeapon_formula
 			Debug.LogError(ex.Message);
 			streamReader.Close();
 			streamReader.Dispose();
+			success = false;
 		}
 		// Keys are collected during enumeration and removed after it.
 		List<ulong> list = new List<ulong>();
@@ -162,7 +164,7 @@ public class CSVWeapon_formula
 				{
 					value._isRefresh = false;
 				}
-				else
+				else if (success)
 				{
 					list.Add(key2);
 				}
@@ -176,7 +178,7 @@ public class CSVWeapon_formula
 				CSVWeapon_formula.data_list.Remove(key3);
 			}
 		}
-		return true;
+		return success;
 	}
 
 	private void CloneData(CSVWeapon_formula baseTable)

@@ -1,3 +1,6 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using LitJson;
@@ -82,11 +85,47 @@ public class LoginTests
     {
         GameHost.Boot();
         CSVText.Load(Encoding.UTF8.GetBytes("id|text\n1|One\n2|Two\n"));
-        CSVText.Load(Encoding.UTF8.GetBytes("id|text\n1|Uno\nx|Broken\n3|Tres\n"));
+        Assert.False(CSVText.Load(Encoding.UTF8.GetBytes("id|text\n1|Uno\nx|Broken\n3|Tres\n")));
         Assert.Equal("Uno", CSVText.GetText(1).text);
-        // Nothing after the broken row is read, and rows not read again are dropped.
+        // Nothing after the broken row is read, and no row is dropped.
         Assert.Null(CSVText.GetText(3));
-        Assert.Null(CSVText.GetText(2));
+        Assert.Equal("Two", CSVText.GetText(2).text);
         CSVText.Load();
+    }
+
+    [Theory]
+    [InlineData(typeof(CSVCombo))]
+    [InlineData(typeof(CSVDrop_item))]
+    [InlineData(typeof(CSVEndless_buy))]
+    [InlineData(typeof(CSVEndless_reward))]
+    [InlineData(typeof(CSVExp))]
+    [InlineData(typeof(CSVGame_center))]
+    [InlineData(typeof(CSVGuide))]
+    [InlineData(typeof(CSVHandbook))]
+    [InlineData(typeof(CSVHelp))]
+    [InlineData(typeof(CSVLevel_tips))]
+    [InlineData(typeof(CSVLevel_trap))]
+    [InlineData(typeof(CSVMap_element))]
+    [InlineData(typeof(CSVRecharge))]
+    [InlineData(typeof(CSVRecharge_info))]
+    [InlineData(typeof(CSVSetting))]
+    [InlineData(typeof(CSVShake))]
+    [InlineData(typeof(CSVStore))]
+    [InlineData(typeof(CSVWeapon))]
+    [InlineData(typeof(CSVWeapon_formula))]
+    public void ATableReloadWithABrokenRowKeepsItsRowsAndReportsTheFailure(Type _table)
+    {
+        GameHost.Boot();
+        Assert.True((bool)_table.GetMethod("Load", Type.EmptyTypes).Invoke(null, null));
+        ICollection _rows = (ICollection)_table.GetField("data_list").GetValue(null);
+        int _count = _rows.Count;
+
+        // The game's own file with a broken row after its first row.
+        string _file = Path.Combine(AppContext.BaseDirectory, "Resources", "Table", (string)_table.GetMethod("Name").Invoke(null, null));
+        List<string> _lines = new List<string>(File.ReadAllLines(_file));
+        _lines.Insert(Math.Min(2, _lines.Count), "x");
+        byte[] _broken = Encoding.UTF8.GetBytes(string.Join("\n", _lines));
+        Assert.False((bool)_table.GetMethod("Load", new[] { typeof(byte[]) }).Invoke(null, new object[] { _broken }));
+        Assert.Equal(_count, _rows.Count);
     }
 }
