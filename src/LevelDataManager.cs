@@ -179,6 +179,10 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
     {
         List<Level> levellist = GetAllLevelInChapter(_level_type, _chapter_id);
 
+        if (levellist == null)
+        {
+            return null;
+        }
         return levellist[0];
     }
 

@@ -35,11 +35,12 @@ public class LevelTests
     [Fact]
     public void TheFirstPageIsBuiltOnEntryAndOnlyOpenLevelsOpenTheirPanel()
     {
-        EnterLevels(1);
+        LevelDataManager _levels = EnterLevels(1);
         UILevelMono _mono = SingletonUI<UILevel>.Instance.Mono;
         Assert.NotNull(SingletonUI<UILevel>.Instance.GuideGetLevel(0));
         Assert.Equal("Chapter 1: Desert", _mono.text_chapter_name.text);
         Assert.Equal("0/30", _mono.text_collect_star.text);
+        Assert.False(_levels.IsChapterUnlock(ELevelType.Normal, _levels.MaxChapter + 1));
 
         GameHost.Press("button_level_2");
         Assert.Null(SingletonUI<UILevelExplain>.Instance);
