@@ -997,8 +997,8 @@ namespace Local
                     break;
                 default:
                     {
-                        HandleAddItem(item);
-                        RewardData itemReward = new RewardData(ERewardType.Item, _reward_id);
+                        HandleAddItem(_reward_id, _count);
+                        RewardData itemReward = new RewardData(ERewardType.Item, _reward_id, _count);
                         Singleton<UIHandler>.Instance.CreateUI<UIOwnItem, UIOwnItemMono>(EUIDepth.MainFront);
                         SingletonUI<UIOwnItem>.Instance.RefreshUI(new List<RewardData>() { itemReward });
                     }

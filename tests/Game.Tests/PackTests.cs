@@ -53,6 +53,14 @@ public class PackTests
     }
 
     [Fact]
+    public void ACommunityRewardOfSeveralItemsPutsThemAllInThePack()
+    {
+        GameHost.BootToWorld();
+        SingletonMono<LorbeVik.Platform>.Instance.SDK_CallBack("{\"type\":\"1023\",\"rewardsID\":\"410101\",\"rewardsValue\":\"3\",\"rewardsName\":\"parts\"}");
+        Assert.Equal(3, Global.MyPlayer.GetItemNum(WeaponPart));
+    }
+
+    [Fact]
     public void RemovingByIdTakesAdjacentEqualItems()
     {
         GameHost.BootToWorld();
