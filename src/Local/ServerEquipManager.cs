@@ -550,7 +550,7 @@ namespace Local
             ItemActor item = ItemActor.Create(_item_id);
             Singleton<NewItemIntroDataManager>.Instance.CheckIntroItem(item);
 
-            UpdateWeaponStatistics(item);
+            UpdateWeaponStatistics(item, _num);
         }
 
         #region Endless Wish
