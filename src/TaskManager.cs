@@ -780,14 +780,14 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
                     }
                 }
 
-                // Every finished main task is written under each small type, not only tasks of
-                // that type.
+                // Each finished main task is written under its own small type, so on load it takes
+                // only that type's conditions.
                 List<TaskData> _task_list = task_dic[_type];
 
                 int _finish_count = 0;
                 for (int i = 0; i < _task_list.Count; i++)
                 {
-                    if (_task_list[i].TaskState == TaskData.Enum_TaskState.finish)
+                    if (_task_list[i].TaskState == TaskData.Enum_TaskState.finish && _task_list[i].SmallType == (int)_small_type)
                     {
                         _finish_count++;
                         string _s = string.Format("task_finish_id_{0}_{1}_{2}", (int)_type, (int)_small_type, _finish_count);
