@@ -739,6 +739,7 @@ public class Player : IPersistentData
     {
         ItemActor item = ItemActor.Create(_id);
         List<ItemActor> list = item_dic[item.ItemType];
+        int _count = _num;
         for (int i = 0; i < list.Count; i++)
         {
             ItemActor ite_temp = list[i];
@@ -751,7 +752,7 @@ public class Player : IPersistentData
                 }
                 if (_num == 0)
                 {
-                    LorbeVik.Platform.Instance.Agent.SendConsumeItemGood(ite_temp.ItemData.Name, _id, _num);
+                    LorbeVik.Platform.Instance.Agent.SendConsumeItemGood(ite_temp.ItemData.Name, _id, _count);
                     return true;
                 }
             }
