@@ -8,7 +8,6 @@ public enum EMainTaskType
     EquipLvCustom = 3,
     EquipPurple = 4,
     NumberAbove = 5,
-    EquipNumCustom = 6,
     ID_8 = 8,
     ID_9 = 9,
     GUID = 10,

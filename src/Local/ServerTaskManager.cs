@@ -127,7 +127,7 @@ namespace Local
             }
 
             // 主线 武器数目
-            Singleton<TaskManager>.Instance.CheckMainTask(EMainTaskType.EquipNumCustom, new ArrayList() { player.GetItemList(EItemType.Weapon).Count });
+            Singleton<TaskManager>.Instance.CheckMainTask(EMainTaskType.EquipLvCustom, new ArrayList() { player.GetItemList(EItemType.Weapon).Count });
             // 成就 已拥有武器
             Singleton<TaskManager>.Instance.CheckAchievement(EAchievementType.OwnWeapon, new ArrayList() { Singleton<ServerEquipManager>.Instance.GunDic.Count });
         }
