@@ -195,13 +195,14 @@ public abstract class BaseBattle
         {
             List<BattleActor> actor_list_to_remove = new List<BattleActor>();
             // Keys are copied first because an actor's DoUpdate may add or remove actors, which
-            // would invalidate a live enumeration of the dictionary.
+            // would invalidate a live enumeration of the dictionary; a key removed meanwhile is
+            // skipped.
             List<int> curr_list = new List<int>(all_actors.Keys);
             for (int i = 0; i < curr_list.Count; i++)
             {
-                BattleActor actor = all_actors[curr_list[i]];
+                BattleActor actor;
 
-                if (actor == null || actor.IsDie)
+                if (!all_actors.TryGetValue(curr_list[i], out actor) || actor == null || actor.IsDie)
                 {
                     continue;
                 }
