@@ -223,9 +223,12 @@ public class BattleScene : BaseScene
     
     public IEnumerator CacheHero()
     {
-        // CreateActor returns without error when SelfActor is null, but this line still reads
-        // _hero, so a missing hero throws here.
+        // With no hero (CreateActor allows it) there is nothing of the hero's to cache.
         BattleHero _hero = Global.CurBattle.SelfActor;
+        if(_hero == null)
+        {
+            yield break;
+        }
         
         // 角色表现资源
         Singleton<PoolManager>.Instance.CacheObjectList(Singleton<FlyEmitterManager>.Instance.GetEmitterAssetsIDList(_hero.TableHanger.resource_id), 20);
