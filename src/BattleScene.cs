@@ -260,13 +260,14 @@ public class BattleScene : BaseScene
     public IEnumerator CacheMusic()
     {
         // Endless battles take priority over boss levels, so an endless boss still plays the
-        // endless track. DoStart plays the track chosen here.
+        // endless track; with no temporary battle level the plain battle track plays, as
+        // CreateBackground falls back to map 1. DoStart plays the track chosen here.
         bg_music = EAudioClip.Battle;
         if(Global.CurBattle is EndlessBattle)
         {
             bg_music = EAudioClip.Battle_Endless;
         }
-        else if(Singleton<LevelDataManager>.Instance.TempBattleLevel.IsBoss)
+        else if(Singleton<LevelDataManager>.Instance.TempBattleLevel != null && Singleton<LevelDataManager>.Instance.TempBattleLevel.IsBoss)
         {
             bg_music = EAudioClip.Battle_Boss;
         }
