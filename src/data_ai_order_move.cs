@@ -208,8 +208,8 @@ public class DataAIOrderMove : DataAIOrder
     /// </summary>
 	public override bool NotifyUpdateAI(ExeAIOrder _ai_order, BattleActor _self, BattleActor _target, int _deltaTime)
 	{
-		// Even Uniform and Curve moves wait while there is no target, with their clocks frozen.
-		if (_target == null || _target.TransformAgent == null)
+		// Only a LookAtTarget move needs the target; it waits, its clock frozen, while there is none.
+		if (move_type == AIMoveType.LookAtTarget && (_target == null || _target.TransformAgent == null))
 			return false;
 		
 		float deltaTime = _deltaTime / 1000.0f;
