@@ -154,12 +154,13 @@ public class AudioManager : SingletonMono<AudioManager>, Local.IPersistentData
     /// <param name="_clip"></param>
     private void CrossPlayClip(AudioSource _audio, AudioClip _clip)
     {
-        float _volume = _audio.volume;
+        // Fades come back to the full volume Init sets, not to a level a fade still running has left.
+        float _volume = 1.0f;
         if (_audio.isPlaying)
         {
-            // Fades the current clip out over 1 s, swaps in the new clip, then fades back up to
-            // the volume it had before the fade.
-            this.ChangeAudioSoundVolume(_audio, 1.0f, _volume, 0f, new Action(delegate()
+            // Fades the current clip out over 1 s from where it is, swaps in the new clip, then fades
+            // back up to full volume.
+            this.ChangeAudioSoundVolume(_audio, 1.0f, _audio.volume, 0f, new Action(delegate()
             {
                 //过渡
                 _audio.clip = _clip;
