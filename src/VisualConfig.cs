@@ -105,9 +105,8 @@ public class VisualConfig : MonoBehaviour
             // at most one smoke stays there.
             Singleton<ResourceManager>.Instance.DestroyObject(hurt_smoke_go.transform.GetChild(i).gameObject);
         }
-        // current_hurt_smoke_id is not reset when an ID of 0 clears the smoke, so calling again
-        // with the previous ID would not recreate it.
-        if(_asset_id == 0) { return; }
+        // Clearing with 0 resets current_hurt_smoke_id, so the same smoke can be asked for again.
+        if(_asset_id == 0) { current_hurt_smoke_id = 0; return; }
         GameObject _smoke = Singleton<ResourceManager>.Instance.LoadAssetAndInstantiate(_asset_id, false);
         _smoke.transform.SetParent(hurt_smoke_go.transform);
         _smoke.transform.localRotation = Quaternion.identity;
