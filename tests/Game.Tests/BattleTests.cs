@@ -137,6 +137,38 @@ public class BattleTests
         Assert.Equal(_hero.HPMax, _hero.HP);
         RunTalking(() => _hero.HP < _hero.HPMax, 5f);
         Assert.Equal(_hero.HPMax - _monster.GetAttackDamage(201), _hero.HP);
+
+        // A straight Move runs its time even with no target, as a state without one hands it on.
+        DataAIOrderMove _move = new DataAIOrderMove { time = 1f, move_type = AIMoveType.Uniform, speed = 2f, angle_dir = 90 };
+        _start = _monster.TransformAgent.position;
+        _move.NotifyStartAI(null, _monster, null);
+        Assert.True(_move.NotifyUpdateAI(null, _monster, null, 1000));
+        Assert.Equal(2f, _monster.TransformAgent.position.x - _start.x, 1);
+    }
+
+    [Fact]
+    public void AHurtSmokeClearedByHealingShowsAgainWhenAskedFor()
+    {
+        BattleHero _hero = EnterLevelOne();
+        VisualConfig _visual = _hero.Controller.GetComponent<VisualConfig>();
+        Transform _smoke = _visual.hurt_smoke_go.transform;
+        _visual.CreateHurtSmokeEffect(5000003);
+        // An hp pickup clears the smoke so.
+        _visual.CreateHurtSmokeEffect();
+        GameHost.Run(0.1f);
+        _visual.CreateHurtSmokeEffect(5000003);
+        Assert.True(_smoke.childCount > 0 && _smoke.GetChild(_smoke.childCount - 1) != null);
+    }
+
+    [Fact]
+    public void TheBattleTrackAskedForWhileTheWorldTrackFadesInComesUpToFullVolume()
+    {
+        GameHost.BootToWorld();
+        AudioSource _music = (AudioSource)GameHost.Field(SingletonMono<AudioManager>.Instance, "bg_source");
+        Assert.True(_music.isPlaying && _music.volume < 1f);
+        SingletonMono<AudioManager>.Instance.PlayMusic(EAudioClip.Battle);
+        GameHost.Run(3f);
+        Assert.Equal(1f, _music.volume, 3);
     }
 
     /// <summary>
