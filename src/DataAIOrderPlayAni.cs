@@ -32,6 +32,7 @@ public class DataAIOrderPlayAni : DataAIOrder {
 			part_id = int.Parse (Utility.Attribute(node, "part_id","0"));
         } catch (System.Exception e) {
             Debug.LogError(e.Message);
+            return false;
         }
         base.Load(node);
         return true;
