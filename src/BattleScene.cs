@@ -72,9 +72,11 @@ public class BattleScene : BaseScene
         {
             camera_controller.Close();
         }
-        // Unlike the camera controller, this has no null check, so destroying the scene before
-        // CreateBackground has run throws here.
-        hurtEffect_controller.Close();
+        // Like the camera controller, this is null when the scene goes before CreateBackground ran.
+        if(hurtEffect_controller != null)
+        {
+            hurtEffect_controller.Close();
+        }
     }
     
     IEnumerator Loading(System.Action _action)
