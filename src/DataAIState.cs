@@ -209,14 +209,14 @@ public abstract class DataAIState {
 	{
 		// r lies in 0..99. Each group takes its random weight as a share of the total. For
 		// example, weights 30 and 70 with r=50 pick the second group. If the weights add up to
-		// less than r, the first group is used.
+		// r or less, the first group is used.
 		int r = UnityEngine.Random.Range (0, 100);
 		int sum = 0;
 		for (int i = 0; i < ai_group_list.Count; i++)
 		{
 			var group = ai_group_list [i];
 			sum +=group.random;
-			if (sum >= r){
+			if (sum > r){
 				return group;
 			}
 		}
