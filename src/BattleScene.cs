@@ -72,9 +72,11 @@ public class BattleScene : BaseScene
         {
             camera_controller.Close();
         }
-        // Unlike the camera controller, this has no null check, so destroying the scene before
-        // CreateBackground has run throws here.
-        hurtEffect_controller.Close();
+        // Like the camera controller, this is null when the scene goes before CreateBackground ran.
+        if(hurtEffect_controller != null)
+        {
+            hurtEffect_controller.Close();
+        }
     }
     
     IEnumerator Loading(System.Action _action)
@@ -223,9 +225,12 @@ public class BattleScene : BaseScene
     
     public IEnumerator CacheHero()
     {
-        // CreateActor returns without error when SelfActor is null, but this line still reads
-        // _hero, so a missing hero throws here.
+        // With no hero (CreateActor allows it) there is nothing of the hero's to cache.
         BattleHero _hero = Global.CurBattle.SelfActor;
+        if(_hero == null)
+        {
+            yield break;
+        }
         
         // 角色表现资源
         Singleton<PoolManager>.Instance.CacheObjectList(Singleton<FlyEmitterManager>.Instance.GetEmitterAssetsIDList(_hero.TableHanger.resource_id), 20);
@@ -257,13 +262,14 @@ public class BattleScene : BaseScene
     public IEnumerator CacheMusic()
     {
         // Endless battles take priority over boss levels, so an endless boss still plays the
-        // endless track. DoStart plays the track chosen here.
+        // endless track; with no temporary battle level the plain battle track plays, as
+        // CreateBackground falls back to map 1. DoStart plays the track chosen here.
         bg_music = EAudioClip.Battle;
         if(Global.CurBattle is EndlessBattle)
         {
             bg_music = EAudioClip.Battle_Endless;
         }
-        else if(Singleton<LevelDataManager>.Instance.TempBattleLevel.IsBoss)
+        else if(Singleton<LevelDataManager>.Instance.TempBattleLevel != null && Singleton<LevelDataManager>.Instance.TempBattleLevel.IsBoss)
         {
             bg_music = EAudioClip.Battle_Boss;
         }
