@@ -153,7 +153,7 @@ public class BattleTests
         VisualConfig _visual = _hero.Controller.GetComponent<VisualConfig>();
         Transform _smoke = _visual.hurt_smoke_go.transform;
         _visual.CreateHurtSmokeEffect(5000003);
-        // An hp pickup clears the smoke so.
+        // An hp pickup clears the smoke, as DropItemComponent does.
         _visual.CreateHurtSmokeEffect();
         GameHost.Run(0.1f);
         _visual.CreateHurtSmokeEffect(5000003);
