@@ -139,4 +139,39 @@ public class LevelTests
         Assert.Equal(90, Global.MyPlayer.Money1);
         Assert.Equal(1, _level.CurrBuyCount);
     }
+
+    /// <summary>
+    /// Level 1 won, then next level from the win window: the screen comes back on its chapter page
+    /// with level 2's panel, though the mode was left at normal.
+    /// </summary>
+    [Fact]
+    public void NextLevelAfterAWinOpensItsPanelOnTheChapterPage()
+    {
+        EnterLevels(1);
+        GameHost.Press("button_level_1");
+        Talk(() => GameHost.FindButton("button_fight") != null);
+        GameHost.Press("button_fight");
+        Talk(() => SingletonUI<UIBattleWin>.Instance != null);
+
+        GameHost.Press("button_next_level");
+        Talk(() => GameHost.IsSettled && SingletonUI<UILevelExplain>.Instance != null);
+        Assert.NotNull(SingletonUI<UILevel>.Instance.GuideGetLevel(1));
+        Assert.Equal("Chapter 1: Desert", SingletonUI<UILevel>.Instance.Mono.text_chapter_name.text);
+    }
+
+    /// <summary>
+    /// Runs frames until the condition holds, reading on through stories.
+    /// </summary>
+    private static void Talk(System.Func<bool> _condition)
+    {
+        GameHost.RunUntil(() =>
+        {
+            Button _talk = GameHost.FindButton("button_next") ?? GameHost.FindButton("button_bg");
+            if (_talk != null)
+            {
+                _talk.onClick.Invoke();
+            }
+            return _condition();
+        }, 120f);
+    }
 }
