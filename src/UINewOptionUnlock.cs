@@ -97,7 +97,7 @@ public class UINewOptionUnlock : SingletonUI<UINewOptionUnlock> {
 
 			_img_icon_dst.SetNativeSize();
 
-		Transform _tran_icon2 = _btn.transform.Find("image_icon2");
+		Transform _tran_icon2 = _btn.transform.Find("image_icon02");
 		// The second icon is optional; the display hides its own copy when the source has none.
 		if (_tran_icon2 != null) {
 			Image _img_icon2_src = _tran_icon2.GetComponent<Image>();
