@@ -207,6 +207,7 @@ public class UIPopup : MonoBehaviour
         _cellObj.transform.SetSiblingIndex(_index + 1);
         _cellObj.transform.localScale = Vector3.one;
         RectTransform tt_cellRT = _cellObj.GetComponent<RectTransform>();
+        tt_cellRT.sizeDelta = tt_cellRectSizeDelta;
         tt_cellRT.anchoredPosition = new Vector2(0, -space_frameBgTop - _index * size_popupCell.y - size_popupCell.y / 2);
         arr_cell_rectTransforms[_index] = tt_cellRT;
     }
