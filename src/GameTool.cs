@@ -157,7 +157,8 @@ public static class GameTool
 			// local offset of 0.3783.
 			_normal_pos.x = _pos.x / 100.0f * 0.3783f;
 			_normal_pos.y = _pos.y / 100.0f * 0.3783f;
-			_tmpGo.transform.localRotation = _rotate;
+			// Set in the world before parenting, which keeps it, so it becomes _rotate under the parent.
+			_tmpGo.transform.rotation = _go.transform.rotation * _rotate;
 		}
 		
 		_tmpGo.transform.SetParent( _go.transform );
