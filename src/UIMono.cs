@@ -29,7 +29,7 @@ public abstract class UIMono : MonoBehaviour
             // Unassigned object references fail through Unity's overloaded null; the first one
             // found is logged and fails the check.
             object fieldValue = fieldInfo.GetValue(this);
-            if (fieldValue == null)
+            if (fieldValue == null || fieldValue is Object && (Object)fieldValue == null)
             {
                 Debug.LogError(fieldInfo.Name + " is null");
                 return false;
