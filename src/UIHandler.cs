@@ -303,12 +303,14 @@ public class UIHandler : Singleton<UIHandler>
         if (!uIMono.Check())
         {
             Debug.LogError("UIMono检查不合格!", tmp_o);
+            UnityEngine.Object.Destroy(tmp_o);
             return default(T1);
         }
 
         GameObject tmp_canvas = this.ui_config.GetCanvas(_depth);
         if (tmp_canvas == null)
         {
+            UnityEngine.Object.Destroy(tmp_o);
             return default(T1);
         }
         // The target canvas is switched on, since it may be inactive while it holds no windows.
