@@ -89,11 +89,11 @@ public class UIOwnItem : SingletonUI<UIOwnItem>
     /// <summary>
     /// Rewards with the same ItemID and Type are merged by adding Num into the entry already in the
     /// list, so that RewardData object is changed in place. Calling this again before confirming
-    /// adds to the entries already shown.
+    /// adds to the entries already shown, and its callback runs on confirm after the earlier ones.
     /// </summary>
     public void RefreshUI(List<RewardData> _list, Action action = null)
     {
-        _action = action;
+        _action += action;
         for (int i = 0; i < _list.Count; i++)
         {
             bool is_new = true;
