@@ -333,9 +333,9 @@ public class UIShop : SingletonUI<UIShop>
             _lib_good.RefreshUI();
             if (_needTween)
             {
-                // Only the item at index 4 carries the content-shown callback, so lists with fewer
-                // than five goods never trigger it.
-                UIUtility.TweenScrollItem(EUIAppearType.PopUp, _lib_good.GetComponent<RectTransform>(), _i / 2, 5, 0f, 0.25f, 2f, 0.05f, _i == 4 ? _ac : null);
+                // The item at index 4, or the last one of a shorter list, carries the content-shown
+                // callback.
+                UIUtility.TweenScrollItem(EUIAppearType.PopUp, _lib_good.GetComponent<RectTransform>(), _i / 2, 5, 0f, 0.25f, 2f, 0.05f, _i == Mathf.Min(4, _lib_list.Count - 1) ? _ac : null);
             }
         }
     }
