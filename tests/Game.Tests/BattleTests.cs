@@ -218,7 +218,7 @@ public class BattleTests
     /// <summary>
     /// Runs frames until the condition holds, reading on through stories and monster introductions.
     /// </summary>
-    private static void RunTalking(Func<bool> _condition, float _max_seconds = 120f)
+    internal static void RunTalking(Func<bool> _condition, float _max_seconds = 120f)
     {
         GameHost.RunUntil(() =>
         {

@@ -150,29 +150,13 @@ public class LevelTests
     {
         EnterLevels(1);
         GameHost.Press("button_level_1");
-        Talk(() => GameHost.FindButton("button_fight") != null);
+        BattleTests.RunTalking(() => GameHost.FindButton("button_fight") != null);
         GameHost.Press("button_fight");
-        Talk(() => SingletonUI<UIBattleWin>.Instance != null);
+        BattleTests.RunTalking(() => SingletonUI<UIBattleWin>.Instance != null);
 
         GameHost.Press("button_next_level");
-        Talk(() => GameHost.IsSettled && SingletonUI<UILevelExplain>.Instance != null);
+        BattleTests.RunTalking(() => GameHost.IsSettled && SingletonUI<UILevelExplain>.Instance != null);
         Assert.NotNull(SingletonUI<UILevel>.Instance.GuideGetLevel(1));
         Assert.Equal("Chapter 1: Desert", SingletonUI<UILevel>.Instance.Mono.text_chapter_name.text);
-    }
-
-    /// <summary>
-    /// Runs frames until the condition holds, reading on through stories.
-    /// </summary>
-    private static void Talk(System.Func<bool> _condition)
-    {
-        GameHost.RunUntil(() =>
-        {
-            Button _talk = GameHost.FindButton("button_next") ?? GameHost.FindButton("button_bg");
-            if (_talk != null)
-            {
-                _talk.onClick.Invoke();
-            }
-            return _condition();
-        }, 120f);
     }
 }

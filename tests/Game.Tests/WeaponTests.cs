@@ -60,6 +60,19 @@ public class WeaponTests
     }
 
     [Fact]
+    public void TheSortListsCellsTakeTheirSizeAndATappedCellSortsTheList()
+    {
+        OpenEquipWith(Blaster);
+        GameHost.Press("button_sort");
+        GameHost.Run(0.5f);
+        RectTransform _cell = System.Array.Find(Object.FindObjectsOfType<RectTransform>(), _rt => _rt.name == "cell_2");
+        Assert.Equal(new Vector2(200, 50), _cell.sizeDelta);
+
+        GameHost.Drag(GameHost.Screen(_cell), 0.1f);
+        Assert.Equal("Blaster", SingletonUI<UIEquipMain>.Instance.Mono.text_sort.text);
+    }
+
+    [Fact]
     public void AWeaponTurnedInItsSlotKeepsItsAngleOverARestart()
     {
         Lib_Equip _cell = OpenEquipWith(Flak);
