@@ -39,6 +39,12 @@ namespace Local
                 Debug.LogError(string.Empty);
                 return;
             }
+            GameHero _fight_hero = _me.FightHero;
+            // Checked before anything is spent or created, as the endless battle does.
+            if (null == _fight_hero || false == _fight_hero.IsUnlock)
+            {
+                return;
+            }
             // Entry is gated on the level's full energy cost, but only the fixed enter cost is
             // deducted here. The rest is taken on a win, so a loss costs only the enter amount.
             if (_me.Energy - _level.Energy < 0)
@@ -93,14 +99,6 @@ namespace Local
                         _normal_battle.SetParam(_level);
                         break;
                     }
-            }
-
-            GameHero _fight_hero = _me.FightHero;
-            // Returning here leaves the battle created and the energy spent, but no hero is added
-            // and no state change happens.
-            if (null == _fight_hero || false == _fight_hero.IsUnlock)
-            {
-                return;
             }
 
             SingletonMono<LorbeVik.Platform>.Instance.Agent.SendLevelInfo(_level.LevelShotName, _level.ID, 2, 0, 0);

@@ -61,6 +61,17 @@ public class PackTests
     }
 
     [Fact]
+    public void AKindOfItemsSavedEmptyLoadsEmptyAndTheWeaponScreenOpens()
+    {
+        GameHost.BootToWorld();   // the tutorials skipped, no weapon is owned
+        GameHost.Restart();
+        Assert.Empty(Global.MyPlayer.EquipList);
+        GameHost.Press("button_weapon");
+        GameHost.Run(0.5f);
+        Assert.NotNull(SingletonUI<UIEquipMain>.Instance);
+    }
+
+    [Fact]
     public void RemovingByIdTakesAdjacentEqualItems()
     {
         GameHost.BootToWorld();
