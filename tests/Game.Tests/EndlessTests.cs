@@ -45,6 +45,12 @@ public class EndlessTests
         PassTo1_8();
         GameHost.Press("button_endless");
         Assert.Equal(ELevelType.Endless, Singleton<LevelDataManager>.Instance.LevelType);
+
+        // Back to normal and again to endless: the panel's items are built anew, not added twice.
+        GameHost.Press("button_normal");
+        GameHost.Press("button_endless");
+        GameHost.Run(0.1f);
+        Assert.Equal(CSVEndless_buy.data_list.Count, SingletonUI<UILevel>.Instance.Mono.image_endless_bg.GetComponentsInChildren<Lib_Endless>().Length);
     }
 
     [Fact]
