@@ -365,7 +365,7 @@ public class EndlessBattle : BaseBattle
             yield return Global.StartCoroutine(Scene.CacheUnityObject());
             yield return Global.StartCoroutine(Scene.CacheMusic());
             yield return Global.StartCoroutine(scene.CacheHero());
-            Singleton<ResourceManager>.Instance.CacheObject(6100000 + _map_id, 1);
+            Singleton<ResourceManager>.Instance.CacheObject((int)EResID.battlebgstarting + _map_id, 1);
             yield return null;
         }
 
