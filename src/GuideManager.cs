@@ -58,7 +58,7 @@ public class GuideManager : Singleton<GuideManager>,Local.IPersistentData
         List<CSVGuide> guide_list;
         List<ulong> keys_list;
 
-        private void ReadXML()
+        private void ReadCSV()
         {
             // The key order of CSVGuide.data_list defines the slot order of the saved string, so
             // Load and GetGuideStr must read the same table in the same order.
@@ -67,7 +67,7 @@ public class GuideManager : Singleton<GuideManager>,Local.IPersistentData
 
         private void Load(string _setStr)
         {
-            ReadXML();
+            ReadCSV();
             guide_list = new List<CSVGuide>();
             is_needGuide = false;
             int count = keys_list.Count;
@@ -655,9 +655,9 @@ public class GuideManager : Singleton<GuideManager>,Local.IPersistentData
         try
         {
             writer["GuideData"] = new JsonData();
-            JsonData subCountryWriter = writer["GuideData"];
+            JsonData guideWriter = writer["GuideData"];
 
-            subCountryWriter["info"] = GetGuideStr();
+            guideWriter["info"] = GetGuideStr();
         }
         catch
         {
@@ -670,8 +670,8 @@ public class GuideManager : Singleton<GuideManager>,Local.IPersistentData
         {
             // An absent "GuideData" node or "info" entry yields an empty string, which Load treats
             // as a new player with every step pending.
-            JsonData subCountryReader = Utility.FixJsonData(reader, "GuideData", null);
-            Load(Utility.FixJsonDataToString(subCountryReader, "info", string.Empty));
+            JsonData guideReader = Utility.FixJsonData(reader, "GuideData", null);
+            Load(Utility.FixJsonDataToString(guideReader, "info", string.Empty));
         }
 
         /// <summary>
@@ -679,7 +679,7 @@ public class GuideManager : Singleton<GuideManager>,Local.IPersistentData
         /// </summary>
         public void InitLogin_Data()
         {
-            ReadXML();
+            ReadCSV();
             guide_list = new List<CSVGuide>();
             int count = keys_list.Count;
 

@@ -33,7 +33,7 @@ public class Level
     /// <summary>
     /// The level's place in its chapter, 1 to 10.
     /// </summary>
-    public int LevelNum { get { return LevelID - (ChapterID - 1) * 10; } }
+    public int LevelNum { get { return LevelID - (ChapterID - 1) * UnityDefine.Chapter_Level_Num; } }
 
     public string LevelShotName { get { return string.Format(table.leve_shot_name, table.leve_shot_name_arg1); } }
     public ELevelStateType LevelState { get { return level_state; } }

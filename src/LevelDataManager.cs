@@ -115,7 +115,7 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
 
         // Level IDs are chapter-major with ten slots per chapter, so chapter 2's level 13 gives 13
         // - (2-1)*10 = 3.
-        return level_id - ((chapter_id - 1) * 10);
+        return level_id - ((chapter_id - 1) * UnityDefine.Chapter_Level_Num);
     }
 
     public int MaxChapter {
@@ -134,7 +134,7 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
         // Chapter ID is derived from the level ID in blocks of ten: IDs 1..10 give chapter 1,
         // 11..20 give chapter 2, 21 gives chapter 3. An ID of 0 gives chapter 1 because integer
         // division truncates toward zero.
-        return ((level_id - 1) / 10) + 1;
+        return ((level_id - 1) / UnityDefine.Chapter_Level_Num) + 1;
     }
 
     public int GetChapterLength(ELevelType _level_type, int _chapter_id)
@@ -221,7 +221,7 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
 
                 // ChapterID * 10 + 1 is the first level of the next chapter, e.g. chapter 3 gives
                 // ID 31.
-                Level next_level = GetLevel(_type, level.ChapterID * 10 + 1);
+                Level next_level = GetLevel(_type, level.ChapterID * UnityDefine.Chapter_Level_Num + 1);
 
                 if (next_level != null)
                 {
@@ -261,7 +261,7 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
         Level next_level;
         if (IsChapterLastLevel(cur_level))
         {//是否章节最后一关
-            next_level = Singleton<LevelDataManager>.Instance.GetLevel(_type, cur_level.ChapterID * 10 + 1);
+            next_level = Singleton<LevelDataManager>.Instance.GetLevel(_type, cur_level.ChapterID * UnityDefine.Chapter_Level_Num + 1);
         }
         else
         {
@@ -284,10 +284,10 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
         if (Singleton<LevelDataManager>.Instance.IsSpecialLevel(_level))
         {
             Level level = new Level();
-            level.Init(CSVLevel.GetLevel(1, _level), ELevelStateType.Lock, 0);
+            level.Init(CSVLevel.GetLevel((int)ELevelType.Normal, _level), ELevelStateType.Lock, 0);
             return level;
         }
-        int chapter_id = ((_level - 1) / 10) + 1;
+        int chapter_id = ((_level - 1) / UnityDefine.Chapter_Level_Num) + 1;
 
         List<Level> levellist = GetAllLevelInChapter(_type, chapter_id);
 
@@ -308,7 +308,7 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
 
     public Level GetLevel(ELevelType _type, int _chapter_id, int _level_num)
     {
-        return GetLevel(_type, (_chapter_id - 1) * 10 + _level_num);
+        return GetLevel(_type, (_chapter_id - 1) * UnityDefine.Chapter_Level_Num + _level_num);
     }
 
     bool IsLevelUnlock(Level _level)
@@ -489,7 +489,7 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
         Level next_level;
         if (IsChapterLastLevel(_level))
         {
-            next_level = Singleton<LevelDataManager>.Instance.GetLevel(_level.LevelType, _level.ChapterID * 10 + 1);
+            next_level = Singleton<LevelDataManager>.Instance.GetLevel(_level.LevelType, _level.ChapterID * UnityDefine.Chapter_Level_Num + 1);
         }
         else
         {
@@ -878,7 +878,7 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
             // An Elite level is gated by the Normal level ten IDs later, i.e. one chapter ahead; a
             // Purgatory level is gated by the Elite level with the same ID. Other types, and a
             // gate level that does not exist, give null, which the callers take as not passed.
-            return GetLevel(ELevelType.Normal, _level.LevelID + 10);
+            return GetLevel(ELevelType.Normal, _level.LevelID + UnityDefine.Chapter_Level_Num);
         }
 
         return null;
@@ -995,7 +995,7 @@ public class LevelDataManager : Singleton<LevelDataManager>, Local.IPersistentDa
                 Level next_level = null;
                 if (IsChapterLastLevel(new_level))
                 {//是否章节最后一关
-                    next_level = Singleton<LevelDataManager>.Instance.GetLevel(type, new_level.ChapterID * 10 + 1);
+                    next_level = Singleton<LevelDataManager>.Instance.GetLevel(type, new_level.ChapterID * UnityDefine.Chapter_Level_Num + 1);
                 }
                 else
                 {

@@ -1106,7 +1106,7 @@ public class Player : IPersistentData
 
     public void Load_Data(LitJson.JsonData reader)
     {
-        LitJson.JsonData perfomance = (LitJson.JsonData)Utility.FixJsonData(reader, "PlayerData");
+        LitJson.JsonData perfomance = Utility.FixJsonData(reader, "PlayerData");
 
         int money1 = Utility.FixJsonDataToInt(perfomance, "money1", 0);
         int money3 = Utility.FixJsonDataToInt(perfomance, "money3", 0);
@@ -1216,7 +1216,7 @@ public class Player : IPersistentData
         {
             string hero_id = string.Format("Hero_{0}", i + 1);
             GameHero hero = new GameHero();
-            LitJson.JsonData hero_json = (LitJson.JsonData)Utility.FixJsonData(perfomance, hero_id);
+            LitJson.JsonData hero_json = Utility.FixJsonData(perfomance, hero_id);
             if (hero_json != null)
             {
                 hero.ParseBytes(hero_json);
@@ -1249,7 +1249,7 @@ public class Player : IPersistentData
             for (int i = 0; i < item_count; i++)
             {
                 string item_id = string.Format("item_pack_{0}_{1}", (int)item_type, i + 1);
-                LitJson.JsonData item_json = (LitJson.JsonData)Utility.FixJsonData(perfomance, item_id);
+                LitJson.JsonData item_json = Utility.FixJsonData(perfomance, item_id);
                 ItemActor item = new ItemActor();
                 item.ParseBytes(item_json);
                 LoadItem(item);
@@ -1264,7 +1264,7 @@ public class Player : IPersistentData
         foreach(EEndLessBuyItemType type in Enum.GetValues(typeof(EEndLessBuyItemType)) )
         {
             string item_key = string.Format("endless_item_{0}", (int)type);
-            LitJson.JsonData item_json = (LitJson.JsonData)Utility.FixJsonData(perfomance, item_key);
+            LitJson.JsonData item_json = Utility.FixJsonData(perfomance, item_key);
             if (item_json != null)
             {
                 var item = EndlessBattleItem.Create(type);

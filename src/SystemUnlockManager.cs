@@ -49,7 +49,7 @@ public class SystemUnlockManager : Singleton<SystemUnlockManager>
             case 1:
                 return Global.MyPlayer != null && Global.MyPlayer.Lv >= _table.lv_condition;
             case 2:
-                return Singleton<LevelDataManager>.Instance.IsPassLevel(ELevelType.Normal, (_table.level_chapter_condition - 1) * 10 + _table.level_num_condition);
+                return Singleton<LevelDataManager>.Instance.IsPassLevel(ELevelType.Normal, (_table.level_chapter_condition - 1) * UnityDefine.Chapter_Level_Num + _table.level_num_condition);
         }
         return true;
     }

@@ -331,7 +331,7 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
         }
         // Runs after every matching achievement has been updated, so the stored count includes
         // this report.
-        SetFinishCountDic((int)0, (int)_type, _arr_data);
+        SetFinishCountDic(0, (int)_type, _arr_data);
     }
 
     public int GetAchieveCount(bool _small_type = false)
@@ -568,12 +568,12 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
         TaskCondition _condition_data = new TaskCondition(_condition);
         // A task type of 0 selects the achievement table and any other value selects the main-task
         // table; every branch below must make the same choice.
-        bool _contain = _task_type == (int)0 ? achievement_finish_count.ContainsKey(_small_type) : main_task_finish_count.ContainsKey(_small_type);
+        bool _contain = _task_type == 0 ? achievement_finish_count.ContainsKey(_small_type) : main_task_finish_count.ContainsKey(_small_type);
         if (!_contain)
         {
             List<TaskCondition> _list = new List<TaskCondition>();
             _list.Add(_condition_data);
-            if (_task_type == (int)0)
+            if (_task_type == 0)
             {
                 achievement_finish_count.Add(_small_type, _list);
             }
@@ -584,7 +584,7 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
         }
         else
         {
-            List<TaskCondition> _list = _task_type == (int)0 ? achievement_finish_count[_small_type] : main_task_finish_count[_small_type];
+            List<TaskCondition> _list = _task_type == 0 ? achievement_finish_count[_small_type] : main_task_finish_count[_small_type];
             for (int i = 0; i < _list.Count; i++)
             {
                 // An entry matches when both condition IDs agree; its first field is treated as
@@ -593,7 +593,7 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
                 if (_list[i].ConditionID1 == _condition_data.ConditionID1 && _list[i].ConditionID2 == _condition_data.ConditionID2)
                 {
 
-                    if (_task_type == (int)0)
+                    if (_task_type == 0)
                     {
                         switch ((EAchievementType)_small_type)
                         {
@@ -618,7 +618,7 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
                                 // Counting types add the new amount to the stored one; for example
                                 // a stored count of 30 plus an incoming 5 gives 35, written back
                                 // as the first condition field before the entry is rebuilt.
-                                int _condition_num = (int)_condition_data.ConditionNum + (int)achievement_finish_count[_small_type][i].ConditionNum;
+                                int _condition_num = _condition_data.ConditionNum + achievement_finish_count[_small_type][i].ConditionNum;
                                 ArrayList _condition_list = _condition_data.ToArrayList();
                                 _condition_list[0] = _condition_num;
                                 _condition_data = new TaskCondition(SetTaskConditionString(_condition_list));
@@ -649,7 +649,7 @@ public class TaskManager : Singleton<TaskManager>, IPersistentData
             }
             // No entry had matching IDs, so this condition becomes a new entry under the same
             // small type.
-            if (_task_type == (int)0)
+            if (_task_type == 0)
             {
                 achievement_finish_count[_small_type].Add(_condition_data);
             }

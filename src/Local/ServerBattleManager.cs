@@ -89,14 +89,14 @@ namespace Local
                     }
                 case ELevelType.Elite:
                     {
-                        EliteBattle _normal_battle = _battle as EliteBattle;
-                        _normal_battle.SetParam(_level);
+                        EliteBattle _elite_battle = _battle as EliteBattle;
+                        _elite_battle.SetParam(_level);
                         break;
                     }
                 case ELevelType.Purgatory:
                     {
-                        PurgareBattle _normal_battle = _battle as PurgareBattle;
-                        _normal_battle.SetParam(_level);
+                        PurgareBattle _purgatory_battle = _battle as PurgareBattle;
+                        _purgatory_battle.SetParam(_level);
                         break;
                     }
             }

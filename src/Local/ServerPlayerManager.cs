@@ -12,17 +12,17 @@ namespace Local
 
         public void CheatJumpGuide()
         {
-            // A negative chapter means there was no guide to skip, so the story and levels are
+            // A negative level means there was no guide to skip, so the story and levels are
             // left as they are.
-            int curChapterID = Singleton<GuideManager>.Instance.JumpAllGuide();
-            if (curChapterID < 0)
+            int curLevelID = Singleton<GuideManager>.Instance.JumpAllGuide();
+            if (curLevelID < 0)
             {
                 return;
             }
             // 当前指引中的章节数据
             Singleton<StoryManager>.Instance.JumpAllStory();
             // 当前指引中的关卡ID（下一关）
-            Singleton<ServerLevelManager>.Instance.CheatLevel(curChapterID + 1, false);
+            Singleton<ServerLevelManager>.Instance.CheatLevel(curLevelID + 1, false);
         }
 
         public void HandleRechageMoney1(CSVRecharge _recharge)
@@ -326,16 +326,16 @@ namespace Local
         
         public void HandleSetPushTags()
         {
-            Player playerInfoChange = Global.MyPlayer;
-            if (playerInfoChange == null)
+            Player player = Global.MyPlayer;
+            if (player == null)
             {
                 return;
             }
             // Sends one tag made of a pay status and a level status, for example
             // "pay:not_max_level".
-            string payCount = playerInfoChange.PayCount > 0 ? "pay" : "not_pay";
-            string playLv = playerInfoChange.Lv >= playerInfoChange.MaxLv ? "max_level" : "not_max_level";
-            SingletonMono<Platform>.Instance.Agent.SendPushTags(payCount + ":" + playLv);
+            string payStatus = player.PayCount > 0 ? "pay" : "not_pay";
+            string levelStatus = player.Lv >= player.MaxLv ? "max_level" : "not_max_level";
+            SingletonMono<Platform>.Instance.Agent.SendPushTags(payStatus + ":" + levelStatus);
         }
     }
 }
