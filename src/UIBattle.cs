@@ -30,7 +30,7 @@ public class UIBattle : SingletonUI<UIBattle>
 	public UIBattleMono Mono{
 		get{ 
 			if(this.mono == null)
-				this.mono = this.GetUIMono<UIBattleMono>() as UIBattleMono;
+				this.mono = this.GetUIMono<UIBattleMono>();
 			return mono; 
 		}
 	}
@@ -38,7 +38,7 @@ public class UIBattle : SingletonUI<UIBattle>
 	protected override void DoStart ()
 	{
 		// Without the view object nothing is initialised or registered.
-		mono = this.GetUIMono<UIBattleMono>() as UIBattleMono;
+		mono = this.GetUIMono<UIBattleMono>();
 		if(this.mono == null)
 			return;
 		
@@ -310,7 +310,7 @@ public class UIBattle : SingletonUI<UIBattle>
 		float img_fillmount = mono.image_rotate_energy.fillAmount;
 		// Fill target is the remaining-time share of the cooldown, e.g. 1500 of 3000 ms gives 0.5;
 		// a zero _cdTime gives no finite target.
-		float remian = (float)(_remainTime*1f/_cdTime);
+		float remian = _remainTime*1f/_cdTime;
 		// Mathf.Sign returns 1 for zero, so an equal target takes the rising branch and the clamp
 		// holds the bar in place.
 		if(Mathf.Sign(remian-img_fillmount)>=0f){
@@ -424,11 +424,11 @@ public class UIBattle : SingletonUI<UIBattle>
 		float img_fillmount = mono.image_defense.fillAmount;
 		// Energy share of the maximum, e.g. 30 of 120 gives 0.25; a zero _max_energy gives no
 		// finite target.
-		float _temp 		= _energy*1f/_max_energy;
+		float _target 		= _energy*1f/_max_energy;
 		// Same two-bars-per-second approach as the rotate bar: rises up to the target, or falls
 		// without reaching past zero.
-		if(Mathf.Sign(_temp-img_fillmount)>=0f){
-			mono.image_defense.fillAmount = Mathf.Clamp(img_fillmount + _delta_time*2*1f/1000, 0, _temp);
+		if(Mathf.Sign(_target-img_fillmount)>=0f){
+			mono.image_defense.fillAmount = Mathf.Clamp(img_fillmount + _delta_time*2*1f/1000, 0, _target);
 		}
 		else{
 			mono.image_defense.fillAmount = Mathf.Clamp01(img_fillmount - _delta_time*2*1f/1000);

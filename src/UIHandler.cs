@@ -61,14 +61,14 @@ public class UIHandler : Singleton<UIHandler>
 
     private void CreateUIRoot()
     {
-        UnityEngine.Object @object = Resources.Load("UI/[UIRoot]");
-        if (@object == null)
+        UnityEngine.Object root_prefab = Resources.Load("UI/[UIRoot]");
+        if (root_prefab == null)
         {
             Debug.LogError(string.Empty);
             return;
         }
 
-        this.ui_root = UnityEngine.Object.Instantiate(@object) as GameObject;
+        this.ui_root = UnityEngine.Object.Instantiate(root_prefab) as GameObject;
         // Parks the root far above the world origin so its canvases and cameras sit clear of scene
         // content.
         this.ui_root.transform.position = new Vector3(0f, 100000f, 0f);
@@ -99,18 +99,18 @@ public class UIHandler : Singleton<UIHandler>
         // which would skip entries in a forward loop.
         for (int i = this.ui_list.Count - 1; i >= 0; i--)
         {
-            UIBase uIBase = this.ui_list[i];
+            UIBase ui = this.ui_list[i];
             // Main windows stay open unless isCloseMain is true; windows flagged IsDontDestroy are
             // never closed here.
-            if (!isCloseMain && uIBase.IsMain)
+            if (!isCloseMain && ui.IsMain)
             {
                 continue;
             }
-            if (uIBase.IsDontDestroy)
+            if (ui.IsDontDestroy)
             {
                 continue;
             }
-            uIBase.ForceClose();
+            ui.ForceClose();
         }
     }
     public void CloseCacheUI()
@@ -123,12 +123,12 @@ public class UIHandler : Singleton<UIHandler>
         {
             return;
         }
-        UIBase uIBase = this.ui_list[this.ui_list.Count - 1];
-        if (uIBase == null)
+        UIBase ui = this.ui_list[this.ui_list.Count - 1];
+        if (ui == null)
         {
             return;
         }
-        uIBase.Close();
+        ui.Close();
     }
     public void BackUpperUI() {
 
@@ -148,7 +148,7 @@ public class UIHandler : Singleton<UIHandler>
             //回退world uI双重确认退出
             if (SingletonUI<UIWorldMain>.Instance != null)
             {
-                Singleton<MessageManager>.Instance.AddTwiceConfirm(CSVHelper.GetText(ETextType.Text_IsExitGame, new object[0]), delegate
+                Singleton<MessageManager>.Instance.AddTwiceConfirm(CSVHelper.GetText(ETextType.Text_IsExitGame), delegate
                 {
                     MainManager.OnApplicationQuit();
                 }, null, true);
@@ -163,12 +163,12 @@ public class UIHandler : Singleton<UIHandler>
     }
     public void CloseUI(EUIType _type)
     {
-        UIBase uIBase = this.GetUIByType(_type);
-        if (uIBase == null)
+        UIBase ui = this.GetUIByType(_type);
+        if (ui == null)
         {
             return;
         }
-        uIBase.Close();
+        ui.Close();
     }
 
     public void DoUpdate(int _delta_time) {
@@ -220,23 +220,23 @@ public class UIHandler : Singleton<UIHandler>
         }
         for (int i = this.ui_list.Count - 1; i >= 0; i--)
         {
-            UIBase uIBase = this.ui_list[i];
-            if (!uIBase.GetUIMono().isActiveAndEnabled)
+            UIBase ui = this.ui_list[i];
+            if (!ui.GetUIMono().isActiveAndEnabled)
             {
                 continue;
             }
             switch (currentState)
             {
                 case LorbeVik.StateManager.StateDefine.STATE_WORLD:
-                    if (!(uIBase is UIPlayerBar) && !(uIBase is UIPlane) && !(uIBase is UIWorldMain))
+                    if (!(ui is UIPlayerBar) && !(ui is UIPlane) && !(ui is UIWorldMain))
                     {
-                        return uIBase;
+                        return ui;
                     }
                     break;
                 case LorbeVik.StateManager.StateDefine.STATE_LEVEL:
-                    if (!(uIBase is UILevel))
+                    if (!(ui is UILevel))
                     {
-                        return uIBase;
+                        return ui;
                     }
                     break;
             }
@@ -292,15 +292,15 @@ public class UIHandler : Singleton<UIHandler>
             return default(T1);
         }
         // A prefab without the mono component gets one added, so Check always runs on a T2.
-        T2 uIMono = tmp_o.GetComponent<T2>();
-        if (uIMono == null)
+        T2 ui_mono = tmp_o.GetComponent<T2>();
+        if (ui_mono == null)
         {
-            uIMono = tmp_o.AddComponent<T2>();
+            ui_mono = tmp_o.AddComponent<T2>();
         }
         // Mono and window are linked before Check, which fails on any null public field of the
         // mono.
-        UIUtility.ReferenceUIAndMono<T1, T2>(tmp_ui, uIMono);
-        if (!uIMono.Check())
+        UIUtility.ReferenceUIAndMono<T1, T2>(tmp_ui, ui_mono);
+        if (!ui_mono.Check())
         {
             Debug.LogError("UIMono检查不合格!", tmp_o);
             UnityEngine.Object.Destroy(tmp_o);
@@ -348,7 +348,7 @@ public class UIHandler : Singleton<UIHandler>
     /// </summary>
     private void MaskUI()
     {
-        bool flag = false;
+        bool mask_shown = false;
         this.ui_list.Sort(delegate (UIBase x, UIBase y)
         {
             // Canvases are drawn in their sibling order under the root, then each canvas's windows.
@@ -357,15 +357,15 @@ public class UIHandler : Singleton<UIHandler>
         });
         for (int i = this.ui_list.Count - 1; i >= 0; i--)
         {
-            UIBase uIBase = this.ui_list[i];
-            if (uIBase == null)
+            UIBase ui = this.ui_list[i];
+            if (ui == null)
             {
                 continue;
             }
-            if (uIBase.Visible && uIBase.IsNeedMask && !flag)
+            if (ui.Visible && ui.IsNeedMask && !mask_shown)
             {
                 this.ui_list[i].SetMaskEffect(true);
-                flag = true;
+                mask_shown = true;
             }
             else
             {
@@ -376,22 +376,21 @@ public class UIHandler : Singleton<UIHandler>
     private UnityEngine.Object GetUIPrefab(string _name, bool _noNeedCache = false)
     {
         // Cache hit first; a miss loads from Resources and caches unless _noNeedCache is set.
-        UnityEngine.Object @object = Singleton<UIHandler>.Instance.GetCacheUI(_name);
-        if (@object == null)
+        UnityEngine.Object prefab = Singleton<UIHandler>.Instance.GetCacheUI(_name);
+        if (prefab == null)
         {
-            string uIUrl = UIUtility.GetUIUrl(_name);
-            @object = Resources.Load<GameObject>(uIUrl);
-            if (@object == null)
+            prefab = Resources.Load<GameObject>(UIUtility.GetUIUrl(_name));
+            if (prefab == null)
             {
                 Debug.LogError("无法加载UI");
                 return null;
             }
             if (!_noNeedCache)
             {
-                Singleton<UIHandler>.Instance.AddCacheUI(@object);
+                Singleton<UIHandler>.Instance.AddCacheUI(prefab);
             }
         }
-        return @object;
+        return prefab;
     }
     private UnityEngine.Object GetCacheUI(string name)
     {
@@ -419,7 +418,7 @@ public class UIHandler : Singleton<UIHandler>
     {
         // Pruning starts only after the sixth entry, one more than CACHE_UI_COUNT; RemoveFreeCache
         // decides which entries go.
-        if (this.ui_cache_list.Count > 5)
+        if (this.ui_cache_list.Count > CACHE_UI_COUNT)
         {
             CacheInfo.RemoveFreeCache(this.ui_cache_list);
         }
@@ -434,19 +433,19 @@ public class UIHandler : Singleton<UIHandler>
     /// </summary>
     public void TempCacheUI(string _ui_name)
     {
-        UnityEngine.Object uIPrefab = this.GetUIPrefab(_ui_name, false);
-        if (uIPrefab == null)
+        UnityEngine.Object prefab = this.GetUIPrefab(_ui_name, false);
+        if (prefab == null)
         {
             Debug.LogError(string.Empty);
             return;
         }
-        GameObject gameObject = UnityEngine.Object.Instantiate(uIPrefab) as GameObject;
-        if (gameObject == null)
+        GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+        if (go == null)
         {
             Debug.LogError(string.Empty);
             return;
         }
-        gameObject.SetActive(false);
-        UnityEngine.Object.Destroy(gameObject);
+        go.SetActive(false);
+        UnityEngine.Object.Destroy(go);
     }
 }

@@ -266,7 +266,7 @@ public class UILevel : SingletonUI<UILevel>
         }
         // Levels are grouped ten per chapter, so levels 1 to 10 map to chapter 1 and level 11 to
         // chapter 2: (11 - 1) / 10 + 1 = 2.
-        current_select_chapter_id = (current_select_level - 1) /10 + 1;
+        current_select_chapter_id = (current_select_level - 1) / UnityDefine.Chapter_Level_Num + 1;
         RefreshRewardUI();
         // Dropping the old page makes the InitChapter call below take the immediate path instead
         // of the slide.
@@ -326,7 +326,7 @@ public class UILevel : SingletonUI<UILevel>
         // Centres a short chapter in a row of ten 116-wide slots by shifting it half the width of
         // the empty slots. For example, 6 levels give -525 + (10 - 6) * 116 / 2 = -293, while a
         // full chapter of 10 stays at -525.
-        _level_pos = new Vector3(_level_pos.x + (10 - level_data_manager.GetChapterLength(level_data_manager.LevelType,_chapter)) * 116 / 2, _level_pos.y, 0);
+        _level_pos = new Vector3(_level_pos.x + (UnityDefine.Chapter_Level_Num - level_data_manager.GetChapterLength(level_data_manager.LevelType,_chapter)) * 116 / 2, _level_pos.y, 0);
         GameObject _chapter_go = Singleton<ResourceManager>.Instance.LoadAssetAndInstantiate(8000002);
         _chapter_go.transform.SetParent(mono.transform_level);
         _chapter_go.transform.localPosition = Vector3.zero;

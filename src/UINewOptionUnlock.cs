@@ -115,13 +115,11 @@ public class UINewOptionUnlock : SingletonUI<UINewOptionUnlock> {
 		}
 			
 		// 设置文字相关的
-		Image _img_word_src = mono.button_unlock.transform.Find("image_word").GetComponent<Image>();
-		// Here the names are swapped: src is the display, dst is the real button, and the sprite
-		// goes from the button to the display.
-		Image _img_word_dst = _btn.transform.Find("image_word").GetComponent<Image>();
+		Image _img_word_dst = mono.button_unlock.transform.Find("image_word").GetComponent<Image>();
+		Image _img_word_src = _btn.transform.Find("image_word").GetComponent<Image>();
 		
-		_img_word_src.sprite = _img_word_dst.sprite;
-		_img_word_src.SetNativeSize();
+		_img_word_dst.sprite = _img_word_src.sprite;
+		_img_word_dst.SetNativeSize();
 			
 		Vector3 _start_pos = mono.panel_unlock_option.transform.position;
 		// After a 1 s delay the panel moves over 1 s from its start to the button's target; the

@@ -617,7 +617,7 @@ public class UIPlane : SingletonUI<UIPlane>
         touch_item = null;
     }
 
-    private GameObject RayCastHit(Vector2 _pos, bool _is_offset = false, bool _is_ignore_weapon = false, bool _is_hero = false)
+    private GameObject RayCastHit(Vector2 _pos, bool _is_offset = false, bool _is_hit_weapon = false, bool _is_hero = false)
     {
         if (_is_offset)
         {
@@ -626,7 +626,7 @@ public class UIPlane : SingletonUI<UIPlane>
         }
         Ray _ray = Singleton<UIHandler>.Instance.UICamera_MainFront.ScreenPointToRay(_pos);
         RaycastHit2D _ray_hit;
-        if (_is_ignore_weapon)
+        if (_is_hit_weapon)
         {
             _ray_hit = Physics2D.GetRayIntersection(_ray, 10000);
         }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -223,7 +222,7 @@ public class UITask : SingletonUI<UITask>
         for (int i = 0; i <= _last; i++)
         {
             UIUtility.TweenScrollItem(EUIAppearType.PopLeft, cell_list[i].GetComponent<RectTransform>(), i, _last, 0.1f, 0.25f, 1f, 0.05f,
-                i == _last ? (Action)(() => CheckUIAniCallBack(EN_UIANIWhen.ui_menu_content_show)) : null);
+                i == _last ? () => CheckUIAniCallBack(EN_UIANIWhen.ui_menu_content_show) : null);
         }
     }
     #endregion
