@@ -77,46 +77,40 @@ public class CSVAchieve
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
 			streamReader.ReadLine();
-			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			for (string line = streamReader.ReadLine(); line != null; line = streamReader.ReadLine())
 			{
-				string[] array = text.Trim().Split(new char[]
-				{
-					'|'
-				});
-				int num = 0;
-				CSVAchieve cSVAchieve = new CSVAchieve();
-				cSVAchieve._isRefresh = true;
-				cSVAchieve.id = Convert.ToInt32(array[num++]);
-				cSVAchieve.task_id = Convert.ToInt32(array[num++]);
-				cSVAchieve.part_id = Convert.ToInt32(array[num++]);
-				cSVAchieve.name = CSVHelper.GetLanguageValue("achieve", array[num++]);
-				cSVAchieve.describe = CSVHelper.GetLanguageValue("achieve", array[num++]);
-				cSVAchieve.icon = array[num++].Trim().Replace("\\n", "\n");
-				cSVAchieve.icon_asset = Convert.ToInt32(array[num++]);
-				cSVAchieve.sort_index = Convert.ToInt32(array[num++]);
-				cSVAchieve.reward_item = array[num++].Trim().Replace("\\n", "\n");
-				cSVAchieve.task_type = Convert.ToInt32(array[num++]);
-				cSVAchieve.task_info = array[num++].Trim().Replace("\\n", "\n");
-				ulong key = CSVHelper.GetKey(new object[]
-				{
-					cSVAchieve.id
-				});
+				string[] array = line.Trim().Split('|');
+				int i = 0;
+				CSVAchieve _object = new CSVAchieve();
+				_object._isRefresh = true;
+				_object.id = Convert.ToInt32(array[i++]);
+				_object.task_id = Convert.ToInt32(array[i++]);
+				_object.part_id = Convert.ToInt32(array[i++]);
+				_object.name = CSVHelper.GetLanguageValue("achieve", array[i++]);
+				_object.describe = CSVHelper.GetLanguageValue("achieve", array[i++]);
+				_object.icon = array[i++].Trim().Replace("\\n", "\n");
+				_object.icon_asset = Convert.ToInt32(array[i++]);
+				_object.sort_index = Convert.ToInt32(array[i++]);
+				_object.reward_item = array[i++].Trim().Replace("\\n", "\n");
+				_object.task_type = Convert.ToInt32(array[i++]);
+				_object.task_info = array[i++].Trim().Replace("\\n", "\n");
+				ulong key = CSVHelper.GetKey(_object.id);
 				// Updates in place so that references to the old object follow the reload.
 				if (!CSVAchieve.data_list.ContainsKey(key))
 				{
-					CSVAchieve.data_list.Add(key, cSVAchieve);
+					CSVAchieve.data_list.Add(key, _object);
 				}
 				else
 				{
-					CSVAchieve cSVAchieve2 = null;
-					CSVAchieve.data_list.TryGetValue(key, out cSVAchieve2);
-					if (cSVAchieve2 == null)
+					CSVAchieve _oldObject = null;
+					CSVAchieve.data_list.TryGetValue(key, out _oldObject);
+					if (_oldObject == null)
 					{
 						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
 					}
 					else
 					{
-						cSVAchieve2.CloneData(cSVAchieve);
+						_oldObject.CloneData(_object);
 					}
 				}
 			}

@@ -42,10 +42,7 @@ public class CSVAchieve_google_play
 
 	public static CSVAchieve_google_play GetAchieve_google_play(int id)
 	{
-		ulong key = CSVHelper.GetKey(new object[]
-		{
-			id
-		});
+		ulong key = CSVHelper.GetKey(id);
 		return CSVAchieve_google_play.Get(key);
 	}
 
@@ -76,37 +73,31 @@ public class CSVAchieve_google_play
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
 			streamReader.ReadLine();
-			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			for (string line = streamReader.ReadLine(); line != null; line = streamReader.ReadLine())
 			{
-				string[] array = text.Trim().Split(new char[]
-				{
-					'|'
-				});
-				int num = 0;
-				CSVAchieve_google_play cSVAchieve_google_play = new CSVAchieve_google_play();
-				cSVAchieve_google_play._isRefresh = true;
-				cSVAchieve_google_play.id = Convert.ToInt32(array[num++]);
-				cSVAchieve_google_play.name = array[num++].Trim().Replace("\\n", "\n");
-				cSVAchieve_google_play.arg1 = Convert.ToInt32(array[num++]);
-				ulong key = CSVHelper.GetKey(new object[]
-				{
-					cSVAchieve_google_play.id
-				});
+				string[] array = line.Trim().Split('|');
+				int i = 0;
+				CSVAchieve_google_play _object = new CSVAchieve_google_play();
+				_object._isRefresh = true;
+				_object.id = Convert.ToInt32(array[i++]);
+				_object.name = array[i++].Trim().Replace("\\n", "\n");
+				_object.arg1 = Convert.ToInt32(array[i++]);
+				ulong key = CSVHelper.GetKey(_object.id);
 				if (!CSVAchieve_google_play.data_list.ContainsKey(key))
 				{
-					CSVAchieve_google_play.data_list.Add(key, cSVAchieve_google_play);
+					CSVAchieve_google_play.data_list.Add(key, _object);
 				}
 				else
 				{
-					CSVAchieve_google_play cSVAchieve_google_play2 = null;
-					CSVAchieve_google_play.data_list.TryGetValue(key, out cSVAchieve_google_play2);
-					if (cSVAchieve_google_play2 == null)
+					CSVAchieve_google_play _oldObject = null;
+					CSVAchieve_google_play.data_list.TryGetValue(key, out _oldObject);
+					if (_oldObject == null)
 					{
 						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
 					}
 					else
 					{
-						cSVAchieve_google_play2.CloneData(cSVAchieve_google_play);
+						_oldObject.CloneData(_object);
 					}
 				}
 			}

@@ -66,10 +66,7 @@ public class CSVSystem_unlock
 
 	public static CSVSystem_unlock GetSystem_unlock(int type)
 	{
-		ulong key = CSVHelper.GetKey(new object[]
-		{
-			type
-		});
+		ulong key = CSVHelper.GetKey(type);
 		return CSVSystem_unlock.Get(key);
 	}
 
@@ -102,47 +99,41 @@ public class CSVSystem_unlock
 			streamReader = new StreamReader(stream, Encoding.UTF8);
 			// Header line; its content is never checked.
 			streamReader.ReadLine();
-			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			for (string line = streamReader.ReadLine(); line != null; line = streamReader.ReadLine())
 			{
-				string[] array = text.Trim().Split(new char[]
-				{
-					'|'
-				});
-				int num = 0;
-				CSVSystem_unlock cSVSystem_unlock = new CSVSystem_unlock();
-				cSVSystem_unlock._isRefresh = true;
-				// Columns are read by position with num, so the field order here must match the
+				string[] array = line.Trim().Split('|');
+				int i = 0;
+				CSVSystem_unlock _object = new CSVSystem_unlock();
+				_object._isRefresh = true;
+				// Columns are read by position with i, so the field order here must match the
 				// file's column order.
-				cSVSystem_unlock.id = Convert.ToInt32(array[num++]);
-				cSVSystem_unlock.type = Convert.ToInt32(array[num++]);
-				cSVSystem_unlock.group_id = Convert.ToInt32(array[num++]);
-				cSVSystem_unlock.unlock_condition_type = Convert.ToInt32(array[num++]);
-				cSVSystem_unlock.lv_condition = Convert.ToInt32(array[num++]);
-				cSVSystem_unlock.level_chapter_condition = Convert.ToInt32(array[num++]);
-				cSVSystem_unlock.level_num_condition = Convert.ToInt32(array[num++]);
-				cSVSystem_unlock.lock_status = Convert.ToInt32(array[num++]);
-				cSVSystem_unlock.have_unlock_guide = Convert.ToInt32(array[num++]);
+				_object.id = Convert.ToInt32(array[i++]);
+				_object.type = Convert.ToInt32(array[i++]);
+				_object.group_id = Convert.ToInt32(array[i++]);
+				_object.unlock_condition_type = Convert.ToInt32(array[i++]);
+				_object.lv_condition = Convert.ToInt32(array[i++]);
+				_object.level_chapter_condition = Convert.ToInt32(array[i++]);
+				_object.level_num_condition = Convert.ToInt32(array[i++]);
+				_object.lock_status = Convert.ToInt32(array[i++]);
+				_object.have_unlock_guide = Convert.ToInt32(array[i++]);
 				// The cell is passed to GetLanguageValue with the table name rather than stored as
 				// written.
-				cSVSystem_unlock.unlock_tips = CSVHelper.GetLanguageValue("system_unlock", array[num++]);
+				_object.unlock_tips = CSVHelper.GetLanguageValue("system_unlock", array[i++]);
 				// The file stores line breaks as the two characters backslash and n; they become
 				// real newlines here.
-				cSVSystem_unlock.arg1 = array[num++].Trim().Replace("\\n", "\n");
-				ulong key = CSVHelper.GetKey(new object[]
-				{
-					cSVSystem_unlock.type
-				});
+				_object.arg1 = array[i++].Trim().Replace("\\n", "\n");
+				ulong key = CSVHelper.GetKey(_object.type);
 				// An existing object is updated instead of replaced, so references to it taken
 				// before the reload stay valid.
 				if (!CSVSystem_unlock.data_list.ContainsKey(key))
 				{
-					CSVSystem_unlock.data_list.Add(key, cSVSystem_unlock);
+					CSVSystem_unlock.data_list.Add(key, _object);
 				}
 				else
 				{
-					CSVSystem_unlock cSVSystem_unlock2 = null;
-					CSVSystem_unlock.data_list.TryGetValue(key, out cSVSystem_unlock2);
-					if (cSVSystem_unlock2 == null)
+					CSVSystem_unlock _oldObject = null;
+					CSVSystem_unlock.data_list.TryGetValue(key, out _oldObject);
+					if (_oldObject == null)
 					{
 						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
 					}
@@ -150,7 +141,7 @@ public class CSVSystem_unlock
 					{
 						// Copies _isRefresh = true as well, which marks the old object as present
 						// in this load.
-						cSVSystem_unlock2.CloneData(cSVSystem_unlock);
+						_oldObject.CloneData(_object);
 					}
 				}
 			}
@@ -173,7 +164,7 @@ public class CSVSystem_unlock
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<ulong, CSVSystem_unlock> current = enumerator.Current;
-				ulong key2 = current.Key;
+				ulong key = current.Key;
 				CSVSystem_unlock value = current.Value;
 				if (value != null && value._isRefresh)
 				{
@@ -182,16 +173,16 @@ public class CSVSystem_unlock
 				}
 				else if (success)
 				{
-					list.Add(key2);
+					list.Add(key);
 				}
 			}
 		}
 		for (int i = 0; i < list.Count; i++)
 		{
-			ulong key3 = list[i];
-			if (CSVSystem_unlock.data_list.ContainsKey(key3))
+			ulong key = list[i];
+			if (CSVSystem_unlock.data_list.ContainsKey(key))
 			{
-				CSVSystem_unlock.data_list.Remove(key3);
+				CSVSystem_unlock.data_list.Remove(key);
 			}
 		}
 		return success;

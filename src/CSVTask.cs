@@ -71,10 +71,7 @@ public class CSVTask
 
 	public static CSVTask GetTask(int task_id)
 	{
-		ulong key = CSVHelper.GetKey(new object[]
-		{
-			task_id
-		});
+		ulong key = CSVHelper.GetKey(task_id);
 		return CSVTask.Get(key);
 	}
 
@@ -105,52 +102,46 @@ public class CSVTask
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
 			streamReader.ReadLine();
-			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			for (string line = streamReader.ReadLine(); line != null; line = streamReader.ReadLine())
 			{
-				string[] array = text.Trim().Split(new char[]
-				{
-					'|'
-				});
-				int num = 0;
-				CSVTask cSVTask = new CSVTask();
-				cSVTask._isRefresh = true;
-				cSVTask.id = Convert.ToInt32(array[num++]);
-				cSVTask.task_id = Convert.ToInt32(array[num++]);
+				string[] array = line.Trim().Split('|');
+				int i = 0;
+				CSVTask _object = new CSVTask();
+				_object._isRefresh = true;
+				_object.id = Convert.ToInt32(array[i++]);
+				_object.task_id = Convert.ToInt32(array[i++]);
 				// name and describe go through GetLanguageValue under the "task" table rather than
 				// being stored as written.
-				cSVTask.name = CSVHelper.GetLanguageValue("task", array[num++]);
-				cSVTask.describe = CSVHelper.GetLanguageValue("task", array[num++]);
-				cSVTask.type = Convert.ToInt32(array[num++]);
+				_object.name = CSVHelper.GetLanguageValue("task", array[i++]);
+				_object.describe = CSVHelper.GetLanguageValue("task", array[i++]);
+				_object.type = Convert.ToInt32(array[i++]);
 				// A literal backslash-n in the file becomes a newline.
-				cSVTask.icon = array[num++].Trim().Replace("\\n", "\n");
-				cSVTask.icon_asset = Convert.ToInt32(array[num++]);
-				cSVTask.pre_id = Convert.ToInt32(array[num++]);
-				cSVTask.sort_index = Convert.ToInt32(array[num++]);
-				cSVTask.reward_item = array[num++].Trim().Replace("\\n", "\n");
-				cSVTask.task_type = Convert.ToInt32(array[num++]);
-				cSVTask.task_info = array[num++].Trim().Replace("\\n", "\n");
-				cSVTask.goto_link = array[num++].Trim().Replace("\\n", "\n");
-				cSVTask.arg1 = array[num++].Trim().Replace("\\n", "\n");
-				ulong key = CSVHelper.GetKey(new object[]
-				{
-					cSVTask.task_id
-				});
+				_object.icon = array[i++].Trim().Replace("\\n", "\n");
+				_object.icon_asset = Convert.ToInt32(array[i++]);
+				_object.pre_id = Convert.ToInt32(array[i++]);
+				_object.sort_index = Convert.ToInt32(array[i++]);
+				_object.reward_item = array[i++].Trim().Replace("\\n", "\n");
+				_object.task_type = Convert.ToInt32(array[i++]);
+				_object.task_info = array[i++].Trim().Replace("\\n", "\n");
+				_object.goto_link = array[i++].Trim().Replace("\\n", "\n");
+				_object.arg1 = array[i++].Trim().Replace("\\n", "\n");
+				ulong key = CSVHelper.GetKey(_object.task_id);
 				// Updates in place so that references to the old object follow the reload.
 				if (!CSVTask.data_list.ContainsKey(key))
 				{
-					CSVTask.data_list.Add(key, cSVTask);
+					CSVTask.data_list.Add(key, _object);
 				}
 				else
 				{
-					CSVTask cSVTask2 = null;
-					CSVTask.data_list.TryGetValue(key, out cSVTask2);
-					if (cSVTask2 == null)
+					CSVTask _oldObject = null;
+					CSVTask.data_list.TryGetValue(key, out _oldObject);
+					if (_oldObject == null)
 					{
 						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
 					}
 					else
 					{
-						cSVTask2.CloneData(cSVTask);
+						_oldObject.CloneData(_object);
 					}
 				}
 			}
@@ -173,7 +164,7 @@ public class CSVTask
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<ulong, CSVTask> current = enumerator.Current;
-				ulong key2 = current.Key;
+				ulong key = current.Key;
 				CSVTask value = current.Value;
 				if (value != null && value._isRefresh)
 				{
@@ -182,16 +173,16 @@ public class CSVTask
 				}
 				else if (success)
 				{
-					list.Add(key2);
+					list.Add(key);
 				}
 			}
 		}
 		for (int i = 0; i < list.Count; i++)
 		{
-			ulong key3 = list[i];
-			if (CSVTask.data_list.ContainsKey(key3))
+			ulong key = list[i];
+			if (CSVTask.data_list.ContainsKey(key))
 			{
-				CSVTask.data_list.Remove(key3);
+				CSVTask.data_list.Remove(key);
 			}
 		}
 		return success;

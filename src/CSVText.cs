@@ -43,10 +43,7 @@ public class CSVText
 
 	public static CSVText GetText(int id)
 	{
-		ulong key = CSVHelper.GetKey(new object[]
-		{
-			id
-		});
+		ulong key = CSVHelper.GetKey(id);
 		return CSVText.Get(key);
 	}
 
@@ -77,39 +74,33 @@ public class CSVText
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
 			streamReader.ReadLine();
-			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			for (string line = streamReader.ReadLine(); line != null; line = streamReader.ReadLine())
 			{
-				string[] array = text.Trim().Split(new char[]
-				{
-					'|'
-				});
-				int num = 0;
-				CSVText cSVText = new CSVText();
-				cSVText._isRefresh = true;
-				cSVText.id = Convert.ToInt32(array[num++]);
+				string[] array = line.Trim().Split('|');
+				int i = 0;
+				CSVText _object = new CSVText();
+				_object._isRefresh = true;
+				_object.id = Convert.ToInt32(array[i++]);
 				// The stored value comes from GetLanguageValue for the "text" table, not the raw
 				// cell.
-				cSVText.text = CSVHelper.GetLanguageValue("text", array[num++]);
-				ulong key = CSVHelper.GetKey(new object[]
-				{
-					cSVText.id
-				});
+				_object.text = CSVHelper.GetLanguageValue("text", array[i++]);
+				ulong key = CSVHelper.GetKey(_object.id);
 				// Existing entries are overwritten in place, so held references see the new text.
 				if (!CSVText.data_list.ContainsKey(key))
 				{
-					CSVText.data_list.Add(key, cSVText);
+					CSVText.data_list.Add(key, _object);
 				}
 				else
 				{
-					CSVText cSVText2 = null;
-					CSVText.data_list.TryGetValue(key, out cSVText2);
-					if (cSVText2 == null)
+					CSVText _oldObject = null;
+					CSVText.data_list.TryGetValue(key, out _oldObject);
+					if (_oldObject == null)
 					{
 						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
 					}
 					else
 					{
-						cSVText2.CloneData(cSVText);
+						_oldObject.CloneData(_object);
 					}
 				}
 			}
@@ -131,7 +122,7 @@ public class CSVText
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<ulong, CSVText> current = enumerator.Current;
-				ulong key2 = current.Key;
+				ulong key = current.Key;
 				CSVText value = current.Value;
 				if (value != null && value._isRefresh)
 				{
@@ -139,16 +130,16 @@ public class CSVText
 				}
 				else if (success)
 				{
-					list.Add(key2);
+					list.Add(key);
 				}
 			}
 		}
 		for (int i = 0; i < list.Count; i++)
 		{
-			ulong key3 = list[i];
-			if (CSVText.data_list.ContainsKey(key3))
+			ulong key = list[i];
+			if (CSVText.data_list.ContainsKey(key))
 			{
-				CSVText.data_list.Remove(key3);
+				CSVText.data_list.Remove(key);
 			}
 		}
 		return success;

@@ -47,10 +47,7 @@ public class CSVTranslation_English
 
 	public static CSVTranslation_English GetTranslation_English(int id)
 	{
-		ulong key = CSVHelper.GetKey(new object[]
-		{
-			id
-		});
+		ulong key = CSVHelper.GetKey(id);
 		return CSVTranslation_English.Get(key);
 	}
 
@@ -81,40 +78,34 @@ public class CSVTranslation_English
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
 			streamReader.ReadLine();
-			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			for (string line = streamReader.ReadLine(); line != null; line = streamReader.ReadLine())
 			{
-				string[] array = text.Trim().Split(new char[]
-				{
-					'|'
-				});
-				int num = 0;
-				CSVTranslation_English cSVTranslation_English = new CSVTranslation_English();
-				cSVTranslation_English._isRefresh = true;
-				cSVTranslation_English.id = Convert.ToInt32(array[num++]);
+				string[] array = line.Trim().Split('|');
+				int i = 0;
+				CSVTranslation_English _object = new CSVTranslation_English();
+				_object._isRefresh = true;
+				_object.id = Convert.ToInt32(array[i++]);
 				// Text cells are trimmed, and a literal backslash-n becomes a newline.
-				cSVTranslation_English.table = array[num++].Trim().Replace("\\n", "\n");
-				cSVTranslation_English.chinese = array[num++].Trim().Replace("\\n", "\n");
-				cSVTranslation_English.trans = array[num++].Trim().Replace("\\n", "\n");
-				ulong key = CSVHelper.GetKey(new object[]
-				{
-					cSVTranslation_English.id
-				});
+				_object.table = array[i++].Trim().Replace("\\n", "\n");
+				_object.chinese = array[i++].Trim().Replace("\\n", "\n");
+				_object.trans = array[i++].Trim().Replace("\\n", "\n");
+				ulong key = CSVHelper.GetKey(_object.id);
 				// A duplicate id updates the existing object, so the last row with that id wins.
 				if (!CSVTranslation_English.data_list.ContainsKey(key))
 				{
-					CSVTranslation_English.data_list.Add(key, cSVTranslation_English);
+					CSVTranslation_English.data_list.Add(key, _object);
 				}
 				else
 				{
-					CSVTranslation_English cSVTranslation_English2 = null;
-					CSVTranslation_English.data_list.TryGetValue(key, out cSVTranslation_English2);
-					if (cSVTranslation_English2 == null)
+					CSVTranslation_English _oldObject = null;
+					CSVTranslation_English.data_list.TryGetValue(key, out _oldObject);
+					if (_oldObject == null)
 					{
 						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
 					}
 					else
 					{
-						cSVTranslation_English2.CloneData(cSVTranslation_English);
+						_oldObject.CloneData(_object);
 					}
 				}
 			}
@@ -136,7 +127,7 @@ public class CSVTranslation_English
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<ulong, CSVTranslation_English> current = enumerator.Current;
-				ulong key2 = current.Key;
+				ulong key = current.Key;
 				CSVTranslation_English value = current.Value;
 				if (value != null && value._isRefresh)
 				{
@@ -144,16 +135,16 @@ public class CSVTranslation_English
 				}
 				else if (success)
 				{
-					list.Add(key2);
+					list.Add(key);
 				}
 			}
 		}
 		for (int i = 0; i < list.Count; i++)
 		{
-			ulong key3 = list[i];
-			if (CSVTranslation_English.data_list.ContainsKey(key3))
+			ulong key = list[i];
+			if (CSVTranslation_English.data_list.ContainsKey(key))
 			{
-				CSVTranslation_English.data_list.Remove(key3);
+				CSVTranslation_English.data_list.Remove(key);
 			}
 		}
 		return success;

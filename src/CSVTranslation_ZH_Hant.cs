@@ -47,10 +47,7 @@ public class CSVTranslation_ZH_Hant
 
 	public static CSVTranslation_ZH_Hant GetTranslation_ZH_Hant(int id)
 	{
-		ulong key = CSVHelper.GetKey(new object[]
-		{
-			id
-		});
+		ulong key = CSVHelper.GetKey(id);
 		return CSVTranslation_ZH_Hant.Get(key);
 	}
 
@@ -81,41 +78,35 @@ public class CSVTranslation_ZH_Hant
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
 			streamReader.ReadLine();
-			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			for (string line = streamReader.ReadLine(); line != null; line = streamReader.ReadLine())
 			{
-				string[] array = text.Trim().Split(new char[]
-				{
-					'|'
-				});
-				int num = 0;
-				CSVTranslation_ZH_Hant cSVTranslation_ZH_Hant = new CSVTranslation_ZH_Hant();
-				cSVTranslation_ZH_Hant._isRefresh = true;
-				cSVTranslation_ZH_Hant.id = Convert.ToInt32(array[num++]);
+				string[] array = line.Trim().Split('|');
+				int i = 0;
+				CSVTranslation_ZH_Hant _object = new CSVTranslation_ZH_Hant();
+				_object._isRefresh = true;
+				_object.id = Convert.ToInt32(array[i++]);
 				// Trimmed, and a literal backslash-n is turned into a newline.
-				cSVTranslation_ZH_Hant.table = array[num++].Trim().Replace("\\n", "\n");
-				cSVTranslation_ZH_Hant.chinese = array[num++].Trim().Replace("\\n", "\n");
-				cSVTranslation_ZH_Hant.trans = array[num++].Trim().Replace("\\n", "\n");
-				ulong key = CSVHelper.GetKey(new object[]
-				{
-					cSVTranslation_ZH_Hant.id
-				});
+				_object.table = array[i++].Trim().Replace("\\n", "\n");
+				_object.chinese = array[i++].Trim().Replace("\\n", "\n");
+				_object.trans = array[i++].Trim().Replace("\\n", "\n");
+				ulong key = CSVHelper.GetKey(_object.id);
 				// On a duplicate id the existing object is overwritten, so the last row wins and
 				// references stay valid.
 				if (!CSVTranslation_ZH_Hant.data_list.ContainsKey(key))
 				{
-					CSVTranslation_ZH_Hant.data_list.Add(key, cSVTranslation_ZH_Hant);
+					CSVTranslation_ZH_Hant.data_list.Add(key, _object);
 				}
 				else
 				{
-					CSVTranslation_ZH_Hant cSVTranslation_ZH_Hant2 = null;
-					CSVTranslation_ZH_Hant.data_list.TryGetValue(key, out cSVTranslation_ZH_Hant2);
-					if (cSVTranslation_ZH_Hant2 == null)
+					CSVTranslation_ZH_Hant _oldObject = null;
+					CSVTranslation_ZH_Hant.data_list.TryGetValue(key, out _oldObject);
+					if (_oldObject == null)
 					{
 						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
 					}
 					else
 					{
-						cSVTranslation_ZH_Hant2.CloneData(cSVTranslation_ZH_Hant);
+						_oldObject.CloneData(_object);
 					}
 				}
 			}
@@ -137,7 +128,7 @@ public class CSVTranslation_ZH_Hant
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<ulong, CSVTranslation_ZH_Hant> current = enumerator.Current;
-				ulong key2 = current.Key;
+				ulong key = current.Key;
 				CSVTranslation_ZH_Hant value = current.Value;
 				if (value != null && value._isRefresh)
 				{
@@ -145,16 +136,16 @@ public class CSVTranslation_ZH_Hant
 				}
 				else if (success)
 				{
-					list.Add(key2);
+					list.Add(key);
 				}
 			}
 		}
 		for (int i = 0; i < list.Count; i++)
 		{
-			ulong key3 = list[i];
-			if (CSVTranslation_ZH_Hant.data_list.ContainsKey(key3))
+			ulong key = list[i];
+			if (CSVTranslation_ZH_Hant.data_list.ContainsKey(key))
 			{
-				CSVTranslation_ZH_Hant.data_list.Remove(key3);
+				CSVTranslation_ZH_Hant.data_list.Remove(key);
 			}
 		}
 		return success;

@@ -92,10 +92,7 @@ public class CSVWeapon
 
 	public static CSVWeapon GetWeapon(int item_id)
 	{
-		ulong key = CSVHelper.GetKey(new object[]
-		{
-			item_id
-		});
+		ulong key = CSVHelper.GetKey(item_id);
 		return CSVWeapon.Get(key);
 	}
 
@@ -127,61 +124,55 @@ public class CSVWeapon
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
 			streamReader.ReadLine();
-			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			for (string line = streamReader.ReadLine(); line != null; line = streamReader.ReadLine())
 			{
-				string[] array = text.Trim().Split(new char[]
-				{
-					'|'
-				});
-				int num = 0;
-				CSVWeapon cSVWeapon = new CSVWeapon();
-				cSVWeapon._isRefresh = true;
-				cSVWeapon.id = Convert.ToInt32(array[num++]);
-				cSVWeapon.item_id = Convert.ToInt32(array[num++]);
-				cSVWeapon.innovation_weapon = Convert.ToInt32(array[num++]);
-				cSVWeapon.upgrade_gold = Convert.ToInt32(array[num++]);
-				cSVWeapon.upgrade_gold_grow = Convert.ToInt32(array[num++]);
+				string[] array = line.Trim().Split('|');
+				int i = 0;
+				CSVWeapon _object = new CSVWeapon();
+				_object._isRefresh = true;
+				_object.id = Convert.ToInt32(array[i++]);
+				_object.item_id = Convert.ToInt32(array[i++]);
+				_object.innovation_weapon = Convert.ToInt32(array[i++]);
+				_object.upgrade_gold = Convert.ToInt32(array[i++]);
+				_object.upgrade_gold_grow = Convert.ToInt32(array[i++]);
 				// String cells such as evolution_item and decompose are stored raw apart from
 				// trimming and newline unescaping.
-				cSVWeapon.evolution_item = array[num++].Trim().Replace("\\n", "\n");
-				cSVWeapon.evolution_weapon = Convert.ToInt32(array[num++]);
-				cSVWeapon.gem_count = Convert.ToInt32(array[num++]);
-				cSVWeapon.attribute = Convert.ToInt32(array[num++]);
-				cSVWeapon.feature = Convert.ToInt32(array[num++]);
+				_object.evolution_item = array[i++].Trim().Replace("\\n", "\n");
+				_object.evolution_weapon = Convert.ToInt32(array[i++]);
+				_object.gem_count = Convert.ToInt32(array[i++]);
+				_object.attribute = Convert.ToInt32(array[i++]);
+				_object.feature = Convert.ToInt32(array[i++]);
 				// The name cell goes through GetLanguageValue for the "weapon" table.
-				cSVWeapon.name = CSVHelper.GetLanguageValue("weapon", array[num++]);
-				cSVWeapon.addition_num = Convert.ToInt32(array[num++]);
-				cSVWeapon.addition_value = Convert.ToInt32(array[num++]);
-				cSVWeapon.damage = Convert.ToInt32(array[num++]);
-				cSVWeapon.damage_grow = Convert.ToInt32(array[num++]);
-				cSVWeapon.max_damage = Convert.ToInt32(array[num++]);
-				cSVWeapon.fire_rate = Convert.ToInt32(array[num++]);
-				cSVWeapon.projectiles = Convert.ToInt32(array[num++]);
-				cSVWeapon.range = Convert.ToInt32(array[num++]);
-				cSVWeapon.special = Convert.ToInt32(array[num++]);
-				cSVWeapon.pensonal = Convert.ToInt32(array[num++]);
-				cSVWeapon.emitter_id = Convert.ToInt32(array[num++]);
-				cSVWeapon.decompose = array[num++].Trim().Replace("\\n", "\n");
-				ulong key = CSVHelper.GetKey(new object[]
-				{
-					cSVWeapon.item_id
-				});
+				_object.name = CSVHelper.GetLanguageValue("weapon", array[i++]);
+				_object.addition_num = Convert.ToInt32(array[i++]);
+				_object.addition_value = Convert.ToInt32(array[i++]);
+				_object.damage = Convert.ToInt32(array[i++]);
+				_object.damage_grow = Convert.ToInt32(array[i++]);
+				_object.max_damage = Convert.ToInt32(array[i++]);
+				_object.fire_rate = Convert.ToInt32(array[i++]);
+				_object.projectiles = Convert.ToInt32(array[i++]);
+				_object.range = Convert.ToInt32(array[i++]);
+				_object.special = Convert.ToInt32(array[i++]);
+				_object.pensonal = Convert.ToInt32(array[i++]);
+				_object.emitter_id = Convert.ToInt32(array[i++]);
+				_object.decompose = array[i++].Trim().Replace("\\n", "\n");
+				ulong key = CSVHelper.GetKey(_object.item_id);
 				// Updated in place so references held before the reload see the new stats.
 				if (!CSVWeapon.data_list.ContainsKey(key))
 				{
-					CSVWeapon.data_list.Add(key, cSVWeapon);
+					CSVWeapon.data_list.Add(key, _object);
 				}
 				else
 				{
-					CSVWeapon cSVWeapon2 = null;
-					CSVWeapon.data_list.TryGetValue(key, out cSVWeapon2);
-					if (cSVWeapon2 == null)
+					CSVWeapon _oldObject = null;
+					CSVWeapon.data_list.TryGetValue(key, out _oldObject);
+					if (_oldObject == null)
 					{
 						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
 					}
 					else
 					{
-						cSVWeapon2.CloneData(cSVWeapon);
+						_oldObject.CloneData(_object);
 					}
 				}
 			}
@@ -203,7 +194,7 @@ public class CSVWeapon
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<ulong, CSVWeapon> current = enumerator.Current;
-				ulong key2 = current.Key;
+				ulong key = current.Key;
 				CSVWeapon value = current.Value;
 				if (value != null && value._isRefresh)
 				{
@@ -212,16 +203,16 @@ public class CSVWeapon
 				}
 				else if (success)
 				{
-					list.Add(key2);
+					list.Add(key);
 				}
 			}
 		}
 		for (int i = 0; i < list.Count; i++)
 		{
-			ulong key3 = list[i];
-			if (CSVWeapon.data_list.ContainsKey(key3))
+			ulong key = list[i];
+			if (CSVWeapon.data_list.ContainsKey(key))
 			{
-				CSVWeapon.data_list.Remove(key3);
+				CSVWeapon.data_list.Remove(key);
 			}
 		}
 		return success;

@@ -61,11 +61,7 @@ public class CSVWeapon_formula
 	/// </summary>
 	public static CSVWeapon_formula GetWeapon_formula(int type, int lv)
 	{
-		ulong key = CSVHelper.GetKey(new object[]
-		{
-			type,
-			lv
-		});
+		ulong key = CSVHelper.GetKey(type, lv);
 		return CSVWeapon_formula.Get(key);
 	}
 
@@ -96,47 +92,40 @@ public class CSVWeapon_formula
 		{
 			streamReader = new StreamReader(stream, Encoding.UTF8);
 			streamReader.ReadLine();
-			for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+			for (string line = streamReader.ReadLine(); line != null; line = streamReader.ReadLine())
 			{
-				string[] array = text.Trim().Split(new char[]
-				{
-					'|'
-				});
-				int num = 0;
-				CSVWeapon_formula cSVWeapon_formula = new CSVWeapon_formula();
-				cSVWeapon_formula._isRefresh = true;
-				cSVWeapon_formula.id = Convert.ToInt32(array[num++]);
-				cSVWeapon_formula.type = Convert.ToInt32(array[num++]);
-				cSVWeapon_formula.lv = Convert.ToInt32(array[num++]);
+				string[] array = line.Trim().Split('|');
+				int i = 0;
+				CSVWeapon_formula _object = new CSVWeapon_formula();
+				_object._isRefresh = true;
+				_object.id = Convert.ToInt32(array[i++]);
+				_object.type = Convert.ToInt32(array[i++]);
+				_object.lv = Convert.ToInt32(array[i++]);
 				// Stored as value / 100, so a cell of 150 becomes 1.5 and 5 becomes 0.05.
 				// Convert.ToSingle uses the current culture, so a decimal point in the cell
 				// depends on the locale.
-				cSVWeapon_formula.fire_rate = Convert.ToSingle(array[num++]) / 100f;
-				cSVWeapon_formula.projectiles = Convert.ToSingle(array[num++]) / 100f;
-				cSVWeapon_formula.range = Convert.ToSingle(array[num++]) / 100f;
-				cSVWeapon_formula.special = Convert.ToSingle(array[num++]) / 100f;
-				cSVWeapon_formula.personal = Convert.ToSingle(array[num++]) / 100f;
-				ulong key = CSVHelper.GetKey(new object[]
-				{
-					cSVWeapon_formula.type,
-					cSVWeapon_formula.lv
-				});
+				_object.fire_rate = Convert.ToSingle(array[i++]) / 100f;
+				_object.projectiles = Convert.ToSingle(array[i++]) / 100f;
+				_object.range = Convert.ToSingle(array[i++]) / 100f;
+				_object.special = Convert.ToSingle(array[i++]) / 100f;
+				_object.personal = Convert.ToSingle(array[i++]) / 100f;
+				ulong key = CSVHelper.GetKey(_object.type, _object.lv);
 				// Existing entries are refreshed in place instead of replaced.
 				if (!CSVWeapon_formula.data_list.ContainsKey(key))
 				{
-					CSVWeapon_formula.data_list.Add(key, cSVWeapon_formula);
+					CSVWeapon_formula.data_list.Add(key, _object);
 				}
 				else
 				{
-					CSVWeapon_formula cSVWeapon_formula2 = null;
-					CSVWeapon_formula.data_list.TryGetValue(key, out cSVWeapon_formula2);
-					if (cSVWeapon_formula2 == null)
+					CSVWeapon_formula _oldObject = null;
+					CSVWeapon_formula.data_list.TryGetValue(key, out _oldObject);
+					if (_oldObject == null)
 					{
 						Debug.LogError("Load error,_oldObject is null, hashKey = " + key);
 					}
 					else
 					{
-						cSVWeapon_formula2.CloneData(cSVWeapon_formula);
+						_oldObject.CloneData(_object);
 					}
 				}
 			}
@@ -158,7 +147,7 @@ public class CSVWeapon_formula
 			while (enumerator.MoveNext())
 			{
 				KeyValuePair<ulong, CSVWeapon_formula> current = enumerator.Current;
-				ulong key2 = current.Key;
+				ulong key = current.Key;
 				CSVWeapon_formula value = current.Value;
 				if (value != null && value._isRefresh)
 				{
@@ -166,16 +155,16 @@ public class CSVWeapon_formula
 				}
 				else if (success)
 				{
-					list.Add(key2);
+					list.Add(key);
 				}
 			}
 		}
 		for (int i = 0; i < list.Count; i++)
 		{
-			ulong key3 = list[i];
-			if (CSVWeapon_formula.data_list.ContainsKey(key3))
+			ulong key = list[i];
+			if (CSVWeapon_formula.data_list.ContainsKey(key))
 			{
-				CSVWeapon_formula.data_list.Remove(key3);
+				CSVWeapon_formula.data_list.Remove(key);
 			}
 		}
 		return success;
