@@ -104,12 +104,12 @@ static void ShowObject(string title, Component root)
 // objects as the UI cameras see them, the rest as the game's main camera does.
 static void Where(string name)
 {
-    Camera ui = Singleton<UIHandler>.Instance.UICamera_MainFront;
+    Camera uiCamera = Singleton<UIHandler>.Instance.UICamera_MainFront;
     foreach (Transform tr in UnityEngine.Object.FindObjectsOfType<Transform>())
     {
         if (tr.name == name)
         {
-            Camera camera = ui != null && tr.IsChildOf(ui.transform.root) ? ui : Global.MainCamera != null ? Global.MainCamera : Camera.main;
+            Camera camera = uiCamera != null && tr.IsChildOf(uiCamera.transform.root) ? uiCamera : Global.MainCamera != null ? Global.MainCamera : Camera.main;
             Vector3 point = camera.WorldToScreenPoint(tr.position);
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1:0} {2:0}", tr.parent != null ? tr.parent.name + "/" + name : name, point.x, point.y));
         }

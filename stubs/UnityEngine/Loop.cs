@@ -144,9 +144,9 @@ namespace UnityEngine
             if (!c.m_Awoken)
             {
                 c.m_Awoken = true;
-                if (c is Behaviour b0)
+                if (c is Behaviour behaviour)
                 {
-                    s_Behaviours.Add(b0);
+                    s_Behaviours.Add(behaviour);
                 }
                 Messages.Send(c, "Awake");
             }

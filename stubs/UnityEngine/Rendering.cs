@@ -179,7 +179,7 @@ namespace UnityEngine
             return new AnimatorStateInfo { length = StateLength, normalizedTime = m_Time, m_Name = m_State };
         }
 
-        private IEnumerable<StateMachineBehaviour> For(string state)
+        private IEnumerable<StateMachineBehaviour> BehavioursOf(string state)
         {
             foreach (StateMachineBehaviour b in behaviours.ToArray())
             {
@@ -196,7 +196,7 @@ namespace UnityEngine
             m_Entered = null;
             AnimatorStateInfo info = Info();
             info.m_Name = old;
-            foreach (StateMachineBehaviour b in For(old))
+            foreach (StateMachineBehaviour b in BehavioursOf(old))
             {
                 b.OnStateExit(this, info, 0);
             }
@@ -212,7 +212,7 @@ namespace UnityEngine
             if (m_Entered != m_State)
             {
                 m_Entered = m_State;
-                foreach (StateMachineBehaviour b in For(m_State))
+                foreach (StateMachineBehaviour b in BehavioursOf(m_State))
                 {
                     b.OnStateEnter(this, Info(), 0);
                 }
@@ -222,7 +222,7 @@ namespace UnityEngine
                 }
             }
             m_Time += Time.deltaTime * speed / StateLength;
-            foreach (StateMachineBehaviour b in For(m_State))
+            foreach (StateMachineBehaviour b in BehavioursOf(m_State))
             {
                 b.OnStateUpdate(this, Info(), 0);
             }

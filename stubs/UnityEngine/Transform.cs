@@ -74,10 +74,10 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
-            return Vector3.Scale(Inv(m_LocalScale), Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition));
+            return Vector3.Scale(InverseScale(m_LocalScale), Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition));
         }
 
-        private static Vector3 Inv(Vector3 s)
+        private static Vector3 InverseScale(Vector3 s)
         {
             return new Vector3(s.x == 0f ? 0f : 1f / s.x, s.y == 0f ? 0f : 1f / s.y, s.z == 0f ? 0f : 1f / s.z);
         }
@@ -159,7 +159,7 @@ namespace UnityEngine
             {
                 position = wp;
                 rotation = wr;
-                localScale = p == null ? ws : Vector3.Scale(ws, Inv(p.lossyScale));
+                localScale = p == null ? ws : Vector3.Scale(ws, InverseScale(p.lossyScale));
             }
             bool now = m_GameObject.activeInHierarchy;
             if (was != now)

@@ -172,7 +172,7 @@ public class BattleTests
     }
 
     /// <summary>
-    /// The host can only press buttons, so the drag is made here through the stand-in's touch.
+    /// The drag is made through the stand-in's touch input.
     /// </summary>
     [Fact]
     public void ATouchDragMovesThePlane()

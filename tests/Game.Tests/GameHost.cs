@@ -116,7 +116,7 @@ public static class GameHost
     }
 
     /// <summary>
-    /// Presses the active button of that name as a tap does.
+    /// Presses the active button of that name: invokes its onClick.
     /// </summary>
     public static void Press(string _name)
     {
@@ -137,7 +137,7 @@ public static class GameHost
     /// <summary>
     /// Where a UI object is on the screen.
     /// </summary>
-    public static Vector2 Screen(Transform _tr)
+    public static Vector2 ScreenPoint(Transform _tr)
     {
         return Singleton<UIHandler>.Instance.UICamera_MainFront.WorldToScreenPoint(_tr.position);
     }
@@ -163,8 +163,7 @@ public static class GameHost
     /// </summary>
     private static void ResetGameStatics()
     {
-        Assembly _game = typeof(Main).Assembly;
-        foreach (Type _type in _game.GetTypes())
+        foreach (Type _type in typeof(Main).Assembly.GetTypes())
         {
             for (Type _base = _type.BaseType; _base != null; _base = _base.BaseType)
             {
@@ -175,8 +174,7 @@ public static class GameHost
                 Type _def = _base.GetGenericTypeDefinition();
                 if (_def == typeof(Singleton<>) || _def == typeof(SingletonMono<>) || _def == typeof(SingletonUI<>))
                 {
-                    FieldInfo _field = _base.GetField("ms_instance", BindingFlags.Static | BindingFlags.NonPublic);
-                    _field.SetValue(null, null);
+                    _base.GetField("ms_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
                 }
             }
         }

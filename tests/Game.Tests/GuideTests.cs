@@ -75,7 +75,7 @@ public class GuideTests
     /// </summary>
     private static void Turn(GameObject _go, float _angle)
     {
-        Vector2 _center = GameHost.Screen(_go.transform);
+        Vector2 _center = GameHost.ScreenPoint(_go.transform);
         Vector2 _dir = new Vector2((float)System.Math.Cos(_angle * System.Math.PI / 180), (float)System.Math.Sin(_angle * System.Math.PI / 180));
         GameHost.Drag(_center + _dir * 80f, 0.1f, _center + _dir * 120f, _center + _dir * 160f);
     }
@@ -122,12 +122,12 @@ public class GuideTests
         UIPlane _plane = SingletonUI<UIPlane>.Instance;
         Tap("button_weapon(Clone)");
         Tap("button_dialog_01");
-        GameHost.Drag(GameHost.Screen(SingletonUI<UIEquipMain>.Instance.GetLibEquipTransformGuide(0)), 0.6f, GameHost.Screen(_plane.GetGuideSlot(0).transform));
+        GameHost.Drag(GameHost.ScreenPoint(SingletonUI<UIEquipMain>.Instance.GetLibEquipTransformGuide(0)), 0.6f, GameHost.ScreenPoint(_plane.GetGuideSlot(0).transform));
         Tap("button_dialog_02");
         Tap("button_dialog_03");
         Turn(_plane.WeaponObj, 45f);
         Tap("button_dialog_04");
-        GameHost.Drag(GameHost.Screen(_plane.AutoGunObj.transform), 0.1f);
+        GameHost.Drag(GameHost.ScreenPoint(_plane.AutoGunObj.transform), 0.1f);
         Turn(_plane.AutoGunObj, 45f);
         Tap("button_close(Clone)");
         Tap("button_battle(Clone)");

@@ -10,8 +10,6 @@ using Xunit;
 /// </summary>
 public class LevelTests
 {
-    private const int SWEEP_CARD = 540101;
-
     /// <summary>
     /// The world, with the normal levels before _level_id passed at full stars, then the level screen.
     /// </summary>
@@ -57,7 +55,7 @@ public class LevelTests
     {
         Level _level = EnterLevels(3).GetLevel(ELevelType.Normal, 2);
         Player _player = Global.MyPlayer;
-        _player.UseItem(SWEEP_CARD, _player.GetItemNum(SWEEP_CARD));   // the cheats paid cards out
+        _player.UseItem(UILevelExplain.SWEEP_CARD_ID, _player.GetItemNum(UILevelExplain.SWEEP_CARD_ID));   // the cheats paid cards out
         GameHost.Press("button_level_2");
         int _energy = _player.Energy;
         int _gold = _player.Money3;
@@ -65,10 +63,10 @@ public class LevelTests
         GameHost.Press("button_mop_up");
         Assert.Equal(_energy, _player.Energy);
         PressIn(SingletonUI<UIBuySweepCard>.Instance, "button_confirm");
-        Assert.Equal(1, _player.GetItemNum(SWEEP_CARD));
+        Assert.Equal(1, _player.GetItemNum(UILevelExplain.SWEEP_CARD_ID));
 
         int[] _ids = _level.DropItemList.Select(d => d.item_id).ToArray();
-        int[] _before = _ids.Select(id => _player.GetItemNum(id) - (id == SWEEP_CARD ? 1 : 0)).ToArray();
+        int[] _before = _ids.Select(id => _player.GetItemNum(id) - (id == UILevelExplain.SWEEP_CARD_ID ? 1 : 0)).ToArray();
         GameHost.Press("button_mop_up");
         Assert.Equal(_energy - _level.Energy, _player.Energy);
         Assert.Equal(_gold + _level.Gold, _player.Money3);
@@ -88,7 +86,7 @@ public class LevelTests
     {
         EnterLevels(5);   // four levels at three stars: 12 stars
         Player _player = Global.MyPlayer;
-        int _gems = _player.GetItemNum(310101);
+        int _fire_gems = _player.GetItemNum(310101);
 
         GameHost.Press("button_star_reward_02");   // 20 stars: only shown
         Assert.NotNull(SingletonUI<UIChestReward>.Instance);
@@ -96,9 +94,9 @@ public class LevelTests
 
         GameHost.Press("button_star_reward_01");   // 10 stars: 310101 x1, 410101 x2
         Assert.NotNull(SingletonUI<UIOwnItem>.Instance);
-        Assert.Equal(_gems + 1, _player.GetItemNum(310101));
+        Assert.Equal(_fire_gems + 1, _player.GetItemNum(310101));
         GameHost.Press("button_star_reward_01");
-        Assert.Equal(_gems + 1, _player.GetItemNum(310101));
+        Assert.Equal(_fire_gems + 1, _player.GetItemNum(310101));
         Assert.True(Singleton<ChapterRewardDataManager>.Instance.GetChapterRewardData(ELevelType.Normal, 1).HasGetStarReward[0]);
     }
 

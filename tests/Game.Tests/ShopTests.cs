@@ -140,6 +140,6 @@ public class ShopTests
     {
         GameHost.BootToWorld();
         Sdk("{\"type\":\"1023\",\"rewardsID\":\"540101\",\"rewardsValue\":\"2\",\"rewardsName\":\"card\"}");
-        Assert.Equal(2, Global.MyPlayer.GetItemNum(540101));
+        Assert.Equal(2, Global.MyPlayer.GetItemNum(UILevelExplain.SWEEP_CARD_ID));
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Xunit;
 
 /// <summary>
@@ -8,8 +7,7 @@ public class TaskTests
 {
     private static TaskData MainTask(int _task_id)
     {
-        List<TaskData> _list = Singleton<TaskManager>.Instance.TaskList(ETaskType.MainTask);
-        return _list.Find(a => a.TaskID == _task_id);
+        return Singleton<TaskManager>.Instance.TaskList(ETaskType.MainTask).Find(a => a.TaskID == _task_id);
     }
 
     /// <summary>

@@ -35,7 +35,7 @@ public class WeaponTests
     private static ItemActor SelectWith(params int[] _item_ids)
     {
         Lib_Equip _cell = OpenEquipWith(_item_ids);
-        GameHost.Drag(GameHost.Screen(_cell.transform), 0.1f);
+        GameHost.Drag(GameHost.ScreenPoint(_cell.transform), 0.1f);
         Assert.True(SingletonUI<UIEquipMain>.Instance.Mono.panel_weapon.activeSelf);
         return _cell.item;
     }
@@ -45,15 +45,15 @@ public class WeaponTests
     {
         Lib_Equip _cell = OpenEquipWith(Flak);
         Lib_PlaneWeaponEquip _plane = SingletonUI<UIPlane>.Instance.CurrentPlane;
-        Vector2 _slot = GameHost.Screen(_plane.area_collider_list[0].transform);
+        Vector2 _slot = GameHost.ScreenPoint(_plane.area_collider_list[0].transform);
 
-        GameHost.Drag(GameHost.Screen(_cell.transform), 0.5f, _slot);
+        GameHost.Drag(GameHost.ScreenPoint(_cell.transform), 0.5f, _slot);
         GameHost.Drag(_slot, 0.1f);
         Assert.True(_cell.item.IsEquip);
         Assert.Equal(_cell.item, Assert.Single(Global.MyPlayer.FightHero.EquipList));
         Assert.Single(_plane.AllWeaponList);
 
-        GameHost.Drag(_slot, 0.2f, GameHost.Screen(_cell.transform));
+        GameHost.Drag(_slot, 0.2f, GameHost.ScreenPoint(_cell.transform));
         Assert.False(_cell.item.IsEquip);
         Assert.Empty(Global.MyPlayer.FightHero.EquipList);
         Assert.Empty(_plane.AllWeaponList);
@@ -68,7 +68,7 @@ public class WeaponTests
         RectTransform _cell = System.Array.Find(Object.FindObjectsOfType<RectTransform>(), _rt => _rt.name == "cell_2");
         Assert.Equal(new Vector2(200, 50), _cell.sizeDelta);
 
-        GameHost.Drag(GameHost.Screen(_cell), 0.1f);
+        GameHost.Drag(GameHost.ScreenPoint(_cell), 0.1f);
         Assert.Equal("Blaster", SingletonUI<UIEquipMain>.Instance.Mono.text_sort.text);
     }
 
@@ -76,8 +76,8 @@ public class WeaponTests
     public void AWeaponTurnedInItsSlotKeepsItsAngleOverARestart()
     {
         Lib_Equip _cell = OpenEquipWith(Flak);
-        Vector2 _slot = GameHost.Screen(SingletonUI<UIPlane>.Instance.CurrentPlane.area_collider_list[0].transform);
-        GameHost.Drag(GameHost.Screen(_cell.transform), 0.5f, _slot);
+        Vector2 _slot = GameHost.ScreenPoint(SingletonUI<UIPlane>.Instance.CurrentPlane.area_collider_list[0].transform);
+        GameHost.Drag(GameHost.ScreenPoint(_cell.transform), 0.5f, _slot);
         // The finger lifts a frame after the move, while the 0.15 s turn still runs.
         Input.SetMouse(_slot, true);
         GameHost.Run(0.1f);
@@ -97,11 +97,11 @@ public class WeaponTests
     {
         Lib_Equip _flak = OpenEquipWith(Flak, Blaster);
         Lib_PlaneWeaponEquip _plane = SingletonUI<UIPlane>.Instance.CurrentPlane;
-        GameHost.Drag(GameHost.Screen(_flak.transform), 0.5f, GameHost.Screen(_plane.area_collider_list[0].transform));
-        GameHost.Drag(GameHost.Screen(_plane.area_collider_list[0].transform), 0.1f);
+        GameHost.Drag(GameHost.ScreenPoint(_flak.transform), 0.5f, GameHost.ScreenPoint(_plane.area_collider_list[0].transform));
+        GameHost.Drag(GameHost.ScreenPoint(_plane.area_collider_list[0].transform), 0.1f);
         Lib_Equip _blaster = SingletonUI<UIEquipMain>.Instance.GetLibEquipTransformGuide(1).GetComponent<Lib_Equip>();
 
-        GameHost.Drag(GameHost.Screen(_blaster.transform), 0.5f, GameHost.Screen(_plane.transform));
+        GameHost.Drag(GameHost.ScreenPoint(_blaster.transform), 0.5f, GameHost.ScreenPoint(_plane.transform));
         Assert.Equal(CSVHelper.GetText(ETextType.Text_Go_Slot_Add_Lv), GameHost.Tip());
         Assert.False(_blaster.item.IsEquip);
         Assert.Equal(_flak.item, Assert.Single(Global.MyPlayer.FightHero.EquipList));
@@ -170,10 +170,10 @@ public class WeaponTests
     {
         Lib_Equip _cell = OpenEquipWith(Flak);
         Lib_PlaneWeaponEquip _plane = SingletonUI<UIPlane>.Instance.CurrentPlane;
-        Vector2 _slot = GameHost.Screen(_plane.area_collider_list[0].transform);
-        GameHost.Drag(GameHost.Screen(_cell.transform), 0.5f, _slot);
+        Vector2 _slot = GameHost.ScreenPoint(_plane.area_collider_list[0].transform);
+        GameHost.Drag(GameHost.ScreenPoint(_cell.transform), 0.5f, _slot);
         GameHost.Drag(_slot, 0.1f);
-        GameHost.Drag(GameHost.Screen(_cell.transform), 0.1f);
+        GameHost.Drag(GameHost.ScreenPoint(_cell.transform), 0.1f);
         GameHost.Press("button_resolve");
         GameHost.Press("button_confirm");
 
